@@ -595,6 +595,8 @@ namespace OUTInterface
                 oPARM.Value = rsGSCD;
                 oleDbCmd.Parameters.Add(oPARM);
 
+                if (rsFLG == "65") rsFLG = "B";
+                else if (rsFLG == "60") rsFLG = "C";
                 oPARM = new OleDbParameter("param4", OleDbType.VarChar, 1);
                 oPARM.Value = rsFLG;
                 oleDbCmd.Parameters.Add(oPARM);

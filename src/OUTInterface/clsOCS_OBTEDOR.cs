@@ -449,9 +449,18 @@ namespace OUTInterface
                 strSql += "    AND O_DATE = :param3 " + Environment.NewLine;
                 strSql += "    AND O_NO   = :param4 " + Environment.NewLine;
                 strSql += "    AND G_CODE = :param5 " + Environment.NewLine;
-                // Unlike UpdateInit and UpdatePatNM, rsFLG is matched against FLAG2 without
-                // translation, so the caller must already pass "S" or "P" here.
+                // As in UpdateInit, the caller's "65"/"B" or "60"/"C" (getResult's GBN) is mapped
+                // to the FLAG2 value "S"/"P" before matching.
                 strSql += "    AND FLAG2  = :param6 " + Environment.NewLine;
+
+                if (rsFLG == "65" || rsFLG == "B")
+                {
+                    rsFLG = "S";
+                }
+                else if (rsFLG == "60" || rsFLG == "C")
+                {
+                    rsFLG = "P";
+                }
 
                 oleDbCmd.Parameters.Clear();
                 // Any non-empty error text marks the row "E" instead of "D"; only an empty string

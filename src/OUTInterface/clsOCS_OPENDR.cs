@@ -525,6 +525,8 @@ namespace OUTInterface
                 oeParameter = new System.Data.OleDb.OleDbParameter("param3", System.Data.OleDb.OleDbType.VarChar, 5);
                 oeParameter.Value = rsGSCD;
                 _with6.Add(oeParameter);
+                if (rsFLG == "65") rsFLG = "B";
+                else if (rsFLG == "60") rsFLG = "C";
                 oeParameter = new System.Data.OleDb.OleDbParameter("param4", System.Data.OleDb.OleDbType.VarChar, 1);
                 oeParameter.Value = rsFLG;
                 _with6.Add(oeParameter);

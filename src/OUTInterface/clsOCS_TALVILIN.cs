@@ -38,11 +38,11 @@ namespace OUTInterface
         {
             string result = string.Empty;
 
-            // Takes bytes from the system default code page, two uppercase hex digits per byte, so
+            // Takes the EUC-KR bytes (code page 51949), two uppercase hex digits per byte, so
             // "AB" becomes "4142". The SQL wraps these values in utl_raw.cast_to_varchar2, which
             // turns the hex back into the same bytes and stores them without client character set
             // conversion.
-            byte[] work = System.Text.Encoding.Default.GetBytes(strData);
+            byte[] work = System.Text.Encoding.GetEncoding(51949).GetBytes(strData);
             foreach (byte b in work)
                 result += String.Format("{0:X2}", b);
             return result;
@@ -305,6 +305,7 @@ namespace OUTInterface
                 lsSql += "     , SUTAJSNO   AS JSNO" + Environment.NewLine;
                 lsSql += "     , SUTAGSCD   AS GSCD" + Environment.NewLine;
                 lsSql += "     , ''         AS ATCD" + Environment.NewLine;
+                lsSql += "     , SUTABOCD   AS BSCD" + Environment.NewLine;
                 lsSql += "     , SUTACUCD   AS CUCD" + Environment.NewLine;
                 // RAWTOHEX hands these columns back as hex digits, undoing the byte-level storage
                 // used on insert, so callers must convert the bytes back to text themselves.
@@ -315,6 +316,7 @@ namespace OUTInterface
                 lsSql += "     , RAWTOHEX(SUTACHR1)    AS TEXT" + Environment.NewLine;
                 lsSql += "     , SUTAUDTM   AS REDT " + Environment.NewLine;
                 lsSql += "     , ''         AS ERROR" + Environment.NewLine;
+                lsSql += "     , SUTAGUBN   AS STATUS " + Environment.NewLine;
                 // Translates the stored flag to the code the caller uses: D becomes B, C stays C,
                 // and any other flag, here only E, becomes D. UpdateInit and UpdatePatNM map B
                 // back to D before matching.
@@ -441,7 +443,7 @@ namespace OUTInterface
 
         /// <summary>
         /// Sets the status to D when rsError is empty and to E otherwise, records the hex-encoded
-        /// error and today's date, and matches on the flag exactly as passed, with no translation.
+        /// error and today's date, and matches on the flag mapped as in UpdateInit.
         /// Returns the row count, or -1 on error.
         /// </summary>
         public static int UpdateStatusBio(string rsJSDT, string rsJSNO, string rsGSCD, string rsFLG, string rsError)
@@ -476,6 +478,15 @@ namespace OUTInterface
                 lsSql += "    AND SUTAJSNO = :param4 " + Environment.NewLine;
                 lsSql += "    AND SUTAGSCD = :param5 " + Environment.NewLine;
                 lsSql += "    AND SUTAFLAG = :param6 " + Environment.NewLine;
+
+                if (rsFLG == "65" || rsFLG == "B")
+                {
+                    rsFLG = "D";
+                }
+                else if (rsFLG == "60" || rsFLG == "C")
+                {
+                    rsFLG = "C";
+                }
 
                 oleDbCmd.Parameters.Clear();
                 // The status letter is decided before rsError is overwritten by its hex form

@@ -593,11 +593,59 @@ namespace OUTInterface
 
 
 
-                    // pcGUBN picks the outside system: the listed codes go to clsOCS_INFO, "L" to
-                    // clsOCS_SYNEZA. Any other code sends nothing and iRet keeps the last row's
-                    // value, or -1 on the first row.
+                    // pcGUBN picks the outside system: the listed codes go to clsOCS_INFO, "L" and "U"
+                    // to clsOCS_WOORIMADI, the others to their own lab class. Any other code sends
+                    // nothing and iRet keeps the last row's value, or -1 on the first row.
+                    // 검사분류(C01SECD) 65 는 조직(B), 그 외는 세포(C)
+                    string sGBN = pcSBNO == "65" ? "B" : "C";
                     switch (pcGUBN)
                     {
+                        case "E":
+                            iRet = clsOCS_ACE.OrderInsert(pcCUCD, pcJSDT, pcJSNO, pcGSCD, pcGSFN, pcCHNO, pcPTNM, pcKCCD, pcRST2, pcBIDT, pcJN01, pcJN02, pcSEXX, pcAGEE, pcPIDT, pcWARD, pcJKNM, pcMENM, pcETCD, pcARJSNO, pcCHDT, pcABNF, pcCUNM, pcBSCD, sGBN, pcSTCD, pcNAJARR);
+                            pcError = clsOCS_ACE.msError;
+                            break;
+                        case "G":
+                            iRet = clsOCS_CLEAR.OrderInsert(pcCUCD, pcJSDT, pcJSNO, pcGSCD, pcGSFN, pcCHNO, pcPTNM, pcKCCD, pcRST2, pcBIDT, pcJN01, pcJN02, pcSEXX, pcAGEE, pcPIDT, pcWARD, pcJKNM, pcMENM, pcETCD, pcARJSNO, pcCHDT, pcABNF, pcCUNM, pcBSCD, "", sGBN, pcSTCD, pcNAJARR);
+                            pcError = clsOCS_CLEAR.msError;
+                            break;
+                        case "Z":
+                            iRet = clsOCS_HANA.OrderInsert(pcCUCD, pcJSDT, pcJSNO, pcGSCD, pcGSFN, pcCHNO, pcPTNM, pcKCCD, pcRST2, pcBIDT, pcJN01, pcJN02, pcSEXX, pcAGEE, pcPIDT, pcWARD, pcJKNM, pcMENM, pcETCD, pcARJSNO, pcCHDT, pcABNF, pcCUNM, pcBSCD, sGBN, pcSTCD, pcNAJARR);
+                            pcError = clsOCS_HANA.msError;
+                            break;
+                        case "O":
+                            iRet = clsOCS_OPENDR.OrderInsert(pcCUCD, pcJSDT, pcJSNO, pcGSCD, pcGSFN, pcCHNO, pcPTNM, pcKCCD, pcRST2, pcBIDT, pcJN01, pcJN02, pcSEXX, pcAGEE, pcPIDT, pcWARD, pcJKNM, pcMENM, pcETCD, pcARJSNO, pcCHDT, pcABNF, pcCUNM, pcBSCD, sGBN, pcSTCD, pcNAJARR);
+                            pcError = clsOCS_OPENDR.msError;
+                            break;
+                        case "Y":
+                            iRet = clsOCS_SMPLAB.OrderInsert(pcCUCD, pcJSDT, pcJSNO, pcGSCD, pcGSFN, pcCHNO, pcPTNM, pcKCCD, pcRST2, pcBIDT, pcJN01, pcJN02, pcSEXX, pcAGEE, pcPIDT, pcWARD, pcJKNM, pcMENM, pcETCD, pcARJSNO, pcCHDT, pcABNF, pcCUNM, pcBSCD, sGBN, pcSTCD, pcNAJARR, dt.Rows[i]["BCPRTNO"].ToString().Trim());
+                            pcError = clsOCS_SMPLAB.msError;
+                            break;
+                        case "P":
+                            iRet = clsOCS_THANK.OrderInsert(pcCUCD, pcJSDT, pcJSNO, pcGSCD, pcGSFN, pcCHNO, pcPTNM, pcKCCD, pcRST2, pcBIDT, pcJN01, pcJN02, pcSEXX, pcAGEE, pcPIDT, pcWARD, pcJKNM, pcMENM, pcETCD, pcARJSNO, pcCHDT, pcABNF, pcCUNM, pcBSCD, sGBN, pcSTCD, pcNAJARR, dt.Rows[i]["BCPRTNO"].ToString().Trim(), "");
+                            pcError = clsOCS_THANK.msError;
+                            break;
+                        case "H":
+                            // 조직 S, 세포 P
+                            iRet = clsOCS_OBTEDOR.OrderInsert(pcCUCD, pcJSDT, pcJSNO, pcGSCD, pcGSFN, pcCHNO, pcPTNM, pcKCCD, pcRST2, pcBIDT, pcJN01, pcJN02, pcSEXX, pcAGEE, pcPIDT, pcJKNM, pcMENM, pcETCD, pcARJSNO, pcCUNM, pcBSCD, sGBN == "B" ? "S" : "P");
+                            pcError = clsOCS_OBTEDOR.msError;
+                            break;
+                        case "K":
+                            iRet = clsOCS_WELRETRO.OrderInsert(pcCUCD, pcJSDT, pcJSNO, pcGSCD, pcATCD, pcGSFN, pcCHNO, pcPTNM, pcKCCD, pcRST2, pcBIDT, pcJN01, pcJN02, pcSEXX, pcAGEE, pcPIDT, pcWARD, pcJKNM, pcMENM, pcETCD, pcARJSNO, pcCHDT, pcABNF, pcCUNM, pcBSCD, "", sGBN == "B" ? "S" : "P", pcSTCD, pcNAJARR, pcYYCD);
+                            pcError = clsOCS_WELRETRO.msError;
+                            break;
+                        case "Q":
+                            // 조직 D, 세포 C
+                            iRet = clsOCS_TALVILIN.OrderInsert(pcCUCD, pcJSDT, pcJSNO, pcGSCD, pcGSFN, pcCHNO, pcPTNM, pcJN01, pcJN02, pcSEXX, pcAGEE, pcNAJARR, pcMENM, pcETCD, pcARJSNO, pcCUNM, pcBSCD, sGBN == "B" ? "D" : "C");
+                            pcError = clsOCS_TALVILIN.msError;
+                            break;
+                        case "9":
+                            iRet = clsOCS_SHHPATH.OrderInsert(pcJSDT, pcJSNO, pcGSCD, pcGSFN, sGBN, pcCUCD, pcPTNM, pcCHNO, pcJN01 + pcJN02, pcSEXX, pcAGEE, pcETCD, pcJKNM, pcMENM, pcWARD);
+                            pcError = clsOCS_SHHPATH.msError;
+                            break;
+                        case "I":
+                            iRet = sbSendDateQuatalia_new(pcJSDT, pcJSNO, pcGSFN, pcCHNO, pcPTNM, pcJN01, pcJN02, pcSEXX, pcAGEE, pcCUNM, fnGetQuataliaExamCode(pcGSCD), pcBSCD, pcCLCD, sGBN, dt.Rows[i]["BCPRTNO"].ToString().Trim()).Result;
+                            pcError = msQuataliaError;
+                            break;
                         case "3":
                         case "T":
                         case "X":
@@ -605,7 +653,6 @@ namespace OUTInterface
                         case "J":
                         case "W":
                         case "R":
-                        case "P":
                         case "8":
                         case "5":
                         case "6":
@@ -629,6 +676,7 @@ namespace OUTInterface
 
                             break;
 
+                        case "U":
                         case "L":
 
                             // Drops the first two characters and keeps six, so "19800115" becomes
@@ -647,9 +695,9 @@ namespace OUTInterface
                             }
                             else
                             {
-                                iRet = clsOCS_SYNEZA.OrderInsert(pcCUCD, pcGSCD, pcATCD, pcGSFN, pcCHNO, pcPTNM, pcKCCD, pcRST2, pcBIDT, pcSEXX, pcCUNM, pcBSCD, pcJSDT + "-" + pcJSNO, pcMENM);
+                                iRet = clsOCS_WOORIMADI.OrderInsert(pcCUCD, pcGSCD, pcGSFN, pcCHNO, pcPTNM, pcKCCD, pcRST2, pcBIDT, pcSEXX, pcCUNM, pcBSCD, pcJSDT + "-" + pcJSNO, pcMENM, pcJKNM, pcAGEE);
 
-                                pcError = clsOCS_SYNEZA.msError;
+                                pcError = clsOCS_WOORIMADI.msError;
                             }
 
 

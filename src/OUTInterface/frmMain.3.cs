@@ -174,10 +174,10 @@ namespace OUTInterface
                                 SECD = "C";
                             }
 
-                            iSend = clsOCS_SHINWON.OrderInsert(CUCD, JSDT, JSNO, GSCD, GSFN, CHNO, PTNM, KCCD, KCFN, JUMIN1, JUMIN2, JUMIN3, SEXX, AGEE, MYDT, MYTM, WARD, JKNM, DANGFN, ETCD, CUGU, CHDT, SBNO, ORGFN, BSCD, SECD, STCD, BGCD, BCPRTNO, ISADD);
+                            iSend = clsOCS_LORBELIA.OrderInsert(CUCD, JSDT, JSNO, GSCD, GSFN, CHNO, PTNM, KCCD, KCFN, JUMIN1, JUMIN2, JUMIN3, SEXX, AGEE, MYDT, WARD, JKNM, DANGFN, ETCD, CUGU, CHDT, SBNO, ORGFN, BSCD, SECD, STCD, BGCD, BCPRTNO, ISADD);
                             // The lab's error text is kept in ORCD so the failure line can show
                             // it.
-                            ORCD = clsOCS_SHINWON.msError;
+                            ORCD = clsOCS_LORBELIA.msError;
                             break;
                     }
 
@@ -398,7 +398,7 @@ namespace OUTInterface
                                     clsOCS_OBTEDOR.UpdateInit(dt.Rows[i]["C01JSDT"].ToString(), dt.Rows[i]["C01JSNO"].ToString(), dt.Rows[i]["C01GSCD"].ToString(), dt.Rows[i]["C01SECD"].ToString().Trim());
                                     break;
                                 case "L":
-                                    clsOCS_JJLAB.UpdateInit(dt.Rows[i]["C01JSDT"].ToString() + "-" + dt.Rows[i]["C01JSNO"].ToString(), dt.Rows[i]["C01GSCD"].ToString());
+                                    clsOCS_WOORIMADI.UpdateInit(dt.Rows[i]["C01JSDT"].ToString() + "-" + dt.Rows[i]["C01JSNO"].ToString(), dt.Rows[i]["C01GSCD"].ToString());
                                     break;
                                 case "U":
                                     clsOCS_WOORIMADI.UpdateInit(dt.Rows[i]["C01JSDT"].ToString() + "-" + dt.Rows[i]["C01JSNO"].ToString(), dt.Rows[i]["C01GSCD"].ToString());
@@ -407,7 +407,7 @@ namespace OUTInterface
                                     clsOCS_TALVILIN.UpdateInit(dt.Rows[i]["C01JSDT"].ToString(), dt.Rows[i]["C01JSNO"].ToString(), dt.Rows[i]["C01GSCD"].ToString(), dt.Rows[i]["C01SECD"].ToString().Trim());
                                     break;
                                 case "V":
-                                    clsOCS_SHINWON.UpdateInit(dt.Rows[i]["C01JSDT"].ToString(), dt.Rows[i]["C01JSNO"].ToString(), dt.Rows[i]["C01GSCD"].ToString());
+                                    clsOCS_LORBELIA.UpdateInit(dt.Rows[i]["C01JSDT"].ToString(), dt.Rows[i]["C01JSNO"].ToString(), dt.Rows[i]["C01GSCD"].ToString(), dt.Rows[i]["C01SECD"].ToString().Trim());
                                     break;
                                 case "P":
                                     clsOCS_THANK.UpdateInit(dt.Rows[i]["C01JSDT"].ToString(), dt.Rows[i]["C01JSNO"].ToString(), dt.Rows[i]["C01GSCD"].ToString(), dt.Rows[i]["C01SECD"].ToString().Trim());

@@ -29,8 +29,8 @@ namespace OUTInterface
         //이미지 ftp전송
         void sendFTP(string rsPath)
         {
-            string ip = "203.0.113.10";
-            string port = "21";
+            string ip = Properties.Settings.Default.FtpServer;
+            string port = Properties.Settings.Default.FtpPort;
             string path = "";
 
             // Archived images are kept in one folder per day under Backup, created here before any
@@ -246,11 +246,11 @@ namespace OUTInterface
                 switch (sOutCode)
                 {
                     case "I"://한미약품
-                        if (GetAuthority(ref _token, msHanmiLoginID, msHanmiLoginPW))
+                        if (GetAuthority(ref _token, msQuataliaLoginID, msQuataliaLoginPW))
                         {
 
                         }
-                        dt = await sbGetResultHanmi_new(sVal.Split('-')[0], sVal.Split('-')[1]);
+                        dt = await sbGetResultQuatalia_new(sVal.Split('-')[0], sVal.Split('-')[1]);
 
                         sbDisplayResult(sOutCode, dt);
                         break;
@@ -314,7 +314,7 @@ namespace OUTInterface
                         break;
                     case "L":
                         //자주검사 전송는 접수일자만 나가므로.
-                        dt = clsOCS_JJLAB.getDataByKey(sVal);
+                        dt = clsOCS_WOORIMADI.getDataByKey(sVal);
                         sbDisplayResult(sOutCode, dt);
                         break;
                     case "U":
@@ -328,7 +328,7 @@ namespace OUTInterface
                         break;
 
                     case "V":
-                        dt = clsOCS_SHINWON.getDataByKey(sVal.Split('-')[0], sVal.Split('-')[1]);
+                        dt = clsOCS_LORBELIA.getDataByKey(sVal.Split('-')[0], sVal.Split('-')[1]);
                         sbDisplayResult(sOutCode, dt);
                         break;
 

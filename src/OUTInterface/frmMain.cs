@@ -17,6 +17,38 @@ namespace OUTInterface
 {
     public partial class frmMain : Form
     {
+        private static readonly log4net.ILog logger = log4net.LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
+        string msLineBoldDep = "==========================================================================================";
+        string msLineDep = "------------------------------------------------------------------------------------------";
+
+        string _token = "";
+        string _endpoint = Properties.Settings.Default.QuataliaServer;
+        System.Threading.Thread _thread;
+        HttpClient client;
+        HttpClientHandler handler;
+
+        bool mbCallException = false;
+        bool mbIsTimerRun = false;
+        int miTimerSecond = 0;
+        DateTime mdtNextTime = DateTime.Now;
+        string msIP = "";
+        string msImagePath = Properties.Settings.Default.ImagePath;
+        string msOcsSQL = "";
+
+        string msQuataliaServer = Properties.Settings.Default.QuataliaServer;
+        string msQuataliaLoginID = Properties.Settings.Default.QuataliaLoginID;
+        string msQuataliaLoginPW = Properties.Settings.Default.QuataliaLoginPW;
+        string msNoteQuatalia = "";
+        string msQuataliaError = "";
+        string msUrlQuatalia = "";
+        DataTable QuataliaDOCInf = new DataTable();
+        Dictionary<string, string[]> DicBogi = new Dictionary<string, string[]>();
+
+        public frmMain()
+        {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// Parses the configured address again on every access. A malformed value yields null and
         /// appends one timestamped line to txtError per access, so every caller checks for null
@@ -723,6 +755,288 @@ namespace OUTInterface
             parameters.Add("ExamClassification", DicBogi[rsExamCode][3]);
             parameters.Add("SalesOfficeName", rsSalesOfficeName);
             return parameters;
+        }
+
+        private void frmMain_Load(object sender, EventArgs e)
+        {
+            log4net.Config.XmlConfigurator.Configure(new System.IO.FileInfo(Application.StartupPath + "\\log4net.config"));
+            logger.Info(msLineBoldDep);
+            try
+            {
+                ConfigInfo.LoadSettings();
+            }
+            catch (Exception ex)
+            {
+                txtError.AppendText("[" + DateTime.Now.ToString("yyyy-MM-dd HH:mm") + "] setting.xml - " + ex.Message + Environment.NewLine);
+            }
+            miTimerSecond = ConfigInfo._Timer;
+            foreach (IPAddress ip in Dns.GetHostAddresses(Dns.GetHostName()))
+            {
+                if (ip.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork) msIP = ip.ToString();
+            }
+
+            try
+            {
+                spdCucdList.winSpread_Sheet1.DataSource = CommonDA.clsDaOCS.fnGetCucdList();
+            }
+            catch (Exception ex)
+            {
+                txtError.AppendText("[" + DateTime.Now.ToString("yyyy-MM-dd HH:mm") + "] 외부기관 목록 - " + ex.Message + Environment.NewLine);
+            }
+
+            timer1.Interval = miTimerSecond;
+            mdtNextTime = DateTime.Now.AddMilliseconds(miTimerSecond);
+            timer0.Start();
+            timer1.Start();
+        }
+
+        /// <summary>
+        /// 접수자료 전송 : 선택한 외부기관 행을 별도 스레드로 전송 (V 는 Lorbelia 전송)
+        /// </summary>
+        private void btnSend_Click(object sender, EventArgs e)
+        {
+            if (spdCucdList.winSpread_Sheet1.ActiveRowIndex < 0) return;
+            Array objValue = new object[2];
+            objValue.SetValue(spdCucdList.winSpread_Sheet1.ActiveRowIndex, 0);
+            objValue.SetValue("D", 1);
+
+            if (spdCucdList.winSpread_Sheet1.Cells[spdCucdList.winSpread_Sheet1.ActiveRowIndex, spdCucdList.winSpread_Sheet1.Columns["A02MCOD"].Index].Value.ToString() == "V")
+            {
+                _thread = new System.Threading.Thread(sbSendOrderDataExceptionLorbelia);
+            }
+            else
+            {
+                _thread = new System.Threading.Thread(sbSendOrderDataException);
+            }
+            _thread.IsBackground = true;
+            _thread.SetApartmentState(System.Threading.ApartmentState.STA);
+            _thread.Start(objValue);
+        }
+
+        /// <summary>
+        /// 자체 검사코드 → 한미 검사코드 (변환표에 없으면 그대로)
+        /// </summary>
+        private string fnGetQuataliaExamCode(string rsGSCD)
+        {
+            DataRow[] dr = CommonDA.clsDaOCS.fnGetQuataliaTestCodeConvertion().Select("GSCD = '" + rsGSCD.Replace("'", "''") + "'");
+            return dr.Length == 0 ? rsGSCD : dr[0]["HANMICODE"].ToString();
+        }
+
+        /// <summary>
+        /// 외부기관 행의 접속정보를 그 기관(장비코드) 클래스에 넣는다.
+        /// </summary>
+        private void sbSetOutServer(int riRow)
+        {
+            FarPoint.Win.Spread.SheetView sheet = spdCucdList.winSpread_Sheet1;
+            string sCode = sheet.Cells[riRow, sheet.Columns["A02MCOD"].Index].Value.ToString();
+            string sServer = sheet.Cells[riRow, sheet.Columns["A02SERV"].Index].Value.ToString().Trim();
+            string sPort = sheet.Cells[riRow, sheet.Columns["A02PORT"].Index].Value.ToString().Trim();
+            string sService = sheet.Cells[riRow, sheet.Columns["A02SVNM"].Index].Value.ToString().Trim();
+            string sID = sheet.Cells[riRow, sheet.Columns["A02USID"].Index].Value.ToString().Trim();
+            string sPwd = sheet.Cells[riRow, sheet.Columns["A02PSWD"].Index].Value.ToString().Trim();
+            string sCatalog = sheet.Cells[riRow, sheet.Columns["A02CATL"].Index].Value.ToString().Trim();
+
+            switch (sCode)
+            {
+                case "E": clsOCS_ACE.msServer = sServer; clsOCS_ACE.msServerID = sID; clsOCS_ACE.msServerPwd = sPwd; clsOCS_ACE.msCatalog = sCatalog; break;
+                case "G": clsOCS_CLEAR.msServer = sServer; clsOCS_CLEAR.msServerID = sID; clsOCS_CLEAR.msServerPwd = sPwd; clsOCS_CLEAR.msCatalog = sCatalog; break;
+                case "Z": clsOCS_HANA.msServer = sServer; clsOCS_HANA.msServerID = sID; clsOCS_HANA.msServerPwd = sPwd; clsOCS_HANA.msCatalog = sCatalog; break;
+                case "O": clsOCS_OPENDR.msServer = sServer; clsOCS_OPENDR.msServerID = sID; clsOCS_OPENDR.msServerPwd = sPwd; clsOCS_OPENDR.msCatalog = sCatalog; break;
+                case "Y": clsOCS_SMPLAB.msServer = sServer; clsOCS_SMPLAB.msServerID = sID; clsOCS_SMPLAB.msServerPwd = sPwd; clsOCS_SMPLAB.msCatalog = sCatalog; break;
+                case "V": clsOCS_LORBELIA.msServer = sServer; clsOCS_LORBELIA.msServerID = sID; clsOCS_LORBELIA.msServerPwd = sPwd; clsOCS_LORBELIA.msCatalog = sCatalog; break;
+                case "K": clsOCS_WELRETRO.msServer = sServer; clsOCS_WELRETRO.msServerID = sID; clsOCS_WELRETRO.msServerPwd = sPwd; clsOCS_WELRETRO.msCatalog = sCatalog; break;
+                case "9": clsOCS_SHHPATH.msServer = sServer; clsOCS_SHHPATH.msServerID = sID; clsOCS_SHHPATH.msServerPwd = sPwd; clsOCS_SHHPATH.msCatalog = sCatalog; break;
+                case "F": clsOCS_FOUPL.msServer = sServer; clsOCS_FOUPL.msServerID = sID; clsOCS_FOUPL.msServerPwd = sPwd; clsOCS_FOUPL.msCatalog = sCatalog; break;
+                case "4": clsOCS_HWASIN.msServer = sServer; clsOCS_HWASIN.msServerID = sID; clsOCS_HWASIN.msServerPwd = sPwd; clsOCS_HWASIN.msCatalog = sCatalog; break;
+                case "C": clsOCS_CFC.msServer = sServer; clsOCS_CFC.msServerID = sID; clsOCS_CFC.msServerPwd = sPwd; clsOCS_CFC.msCatalog = sCatalog; break;
+                case "H": clsOCS_OBTEDOR.msServer = sServer; clsOCS_OBTEDOR.msServerPort = sPort; clsOCS_OBTEDOR.msServiceName = sService; clsOCS_OBTEDOR.msServerID = sID; clsOCS_OBTEDOR.msServerPwd = sPwd; break;
+                case "Q": clsOCS_TALVILIN.msServer = sServer; clsOCS_TALVILIN.msServerPort = sPort; clsOCS_TALVILIN.msServiceName = sService; clsOCS_TALVILIN.msServerID = sID; clsOCS_TALVILIN.msServerPwd = sPwd; break;
+                case "P": clsOCS_THANK.msServer = sServer; clsOCS_THANK.msServerPort = sPort; clsOCS_THANK.msServerID = sID; clsOCS_THANK.msServerPwd = sPwd; clsOCS_THANK.msCatalog = sCatalog; break;
+                case "U":
+                case "L": clsOCS_WOORIMADI.msServer = sServer; clsOCS_WOORIMADI.msServerPort = sPort; clsOCS_WOORIMADI.msServerID = sID; clsOCS_WOORIMADI.msServerPwd = sPwd; clsOCS_WOORIMADI.msCatalog = sCatalog; break;
+                case "3":
+                case "T":
+                case "X":
+                case "A":
+                case "J":
+                case "W":
+                case "R":
+                case "8":
+                case "5":
+                case "6":
+                case "B": clsOCS_INFO.msServer = sServer; clsOCS_INFO.msServerID = sID; clsOCS_INFO.msServerPwd = sPwd; clsOCS_INFO.msCatalog = sCatalog; break;
+            }
+        }
+
+        /// <summary>
+        /// 결과자료 수신 : objRow 는 외부기관 행 번호 하나를 담은 배열. 대기 결과를 보여주고, 자체 DB에 저장한 뒤 기관에 수신 표시.
+        /// </summary>
+        private void sbGetResultData(object objRow)
+        {
+            int iRow = Convert.ToInt32(((Array)objRow).GetValue(0));
+            FarPoint.Win.Spread.SheetView sheet = spdCucdList.winSpread_Sheet1;
+            string sOutCode = sheet.Cells[iRow, sheet.Columns["A02MCOD"].Index].Value.ToString();
+            string sCenterCode = sheet.Cells[iRow, sheet.Columns["A02RST4"].Index].Value.ToString();
+            string sOutName = CommonVB.clsCommonVB.SubstringH(sheet.Cells[iRow, sheet.Columns["AESNAM"].Index].Value.ToString(), 0, 12);
+            int iData = 0;
+
+            txtError.AppendText("[" + DateTime.Now.ToString("yyyy-MM-dd HH:mm") + "]  결과자료수신 - " + sOutName + " - S " + Environment.NewLine);
+            try
+            {
+                sbSetOutServer(iRow);
+                DataTable dt = new DataTable();
+                switch (sOutCode)
+                {
+                    case "E": dt = clsOCS_ACE.getResult(); msOcsSQL = clsOCS_ACE.msSql; break;
+                    case "G": dt = clsOCS_CLEAR.getResult(); msOcsSQL = clsOCS_CLEAR.msSql; break;
+                    case "Z": dt = clsOCS_HANA.getResult(); msOcsSQL = clsOCS_HANA.msSql; break;
+                    case "O": dt = clsOCS_OPENDR.getResult(); msOcsSQL = clsOCS_OPENDR.msSql; break;
+                    case "Y": dt = clsOCS_SMPLAB.getResult(); msOcsSQL = clsOCS_SMPLAB.msSql; break;
+                    case "V": dt = clsOCS_LORBELIA.getResult(); msOcsSQL = clsOCS_LORBELIA.msSql; break;
+                    case "H": dt = clsOCS_OBTEDOR.getResult(); msOcsSQL = clsOCS_OBTEDOR.msSql; break;
+                    case "K": dt = clsOCS_WELRETRO.getResult(); msOcsSQL = clsOCS_WELRETRO.msSql; break;
+                    case "Q": dt = clsOCS_TALVILIN.getResult(); msOcsSQL = clsOCS_TALVILIN.msSql; break;
+                    case "P": dt = clsOCS_THANK.getResult(); msOcsSQL = clsOCS_THANK.msSql; break;
+                    case "9": dt = clsOCS_SHHPATH.getResult(dtpREDTS.Value.ToString("yyyyMMdd")); msOcsSQL = clsOCS_SHHPATH.msSql; break;
+                    case "U":
+                    case "L": dt = clsOCS_WOORIMADI.getResult(dtpREDTS.Value.AddMonths(-1).ToString("yyyyMMdd"), dtpREDTS.Value.ToString("yyyyMMdd")); msOcsSQL = clsOCS_WOORIMADI.msSql; break;
+                    case "I": dt = sbGetResultQuatalia_new("", "").Result; break;
+                    case "3":
+                    case "T":
+                    case "X":
+                    case "A":
+                    case "J":
+                    case "W":
+                    case "R":
+                    case "8":
+                    case "5":
+                    case "6":
+                    case "B": dt = clsOCS_INFO.getResult(sCenterCode); msOcsSQL = clsOCS_INFO.msSql; break;
+                }
+                // 기관마다 없는 결과 컬럼은 빈 값으로 (sbDisplayResult 가 모두 읽는다)
+                foreach (string sCol in new string[] { "ATCD", "BSCD", "CUCD", "PTNM", "CUNM", "JJNO", "CHNO", "TEXT", "REDT", "RETM", "ERROR", "STATUS", "GBN", "IMG" })
+                {
+                    if (!dt.Columns.Contains(sCol)) dt.Columns.Add(sCol);
+                }
+
+                spdResult.winSpread_Sheet1.RowCount = 0;
+                sbDisplayResult(sOutCode, dt);
+
+                Dictionary<string, int> dicSeq = new Dictionary<string, int>();
+                for (int i = 0; i < dt.Rows.Count; i++)
+                {
+                    string sJSDT = dt.Rows[i]["JSDT"].ToString().Trim();
+                    string sJSNO = dt.Rows[i]["JSNO"].ToString().Trim();
+                    string sGSCD = dt.Rows[i]["GSCD"].ToString().Trim();
+                    string sText = dt.Rows[i]["TEXT"].ToString();
+                    if (sOutCode == "Q") sText = HexToStr(sText.Trim());
+                    string sKey = sJSDT + sJSNO + sGSCD;
+                    dicSeq[sKey] = dicSeq.ContainsKey(sKey) ? dicSeq[sKey] + 1 : 1;
+
+                    string sError = "";
+                    try
+                    {
+                        if (CommonDA.clsDaC.fnInsertOutResult(sJSDT, sJSNO, sGSCD, dicSeq[sKey].ToString(), dt.Rows[i]["JJNO"].ToString().Trim(), sText) <= 0) sError = "결과저장 실패";
+                    }
+                    catch (Exception ex)
+                    {
+                        sError = ex.Message;
+                    }
+
+                    int iRet = fnUpdateResultStatus(sOutCode, sCenterCode, dt.Rows[i], sError);
+                    if (sError == "" && iRet > 0)
+                    {
+                        iData++;
+                        txtJobList.AppendText("[" + DateTime.Now.ToString("yyyy-MM-dd HH:mm") + "] " + sJSDT + "-" + sJSNO + " " + sGSCD + " 결과수신 성공 [ " + sOutName + " ] " + Environment.NewLine);
+                        logger.Info("[" + DateTime.Now.ToString("yyyy-MM-dd HH:mm") + "] " + sJSDT + "-" + sJSNO + " " + sGSCD + " 결과수신 성공 [ " + sOutName + " ] ");
+                    }
+                    else
+                    {
+                        txtJobList.AppendText("[" + DateTime.Now.ToString("yyyy-MM-dd HH:mm") + "] " + sJSDT + "-" + sJSNO + " " + sGSCD + " 결과수신 실패 [ " + sOutName + " ]  - " + sError + Environment.NewLine);
+                        logger.Info("[" + DateTime.Now.ToString("yyyy-MM-dd HH:mm") + "] " + sJSDT + "-" + sJSNO + " " + sGSCD + " 결과수신 실패 [ " + sOutName + " ]  - " + sError);
+                    }
+                }
+
+                if (sOutCode == "X") sbGetResultImage(dt);
+            }
+            catch (Exception ex)
+            {
+                txtError.AppendText("Error[sbGetResultData] :  " + sOutName + "," + ex.Message + Environment.NewLine);
+            }
+            txtError.AppendText("[" + DateTime.Now.ToString("yyyy-MM-dd HH:mm") + "]  결과자료수신 - " + sOutName + " " + iData.ToString() + " 건 - E " + Environment.NewLine);
+            txtError.AppendText(msLineBoldDep + Environment.NewLine);
+        }
+
+        /// <summary>
+        /// 기관에 결과 수신 표시 (rsError 가 "" 이면 정상, 아니면 오류와 그 내용)
+        /// </summary>
+        private int fnUpdateResultStatus(string rsOutCode, string rsCenterCode, DataRow rRow, string rsError)
+        {
+            string sJSDT = rRow["JSDT"].ToString().Trim();
+            string sJSNO = rRow["JSNO"].ToString().Trim();
+            string sGSCD = rRow["GSCD"].ToString().Trim();
+            string sGBN = rRow["GBN"].ToString().Trim();
+            switch (rsOutCode)
+            {
+                case "E": return clsOCS_ACE.UpdateStatus(sJSDT, sJSNO, sGSCD, rsError);
+                case "G": return clsOCS_CLEAR.UpdateStatus(sJSDT, sJSNO, sGSCD, rsError);
+                case "Z": return clsOCS_HANA.UpdateStatus(sJSDT, sJSNO, sGSCD, rsError);
+                case "O": return clsOCS_OPENDR.UpdateStatus(sJSDT, sJSNO, sGSCD, rsError);
+                case "Y": return clsOCS_SMPLAB.UpdateStatus(sJSDT, sJSNO, sGSCD, rsError);
+                case "V": return clsOCS_LORBELIA.UpdateStatus(sJSDT, sJSNO, sGSCD, rsError);
+                case "P": return clsOCS_THANK.UpdateStatus(sJSDT, sJSNO, sGSCD, rsError);
+                case "9": return clsOCS_SHHPATH.UpdateStatus(sJSDT, sJSNO, sGSCD, rsError);
+                case "H": return clsOCS_OBTEDOR.UpdateStatusBio(sJSDT, sJSNO, sGSCD, sGBN, rsError);
+                case "K": return clsOCS_WELRETRO.UpdateStatus(sJSDT, sJSNO, sGSCD, sGBN, rsError);
+                case "Q": return clsOCS_TALVILIN.UpdateStatusBio(sJSDT, sJSNO, sGSCD, sGBN, rsError);
+                case "U":
+                case "L": return clsOCS_WOORIMADI.UpdateStatus(sJSDT + "-" + sJSNO, sGSCD, rsError);
+                case "I": return UpdateStatusQuatalia_new(sJSDT, sJSNO, rRow["RETM"].ToString().Trim(), rsError);
+                default: return clsOCS_INFO.UpdateStatus(rsCenterCode, sJSDT, sJSNO, sGSCD, rRow["ATCD"].ToString().Trim(), rsError);
+            }
+        }
+
+        /// <summary>
+        /// 결과 이미지(IMG) 를 msImagePath\Current 로 받아 FTP 로 올린다.
+        /// </summary>
+        private void sbGetResultImage(DataTable rdt)
+        {
+            System.IO.Directory.CreateDirectory(msImagePath + "\\Current");
+            for (int i = 0; i < rdt.Rows.Count; i++)
+            {
+                if (rdt.Rows[i]["IMG"].ToString().Trim() == "") continue;
+                try
+                {
+                    DownloadRemoteImageFile(rdt.Rows[i]["IMG"].ToString().Trim(), msImagePath + "\\Current\\" + rdt.Rows[i]["JSDT"].ToString().Trim() + rdt.Rows[i]["JSNO"].ToString().Trim() + rdt.Rows[i]["GSCD"].ToString().Trim() + "_" + (i + 1).ToString("00") + ".jpg");
+                }
+                catch (Exception ex)
+                {
+                    txtError.AppendText("[" + DateTime.Now.ToString("yyyy-MM-dd HH:mm") + "] " + rdt.Rows[i]["IMG"].ToString().Trim() + " - " + ex.Message + Environment.NewLine);
+                }
+            }
+            sendFTP(DateTime.Now.ToString("yyyyMMdd"));
+        }
+
+        private void timer1_Tick(object sender, EventArgs e)
+        {
+            timer1.Stop();
+            miTimerSecond = ConfigInfo._Timer;
+            timer1.Interval = miTimerSecond;
+            mdtNextTime = DateTime.Now.AddMilliseconds(miTimerSecond);
+
+            if (mbIsTimerRun == false)
+            {
+                string sGUID = Guid.NewGuid().ToString();
+                sbLogProgramTimerInfo(DateTime.Now.ToString("yyyyMMdd"), sGUID, "S");
+                for (int i = 0; i < spdCucdList.winSpread_Sheet1.Rows.Count; i++)
+                {
+                    Array objValue = new object[1];
+                    objValue.SetValue(i, 0);
+                    sbGetResultData(objValue);
+                }
+                sbLogProgramTimerInfo(DateTime.Now.ToString("yyyyMMdd"), sGUID, "E");
+            }
+            timer1.Start();
         }
 
     }

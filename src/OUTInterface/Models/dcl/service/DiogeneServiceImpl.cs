@@ -1,8 +1,5 @@
 using log4net;
-using OUTInterface.Models.dcl.dao;
 using OUTInterface.Models.dcl.dto;
-using OUTInterface.Models.dclPlus.dao;
-using OUTInterface.support.QueryBuilder;
 using OUTInterface.support.response;
 using System;
 using System.Collections;
@@ -53,9 +50,9 @@ namespace OUTInterface.Models.dcl.service
         }
 
         /// <summary>
-        /// Sends one batch in the order patient, order, test, result, all on one transaction. Each
-        /// insert step already rolls back and closes the connection through failHandler before
-        /// returning a failed status, so the early returns below need no cleanup of their own.
+        /// Sends one batch in the order patient, order, test, result, all on one transaction. An
+        /// insert step that throws rolls back and closes through failHandler; every other early
+        /// return is closed in finally, which rolls back the uncommitted transaction.
         /// </summary>
         public ResponseStatus OrderInsertDCL(DclDtoList dto, TextBox txtJobList)
         {
@@ -63,9 +60,9 @@ namespace OUTInterface.Models.dcl.service
             int iResult = -1;
             bool semi = false;
 
-            // All four lists hold the same DclDtoList instance as dto. Each Select* call removes
-            // entries from that one shared dictionary, so every filter also narrows the list the
-            // later steps see.
+            // The patient, order and test filters get copies of dto, so an existing parent row
+            // only keeps that parent from being written again. The result filter removes entries
+            // from dto itself, which the later steps and the caller see.
             DclDtoList fstInsertList = dto;
             DclDtoList scdInsertList = dto;
             DclDtoList thdInsertList = dto;
@@ -103,27 +100,28 @@ namespace OUTInterface.Models.dcl.service
                 // Result items that already exist on the centre are dropped first, so patients,
                 // orders and tests are only built from items that still need sending.
                 dto = SelectLabOutResult(dto, status, txtJobList);
-                fstInsertList = SelectLabOutPatient(dto, status, g, da, txtJobList);
+                fstInsertList = SelectLabOutPatient(new DclDtoList { dclDto = new Dictionary<int, DclDto>(dto.dclDto) }, status, g, da, txtJobList);
 
                 // Patients go in first so the later order, test and result rows, which reuse the
-                // same CenterCode and LabOutNo, are written after their parent rows.
-                status = InsertPatient(fstInsertList, transaction, txtJobList);
+                // same CenterCode and LabOutNo, are written after their parent rows. A step whose
+                // rows all exist already is skipped; with nothing left in dto it fails as before.
+                status = fstInsertList.dclDto.Count == 0 && dto.dclDto.Count > 0 ? ResponseStatus.SUCCESS : InsertPatient(fstInsertList, transaction, txtJobList);
                 if (!status.IsSuccess)
                 {
                     return status;
                 }
                 #endregion
                 #region LabOutOrder
-                scdInsertList = SelectLabOutOrder(dto, status, txtJobList);
-                status = InsertOrder(scdInsertList, transaction, txtJobList);
+                scdInsertList = SelectLabOutOrder(new DclDtoList { dclDto = new Dictionary<int, DclDto>(dto.dclDto) }, status, txtJobList);
+                status = scdInsertList.dclDto.Count == 0 ? ResponseStatus.SUCCESS : InsertOrder(scdInsertList, transaction, txtJobList);
                 if (!status.IsSuccess)
                 {
                     return status;
                 }
                 #endregion
                 #region LabOutTest
-                thdInsertList = SelectLabOutTest(dto, status, txtJobList);
-                status = InsertTest(thdInsertList, transaction, txtJobList);
+                thdInsertList = SelectLabOutTest(new DclDtoList { dclDto = new Dictionary<int, DclDto>(dto.dclDto) }, status, txtJobList);
+                status = thdInsertList.dclDto.Count == 0 ? ResponseStatus.SUCCESS : InsertTest(thdInsertList, transaction, txtJobList);
                 if (!status.IsSuccess)
                 {
                     return status;
@@ -131,8 +129,8 @@ namespace OUTInterface.Models.dcl.service
 
                 #endregion
                 #region LabOutResult
-                // This second result filter runs against the already reduced dto, after the
-                // patient, order and test filters have removed entries from it.
+                // This second result filter runs against dto, which only the first result filter
+                // has reduced.
                 frsInsertList = SelectLabOutResult(dto, status, txtJobList);
 
                 status = InsertResult(frsInsertList, transaction, txtJobList);
@@ -161,6 +159,7 @@ namespace OUTInterface.Models.dcl.service
             finally
             {
                 oleDbCmd.Dispose();
+                if (oleDbCn != null && oleDbCn.State == ConnectionState.Open) oleDbCn.Close();
             }
         }
         /// <summary>
@@ -330,14 +329,10 @@ namespace OUTInterface.Models.dcl.service
                 {
                     DclDto item = dto.dclDto[i];
 
-                    // JSDT is taken as yyyyMMdd and turned into yyyy-MM-dd, e.g. "19991231"
-                    // becomes "1999-12-31". A JSDT shorter than 8 characters throws
-                    // ArgumentOutOfRangeException.
-                    string formattedDate = item.JSDT.Substring(0, 4) + "-" + item.JSDT.Substring(4, 2) + "-" + item.JSDT.Substring(6, 2);
-
                     string condition = "(CenterCode = ? AND LabOutDate = ?  AND LabOutNo = ? AND OrderCode = ? AND TestCode = ? AND TestSubCode = ? ) ";
                     parameters.Add(TextParam(parameters.Count + 1, item.CenterCode));
-                    parameters.Add(TextParam(parameters.Count + 1, formattedDate));
+                    // LabOutDate is compared as every insert writes it: the raw JSDT (yyyyMMdd).
+                    parameters.Add(TextParam(parameters.Count + 1, item.JSDT));
                     parameters.Add(TextParam(parameters.Count + 1, item.JSDT + item.JSNO));
                     parameters.Add(TextParam(parameters.Count + 1, item.YYCD));
                     parameters.Add(TextParam(parameters.Count + 1, item.GSCD));
@@ -387,9 +382,9 @@ namespace OUTInterface.Models.dcl.service
 
         }
         /// <summary>
-        /// Removes entries whose patient (CenterCode, LabOutNo) already exists. Because dto is
-        /// shared, this also drops those entries' orders, tests and results from the rest of the
-        /// send. The da argument is replaced, not used.
+        /// Removes entries whose patient (CenterCode, LabOutNo) already exists. OrderInsertDCL
+        /// passes a copy of its dto, so this only keeps those patients from being written again.
+        /// The da argument is replaced, not used.
         /// </summary>
         private DclDtoList SelectLabOutPatient(DclDtoList dto, ResponseStatus status, Guid g, OleDbDataAdapter da, TextBox txtJobList)
         {
@@ -1174,7 +1169,7 @@ namespace OUTInterface.Models.dcl.service
                                 strQuery += ", ";
                             }
                             semi = false;
-                            strQuery += " ( ?, ?, ?, ?, ? ) " + Environment.NewLine;
+                            strQuery += " ( ?, ?, ?, ?, ?, ? ) " + Environment.NewLine;
 
                             arrList.Add(new OdbcParameter("param" + (arrList.Count).ToString(), System.Data.Odbc.OdbcType.VarChar) { Value = filteredList[i].Item1.Trim() });
                             arrList.Add(new OdbcParameter("param" + (arrList.Count + 1).ToString(), System.Data.Odbc.OdbcType.VarChar) { Value = filteredList[i].Item2.Trim() });
