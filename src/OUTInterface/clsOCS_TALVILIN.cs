@@ -305,7 +305,6 @@ namespace OUTInterface
                 lsSql += "     , SUTAJSNO   AS JSNO" + Environment.NewLine;
                 lsSql += "     , SUTAGSCD   AS GSCD" + Environment.NewLine;
                 lsSql += "     , ''         AS ATCD" + Environment.NewLine;
-                lsSql += "     , SUTABOCD   AS BSCD" + Environment.NewLine;
                 lsSql += "     , SUTACUCD   AS CUCD" + Environment.NewLine;
                 // RAWTOHEX hands these columns back as hex digits, undoing the byte-level storage
                 // used on insert, so callers must convert the bytes back to text themselves.
@@ -316,7 +315,6 @@ namespace OUTInterface
                 lsSql += "     , RAWTOHEX(SUTACHR1)    AS TEXT" + Environment.NewLine;
                 lsSql += "     , SUTAUDTM   AS REDT " + Environment.NewLine;
                 lsSql += "     , ''         AS ERROR" + Environment.NewLine;
-                lsSql += "     , SUTAGUBN   AS STATUS " + Environment.NewLine;
                 // Translates the stored flag to the code the caller uses: D becomes B, C stays C,
                 // and any other flag, here only E, becomes D. UpdateInit and UpdatePatNM map B
                 // back to D before matching.

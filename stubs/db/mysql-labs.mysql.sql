@@ -14,10 +14,13 @@ CREATE TABLE tb_smlocs (
   EROR varchar(50), DDTM varchar(14),
   PRIMARY KEY (JSDT, JSNO, GSCD)) DEFAULT CHARSET=utf8mb4;
 
--- clsOCS_WOORIMADI: the orders go to uploadmst; the lab's results are read from everresult, a table of
--- the lab's own (filled by the lab, keyed EMRequestNo = SAMPLENO 'yyyyMMdd-nnnnn', cstitemcd = CSTITEMCD).
--- comCode, SLIDENO, LabRes, inpdte, labgubn and EMRequestNo are selected unqualified in the join, so they
--- exist in everresult only.
+-- clsOCS_WOORIMADI: the orders go to uploadmst; the lab writes its results into its own table (everresult_lab,
+-- keyed EMRequestNo = SAMPLENO 'yyyyMMdd-nnnnn', cstitemcd = CSTITEMCD), and the program reads them through the
+-- lab's view everresult, whose result_down is uploadmst's mark (F new or reset, T taken, E error), so a marked
+-- result drops out of getResult. comCode, SLIDENO, LabRes, inpdte, labgubn and EMRequestNo are selected
+-- unqualified in the join, so they exist in everresult only.
+DROP VIEW IF EXISTS everresult;
+DROP TABLE IF EXISTS everresult;
 DROP TABLE IF EXISTS uploadmst;
 CREATE TABLE uploadmst (
   SAMPLENO varchar(25) NOT NULL, CSTITEMCD varchar(25) NOT NULL, REQDTE varchar(8), CSTCD varchar(5),
@@ -25,10 +28,13 @@ CREATE TABLE uploadmst (
   SAMPLENM varchar(50), BIRDTE varchar(13), SEX varchar(2), HOSLOC varchar(20), BIGO2 varchar(50),
   RESULT_DOWN varchar(1), DOCNM varchar(50), HOSPLC varchar(50), Age varchar(50), ITEMGUBN varchar(1),
   PRIMARY KEY (SAMPLENO, CSTITEMCD)) DEFAULT CHARSET=utf8mb4;
-DROP TABLE IF EXISTS everresult;
-CREATE TABLE everresult (
+DROP TABLE IF EXISTS everresult_lab;
+CREATE TABLE everresult_lab (
   EMRequestNo varchar(25) NOT NULL, EMHPLabCode varchar(25), cstitemcd varchar(25) NOT NULL,
   bigo2 varchar(50), comCode varchar(10), Patnm varchar(30), hosloc varchar(20), SLIDENO varchar(20),
-  hosno varchar(15), LabRes text, inpdte varchar(8), ReqDte varchar(8), result_down varchar(1),
-  labgubn varchar(20),
+  hosno varchar(15), LabRes text, inpdte varchar(8), ReqDte varchar(8), labgubn varchar(20),
   PRIMARY KEY (EMRequestNo, cstitemcd)) DEFAULT CHARSET=utf8mb4;
+CREATE VIEW everresult AS
+  SELECT r.EMRequestNo, r.EMHPLabCode, r.cstitemcd, r.bigo2, r.comCode, r.Patnm, r.hosloc, r.SLIDENO, r.hosno,
+         r.LabRes, r.inpdte, r.ReqDte, u.RESULT_DOWN AS result_down, r.labgubn
+    FROM everresult_lab r INNER JOIN uploadmst u ON u.SAMPLENO = r.EMRequestNo AND u.CSTITEMCD = r.cstitemcd;

@@ -96,11 +96,12 @@ namespace OUTInterface.Tests
             DataRow byKey = clsOCS_TALVILIN.getDataByKey(JSDT, JSNO).Rows.Cast<DataRow>().Single();
             foreach (DataRow row in new[] { result, byKey })
             {
-                AssertRow(row, DisplayColumns.Where(c => c != "RETM").ToArray(), new[] { "GSCD", "CUCD", "JJNO", "REDT", "STATUS", "GBN", "EXNO" },
-                          new object[] { GSCD, "20092", "P24-0001", "20240106", "R", "B", "S1" });
+                AssertRow(row, DisplayColumns.Where(c => c != "RETM" && c != "BSCD" && c != "STATUS").ToArray(), new[] { "GSCD", "CUCD", "JJNO", "REDT", "GBN", "EXNO" },
+                          new object[] { GSCD, "20092", "P24-0001", "20240106", "B", "S1" });
                 Assert.Equal(new[] { "홍길동", "예시의원", "판독 소견^@둘째 줄" }, new[] { "PTNM", "CUNM", "TEXT" }.Select(c => frmMain.HexToStr(row[c].ToString())));
             }
 
+            Assert.Equal("R", byKey["STATUS"]);
             Assert.Equal(1, clsOCS_TALVILIN.UpdateStatusBio(JSDT, JSNO, GSCD, result["GBN"].ToString(), "전송오류"));
             Assert.Equal("E", Pg("SELECT SUTAGUBN FROM NGTDBA.DDHSUTAM" + key + " AND SUTADDTM=to_char(now(),'YYYYMMDD')"));
             Assert.Equal("전송오류", frmMain.HexToStr(clsOCS_TALVILIN.getDataByKey(JSDT, JSNO).Rows[0]["ERROR"].ToString()));
@@ -141,24 +142,25 @@ namespace OUTInterface.Tests
         {
             Connect(typeof(clsOCS_WOORIMADI), "3306");
             const string sKey = "20240105-91001";
-            TestDb.My("DELETE FROM everresult WHERE EMRequestNo='" + sKey + "'; DELETE FROM uploadmst WHERE SAMPLENO='" + sKey + "'");
+            TestDb.My("DELETE FROM everresult_lab WHERE EMRequestNo='" + sKey + "'; DELETE FROM uploadmst WHERE SAMPLENO='" + sKey + "'");
 
             Assert.Equal(1, clsOCS_WOORIMADI.OrderInsert("20092", GSCD, "조직병리검사", "C123", "홍길동", "K1", "조직", "800101", "M", "예시의원", "B01", sKey,
                                                          "김의사", "내과", "44"));
             Assert.Equal(1L, Convert.ToInt64(My("SELECT count(*) FROM uploadmst WHERE SAMPLENO='" + sKey + "' AND RESULT_DOWN='F' AND REQDTE='" + Today
                                                 + "' AND SEQ='0' AND ITEMGUBN='S' AND PATNM='홍길동' AND HOSPLC='내과'")));
 
-            // The lab writes its result into its own everresult table.
-            TestDb.My("INSERT INTO everresult VALUES ('" + sKey + "','PA001','PA001','B01','20092','홍길동','예시의원','P24-0001','C123','판독 소견','20240106','" + Today + "','F','조직병리')");
+            // The lab writes its result into its own result table; everresult shows it with uploadmst's mark.
+            TestDb.My("INSERT INTO everresult_lab VALUES ('" + sKey + "','PA001','PA001','B01','20092','홍길동','예시의원','P24-0001','C123','판독 소견','20240106','" + Today + "','조직병리')");
 
             DataRow result = clsOCS_WOORIMADI.getResult("20240101", "20240131").Select("JSNO='" + JSNO + "'").Single();
             foreach (DataRow row in new[] { result, clsOCS_WOORIMADI.getDataByKey(sKey).Rows.Cast<DataRow>().Single() })
                 AssertRow(row, DisplayColumns, new[] { "JSDT", "GSCD", "BSCD", "CUCD", "PTNM", "CUNM", "JJNO", "CHNO", "TEXT", "REDT", "STATUS", "GBN" },
                           new object[] { JSDT, GSCD, "B01", "20092", "홍길동", "예시의원", "P24-0001", "C123", "판독 소견", "20240106", "F", "B" });
 
-            // The mark goes to uploadmst (everresult stays as the lab left it).
+            // The mark goes to uploadmst, and the marked result leaves getResult.
             Assert.Equal(1, clsOCS_WOORIMADI.UpdateStatus(sKey, GSCD, ""));
             Assert.Equal("T", My("SELECT RESULT_DOWN FROM uploadmst WHERE SAMPLENO='" + sKey + "'"));
+            Assert.Empty(clsOCS_WOORIMADI.getResult("20240101", "20240131").Select("JSNO='" + JSNO + "'"));
 
             Assert.Equal(1, clsOCS_WOORIMADI.UpdateInit(sKey, GSCD));
             Assert.Equal("F", My("SELECT RESULT_DOWN FROM uploadmst WHERE SAMPLENO='" + sKey + "'"));
