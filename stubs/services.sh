@@ -2,7 +2,8 @@
 # Stand-in hosts for the program and its tests (see README):
 #  - PostgreSQL on 127.0.0.1:5432 stands for the lab's own DB2 for i (database sldb, schema sldblib)
 #    and for the outside labs' SQL Server and Oracle databases (database outlab);
-#  - MariaDB on 127.0.0.1:3306 holds the MySQL labs (database outlab).
+#  - MariaDB on 127.0.0.1:3306 holds the MySQL labs (database outlab);
+#  - the REST partner on 127.0.0.1:8090 (stubs/rest) and the FTP image server on 127.0.0.1:2121 (stubs/ftp).
 # Each run recreates the databases from the scripts, so every start begins from the same data.
 set -euo pipefail
 here=$(cd "$(dirname "$0")" && pwd)
@@ -53,4 +54,16 @@ GRANT ALL ON outlab.* TO 'outif'@'localhost';
 GRANT ALL ON outlab.* TO 'outif'@'127.0.0.1';
 SQL
 for f in "$here"/db/*.mysql.sql; do [ -f "$f" ] && mysql --socket="$run/mysql.sock" -u root outlab < "$f"; done
+
+# REST partner and FTP image server, restarted with empty kept state
+for name in rest ftp; do
+  [ -f "$run/$name.pid" ] && kill "$(cat "$run/$name.pid")" 2>/dev/null || true
+done
+sleep 0.5
+rm -rf "$run/rest" "$run/ftp"
+nohup /usr/bin/python3 "$here/rest/server.py" --state "$run/rest" >"$run/rest.log" 2>&1 &
+echo $! >"$run/rest.pid"
+nohup /usr/bin/python3 "$here/ftp/server.py" --root "$run/ftp" >"$run/ftp.log" 2>&1 &
+echo $! >"$run/ftp.pid"
+for i in $(seq 1 50); do grep -q ready "$run/rest.log" && grep -q ready "$run/ftp.log" && break; sleep 0.2; done
 echo "services ready"

@@ -555,9 +555,18 @@ namespace OUTInterface
                 strSql = strSql + "    AND O_DATE = ? " + Environment.NewLine;
                 strSql = strSql + "    AND O_NO   = ? " + Environment.NewLine;
                 strSql = strSql + "    AND G_CODE = ? " + Environment.NewLine;
-                // rsFLG is compared with the stored 'S' or 'P' without being mapped. Passing 'B'
-                // or 'C' here matches no rows.
                 strSql = strSql + "    AND FLAG2  = ? " + Environment.NewLine;
+
+                // As in UpdateInit, the caller's "65"/"B" or "60"/"C" (getResult's GBN) is mapped
+                // to the stored FLAG2 value "S"/"P" before matching.
+                if (rsFLG == "65" || rsFLG == "B")
+                {
+                    rsFLG = "S";
+                }
+                else if (rsFLG == "60" || rsFLG == "C")
+                {
+                    rsFLG = "P";
+                }
 
                 oleDbCmd.Parameters.Clear();
 

@@ -170,7 +170,7 @@ namespace OUTInterface.Tests
                              new[] { "GSCD", "BSCD", "CUCD", "PTNM", "CUNM", "JJNO", "CHNO", "REDT", "RETM", "STATUS", "GBN" }.Select(c => row[c]));
             }
 
-            Assert.Equal(1, clsOCS_WELRETRO.UpdateStatus(JSDT, JSNO, GSCD, "S", ""));
+            Assert.Equal(1, clsOCS_WELRETRO.UpdateStatus(JSDT, JSNO, GSCD, result[0]["GBN"].ToString(), ""));
             Assert.Equal(1L, Scalar("SELECT count(*) FROM FENBETO_ORDER" + key + " AND FLAG1='D' AND D_DATE=to_char(now(),'YYYYMMDD') AND D_TIME ~ '^[0-9]{6}$'"));
             Assert.Empty(clsOCS_WELRETRO.getResult().Select("JSNO='" + JSNO + "'"));
 
