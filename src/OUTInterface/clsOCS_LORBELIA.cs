@@ -574,6 +574,8 @@ namespace OUTInterface
                 param.Value = rsGSCD;
                 oleDbCmd.Parameters.Add(param);
 
+                if (rsFLG == "65") rsFLG = "B";
+                else if (rsFLG == "60") rsFLG = "C";
                 param = new OleDbParameter("param4", OleDbType.VarChar, 1);
                 param.Value = rsFLG;
                 oleDbCmd.Parameters.Add(param);

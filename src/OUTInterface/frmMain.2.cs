@@ -97,12 +97,9 @@ namespace OUTInterface
 
                 // With no results from the partner, rows are built from the order list instead, so
                 // orders still show for the requested receipt number with no report text.
-                if (dt_date.Rows.Count == 0)
+                if (dt_date.Rows.Count == 0 && rsJSNO != "")
                 {
                     Dictionary<string, object> parameters_Order = new Dictionary<string, object>();
-                    // This branch also runs for the date-range search, where rsDATE is empty, so
-                    // Substring throws and the error is rethrown to the caller instead of an empty
-                    // table coming back.
                     parameters_Order.Add("mdate", rsDATE.Substring(0, 4) + "-" + rsDATE.Substring(4, 2) + "-" + rsDATE.Substring(6, 2));
 
                     System.Data.DataTable dtOrder = GetDataByApiGet("/api/v1/order/", parameters_Order);
@@ -264,9 +261,9 @@ namespace OUTInterface
                                     }
                                     else
                                     {
-                                        // msNoteQuatalia is a field reused across rows; the last
-                                        // matching doctor entry wins, and with none matched it
-                                        // keeps the previous row's text unless that is blank.
+                                        // The last matching doctor entry wins; with none matched
+                                        // the default line below is used.
+                                        msNoteQuatalia = "";
                                         foreach (System.Data.DataRow row in QuataliaDOCInf.Rows)
                                         {
                                             if (row["id"].ToString() == dt_date.Rows[i]["SIGNER1ID"].ToString().Trim())

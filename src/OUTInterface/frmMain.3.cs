@@ -409,6 +409,9 @@ namespace OUTInterface
                                 case "V":
                                     clsOCS_LORBELIA.UpdateInit(dt.Rows[i]["C01JSDT"].ToString(), dt.Rows[i]["C01JSNO"].ToString(), dt.Rows[i]["C01GSCD"].ToString(), dt.Rows[i]["C01SECD"].ToString().Trim());
                                     break;
+                                case "9":
+                                    clsOCS_SHHPATH.UpdateInit(dt.Rows[i]["C01JSDT"].ToString(), dt.Rows[i]["C01JSNO"].ToString(), dt.Rows[i]["C01GSCD"].ToString());
+                                    break;
                                 case "P":
                                     clsOCS_THANK.UpdateInit(dt.Rows[i]["C01JSDT"].ToString(), dt.Rows[i]["C01JSNO"].ToString(), dt.Rows[i]["C01GSCD"].ToString(), dt.Rows[i]["C01SECD"].ToString().Trim());
                                     break;
