@@ -514,7 +514,8 @@ namespace OUTInterface
                 try
                 {
                     // The file is saved to the desktop and named from the current time, so saves
-                    // made in different seconds do not overwrite each other.
+                    // made in different seconds do not overwrite each other. A missing desktop folder is made first.
+                    System.IO.Directory.CreateDirectory(SaveFolder);
                     spdGrid.SaveExcel(SaveFolder + "\\" + DateTime.Now.ToString("yyyyMMddhh24mmss") + ".xls", FarPoint.Win.Spread.Model.IncludeHeaders.ColumnHeadersCustomOnly);
 
                     System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
