@@ -11,8 +11,6 @@ namespace CommonDP
     /// </summary>
     public static class clsOLEDB
     {
-        public static string msError = "";
-
         private static OleDbConnection Connection()
         {
             OleDbConnection oleDbCn = new OleDbConnection("Provider=IBMDA400;Data Source=" + OUTInterface.Properties.Settings.Default.OwnDbServer + ";"
