@@ -811,6 +811,7 @@ namespace OUTInterface
             _thread.IsBackground = true;
             _thread.SetApartmentState(System.Threading.ApartmentState.STA);
             _thread.Start(objValue);
+            _thread.Join();
         }
 
         /// <summary>
