@@ -2,7 +2,7 @@
 # Stand-in hosts for the program and its tests (see README):
 #  - PostgreSQL on 127.0.0.1:5432 stands for the lab's own DB2 for i (database sldb, schema sldblib)
 #    and for the outside labs' SQL Server and Oracle databases (database outlab);
-#  - MariaDB on 127.0.0.1:3306 holds the MySQL labs (database outlab);
+#  - MariaDB on 127.0.0.1:3306 holds the MySQL labs (database outlab; jjlab, the same tables, for JJLAB's own server);
 #  - the REST partner on 127.0.0.1:8090 (stubs/rest) and the FTP image server on 127.0.0.1:2121 (stubs/ftp).
 # Each run recreates the databases from the scripts, so every start begins from the same data.
 set -euo pipefail
@@ -45,15 +45,17 @@ if ! mysqladmin --socket="$run/mysql.sock" ping >/dev/null 2>&1; then
      --pid-file="$run/mysql.pid" --log-error="$run/mysql.log" >/dev/null 2>&1 &)
   for i in $(seq 1 60); do mysqladmin --socket="$run/mysql.sock" ping >/dev/null 2>&1 && break; sleep 1; done
 fi
-mysql --socket="$run/mysql.sock" -u root <<'SQL'
-DROP DATABASE IF EXISTS outlab;
-CREATE DATABASE outlab DEFAULT CHARACTER SET utf8mb4;
+for my in outlab jjlab; do
+  mysql --socket="$run/mysql.sock" -u root <<SQL
+DROP DATABASE IF EXISTS $my;
+CREATE DATABASE $my DEFAULT CHARACTER SET utf8mb4;
 CREATE USER IF NOT EXISTS 'outif'@'localhost' IDENTIFIED BY 'outif';
 CREATE USER IF NOT EXISTS 'outif'@'127.0.0.1' IDENTIFIED BY 'outif';
-GRANT ALL ON outlab.* TO 'outif'@'localhost';
-GRANT ALL ON outlab.* TO 'outif'@'127.0.0.1';
+GRANT ALL ON $my.* TO 'outif'@'localhost';
+GRANT ALL ON $my.* TO 'outif'@'127.0.0.1';
 SQL
-for f in "$here"/db/*.mysql.sql; do [ -f "$f" ] && mysql --socket="$run/mysql.sock" -u root outlab < "$f"; done
+  for f in "$here"/db/*.mysql.sql; do [ -f "$f" ] && mysql --socket="$run/mysql.sock" -u root $my < "$f"; done
+done
 
 # REST partner and FTP image server, restarted with empty kept state
 for name in rest ftp; do

@@ -1,4 +1,4 @@
--- Stand-in for the outside labs on MySQL (MariaDB database outlab): THANK's tb_smlocs and WOORIMADI's
+-- Stand-in for the outside labs on MySQL (MariaDB databases outlab and jjlab): THANK's tb_smlocs and WOORIMADI's
 -- uploadmst / everresult (notes/lab-classes.md §9, §11). The lab itself fills the result side
 -- (tb_smlocs JJNO, RLST, UDTM, GUBN 'R'; the everresult rows). Idempotent.
 SET NAMES utf8mb4;
@@ -8,7 +8,7 @@ DROP TABLE IF EXISTS tb_smlocs;
 CREATE TABLE tb_smlocs (
   JSDT varchar(8) NOT NULL, JSNO varchar(5) NOT NULL, GSCD varchar(5) NOT NULL,
   FLAG varchar(1), GUBN varchar(1), CUCD varchar(5), HNME varchar(40), GSNM varchar(50), PTNM varchar(50),
-  CHNO varchar(15), JNID varchar(7), SEXX varchar(1), AGEE varchar(3), BOCD varchar(15), TRNM varchar(50),
+  CHNO varchar(15), JNID varchar(13), SEXX varchar(1), AGEE varchar(3), BOCD varchar(15), TRNM varchar(50),
   DTNM varchar(16), IDTM varchar(14), BSCD varchar(10), BSNM varchar(50),
   JJNO varchar(20), RLST text, UDTM varchar(14),            -- lab side; UDTM is yyyyMMddHHmmss text
   EROR varchar(50), DDTM varchar(14),

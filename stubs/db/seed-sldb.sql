@@ -1,5 +1,5 @@
 -- Stand-in for the lab's real master data: one outside-lab row per lab code, every connection pointing at this machine
--- (PostgreSQL 127.0.0.1:5432 database outlab for the SQL Server and Oracle labs, MariaDB 127.0.0.1:3306 for P, U, L).
+-- (PostgreSQL 127.0.0.1:5432 database outlab for the SQL Server and Oracle labs, MariaDB 127.0.0.1:3306 database outlab for P and U, jjlab for L).
 INSERT INTO sldblib.GAEMP (AECODE, AEFNAM, AESNAM, AENAC1, AENAC2, AENAC3, AENAC4, AENAC5) VALUES
 ('O001', 'ACE 외부기관', 'ACE', '', '', 'O001', '', 'S001'),
 ('O002', 'CLEAR 외부기관', 'CLEAR', '', '', 'O002', '', 'S002'),
@@ -42,7 +42,7 @@ INSERT INTO sldblib.GA02MP (A02CODE, A02MCOD, A02RST2, A02RST4, A02SERV, A02PORT
 ('O010', 'U', '병리과', '', '127.0.0.1', '3306', 'outlab', 'outif', 'outif', 'outlab'),
 ('O011', '9', '병리과', '', '127.0.0.1', '5432', 'outlab', 'outif', 'outif', 'outlab'),
 ('O012', 'V', '병리과', '', '127.0.0.1', '5432', 'outlab', 'outif', 'outif', 'outlab'),
-('O013', 'L', '병리과', '', '127.0.0.1', '3306', 'outlab', 'outif', 'outif', 'outlab'),
+('O013', 'L', '병리과', '', '127.0.0.1', '3306', 'outlab', 'outif', 'outif', 'jjlab'),
 ('O014', 'F', '병리과', '', '127.0.0.1', '5432', 'outlab', 'outif', 'outif', 'outlab'),
 ('O015', '4', '병리과', '', '127.0.0.1', '5432', 'outlab', 'outif', 'outif', 'outlab'),
 ('O016', 'C', '병리과', '', '127.0.0.1', '5432', 'outlab', 'outif', 'outif', 'outlab'),

@@ -66,7 +66,7 @@ CREATE TABLE LORVAREN_FENBETO_SELTADEX_ORDER (JSDT char(8) NOT NULL, JSNO char(5
  GSNM varchar(50), TYPE char(1), CUCD char(5), PTNM varchar(20), CHNO varchar(15), JNID char(7), SEXX char(1),
  AGEE numeric(9,0), ETCD varchar(40), JKNM varchar(30), MENM varchar(20), WARD varchar(30),
  CSNM varchar(50),                                                                                      -- lab side
- STAT char(1), EROR varchar(50), PRIMARY KEY (JSDT, JSNO, GSCD));
+ STAT char(1) DEFAULT 'W', EROR varchar(50), PRIMARY KEY (JSDT, JSNO, GSCD));                    -- the lab starts an order as waiting
 DROP TABLE IF EXISTS LORVAREN_FENBETO_SELTADEX_RESULT;
 CREATE TABLE LORVAREN_FENBETO_SELTADEX_RESULT (JSDT char(8) NOT NULL, JSNO char(5) NOT NULL, GSCD char(5) NOT NULL,
  JJNO varchar(20), RLST text, RSLT1 text, RSLT2 text, RSLT3 text, RSLT4 text, FLAG char(1), UDTM timestamp,  -- lab side

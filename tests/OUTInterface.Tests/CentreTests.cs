@@ -36,13 +36,13 @@ namespace OUTInterface.Tests
         // As frmMain.2.cs calls it: centre code, CUCD, JSDT, JSNO, GSCD, ATCD, ... YYCD.
         static int Send(string jsno, string gscd, string atcd, string ptnm = "홍길동")
         {
-            return clsOCS_INFO.OrderInsert(CC, "20092", JSDT, jsno, gscd, atcd, "조직병리검사", "C123", ptnm, "K1", "조직", "19800101", "800101", "1",
+            return clsOCS_INFO.OrderInsert(CC, "20092", JSDT, jsno, gscd, atcd, "조직병리검사", "C123", ptnm, "K1", "조직", "19800101", "800101", "1234567",
                                            "M", "44", "", "3W", "내과", "김의사", "", "", "20240107", "", "예시의원", "B01", "", "65", "S1", "11", "Y1");
         }
 
         static DclDto Row(string jsno, string gscd, string atcd, string yycd = "Y1")
         {
-            return new DclDto(CC, JSDT, jsno, "20092", "예시의원", "", "홍길동", "44", "M", "800101", "1", "C123", "3W", "김의사", "내과", "",
+            return new DclDto(CC, JSDT, jsno, "20092", "예시의원", "", "홍길동", "44", "M", "800101", "1234567", "C123", "3W", "김의사", "내과", "",
                               "B01", "", gscd, "조직병리검사", "K1", "조직", yycd, atcd, "11");
         }
 

@@ -51,7 +51,7 @@ namespace OUTInterface.Tests
             Connect(typeof(clsOCS_OBTEDOR), "5432");
             const string key = " WHERE O_DATE='20240105' AND O_NO='91001'";
             TestDb.Pg("outlab", "DELETE FROM SML_RESULT" + key + "; DELETE FROM SML_ORDER" + key);
-            Func<int> insert = () => clsOCS_OBTEDOR.OrderInsert("20092", JSDT, JSNO, GSCD, "조직병리검사", "C123", "홍길동", "K1", "조직", "19800101", "800101", "1",
+            Func<int> insert = () => clsOCS_OBTEDOR.OrderInsert("20092", JSDT, JSNO, GSCD, "조직병리검사", "C123", "홍길동", "K1", "조직", "19800101", "800101", "1234567",
                                                                 "M", "44", "20240104", "내과", "김의사", "", "", "예시의원", "B01", "S");
 
             Assert.Equal(1, insert());
@@ -85,7 +85,7 @@ namespace OUTInterface.Tests
             const string key = " WHERE SUTAJSDT='20240105' AND SUTAJSNO='91001'";
             TestDb.Pg("outlab", "DELETE FROM NGTDBA.DDHSUTAM" + key);
 
-            Assert.Equal(1, clsOCS_TALVILIN.OrderInsert("20092", JSDT, JSNO, GSCD, "조직병리검사", "C123", "홍길동", "800101", "1", "M", "44", "",
+            Assert.Equal(1, clsOCS_TALVILIN.OrderInsert("20092", JSDT, JSNO, GSCD, "조직병리검사", "C123", "홍길동", "800101", "1234567", "M", "44", "",
                                                         "김의사", "비고", "", "예시의원", "B01", "D"));
             Assert.Equal(1L, Pg("SELECT count(*) FROM NGTDBA.DDHSUTAM" + key + " AND SUTACONM='11365200' AND SUTAGUBN='W' AND SUTAFLAG='D'"
                                 + " AND SUTAGSNM='조직병리검사' AND SUTAPTNM='홍길동' AND SUTAHNME='예시의원' AND SUTABOCD='-' AND SUTAIDTM=to_char(now(),'YYYYMMDD')"));
@@ -118,9 +118,9 @@ namespace OUTInterface.Tests
             const string key = " WHERE JSDT='20240105' AND JSNO='91001'";
             TestDb.My("DELETE FROM tb_smlocs" + key);
 
-            Assert.Equal(1, clsOCS_THANK.OrderInsert("20092", JSDT, JSNO, GSCD, "조직병리검사", "C123", "홍길동", "K1", "조직", "19800101", "800101", "1", "M", "44",
+            Assert.Equal(1, clsOCS_THANK.OrderInsert("20092", JSDT, JSNO, GSCD, "조직병리검사", "C123", "홍길동", "K1", "조직", "19800101", "800101", "1234567", "M", "44",
                                                      "20240104", "3W", "내과", "김의사", "비고", "", "20240105", "", "예시의원", "B01", "B", "S1", "11", "BC001", "조직"));
-            Assert.Equal(1L, Convert.ToInt64(My("SELECT count(*) FROM tb_smlocs" + key + " AND GUBN='W' AND FLAG='B' AND JNID='8001011' AND TRNM='내과' AND IDTM LIKE '" + Today + "______'")));
+            Assert.Equal(1L, Convert.ToInt64(My("SELECT count(*) FROM tb_smlocs" + key + " AND GUBN='W' AND FLAG='B' AND JNID='8001011234567' AND TRNM='내과' AND IDTM LIKE '" + Today + "______'")));
 
             TestDb.My("UPDATE tb_smlocs SET GUBN='R', JJNO='P24-0001', RLST='판독 소견', UDTM='20240106102030'" + key);
 

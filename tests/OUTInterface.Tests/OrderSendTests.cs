@@ -16,15 +16,13 @@ namespace OUTInterface.Tests
 
         static void Pg(string sql) { TestDb.Pg("outlab", sql); }
         static void Sl(string sql) { TestDb.Pg("sldb", sql); }
-        static long Count(string db, string sql)
+        // db: a PostgreSQL database, or "my" / "jjlab" for MariaDB's outlab / jjlab.
+        static object Scalar(string db, string sql)
         {
-            if (db != "my") return Convert.ToInt64(TestDb.PgScalar(db, sql));
-            using (var cn = new MySqlConnector.MySqlConnection("Server=" + TestDb.Host + ";Port=3306;Database=outlab;Uid=" + TestDb.User + ";Pwd=" + TestDb.Pwd + ";"))
-            {
-                cn.Open();
-                using (var cmd = new MySqlConnector.MySqlCommand(sql, cn)) return Convert.ToInt64(cmd.ExecuteScalar());
-            }
+            if (db == "my" || db == "jjlab") return TestDb.MyScalar(sql, db == "my" ? "outlab" : db);
+            return TestDb.PgScalar(db, sql);
         }
+        static long Count(string db, string sql) { return Convert.ToInt64(Scalar(db, sql)); }
 
         /// <summary>Drops every 202402 row of the own DB and of the labs, and sets up this test code.</summary>
         public OrderSendTests()
@@ -44,24 +42,25 @@ namespace OUTInterface.Tests
                + " DELETE FROM LabOutOrder WHERE LabOutDate LIKE '202402%'; DELETE FROM LabOutPatient WHERE LabOutDate LIKE '202402%'");
             TestDb.My("DELETE FROM tb_smlocs WHERE JSDT LIKE '202402%'; DELETE FROM everresult_lab WHERE EMRequestNo LIKE '202402%';"
                       + " DELETE FROM uploadmst WHERE SAMPLENO LIKE '202402%'");
+            TestDb.My("DELETE FROM everresult_lab WHERE EMRequestNo LIKE '202402%'; DELETE FROM uploadmst WHERE SAMPLENO LIKE '202402%'", "jjlab");
         }
 
-        /// <summary>One receipt line (tissue, C01SECD 65) of JSDT-jsno for the lab row with this lab code.</summary>
-        static void Receipt(string code, string jsno, string agee = "44")
+        /// <summary>One receipt line (tissue, C01SECD 65) of jsdt-jsno for the lab row with this lab code.</summary>
+        internal static void Receipt(string code, string jsno, string agee = "44", string jsdt = JSDT, string gscd = GSCD)
         {
-            string row = "'" + JSDT + "', '" + jsno + "'";
-            Sl("INSERT INTO sldblib.GC01MP SELECT " + row + ", '" + GSCD + "', '', '20092', 'K1', 'B01', '65', A.AENAC5, 'Y1', ''"
+            string row = "'" + jsdt + "', '" + jsno + "'";
+            Sl("INSERT INTO sldblib.GC01MP SELECT " + row + ", '" + gscd + "', '', '20092', 'K1', 'B01', '65', A.AENAC5, 'Y1', ''"
                + " FROM sldblib.GAEMP A JOIN sldblib.GA02MP L ON L.A02CODE = A.AECODE WHERE L.A02MCOD = '" + code + "';"
-               + " INSERT INTO sldblib.GB01MP VALUES (" + row + ", 'C123', '홍길동', '19800101', '800101', '1', 'M', '" + agee + "', '직장', '김의사', '3W', '');"
+               + " INSERT INTO sldblib.GB01MP VALUES (" + row + ", 'C123', '홍길동', '19800101', '800101', '1234567', 'M', '" + agee + "', '직장', '김의사', '3W', '');"
                + " INSERT INTO sldblib.GB07MP VALUES (" + row + ", '20240130', '0900');"
                + " INSERT INTO sldblib.GC15MP VALUES (" + row + ", '20240131', 'F6', 'SB1', 'BC001')");
         }
 
-        /// <summary>접수자료 전송 for the lab row with this code on JSDT, with the grid view ticked, as the user does it.</summary>
-        static void Send(frmMain form, string code)
+        /// <summary>접수자료 전송 for the lab row with this code on jsdt, with the grid view ticked, as the user does it.</summary>
+        internal static void Send(frmMain form, string code, string jsdt = JSDT)
         {
             Ui.SelectLab(form, code);
-            Ui.Get<DateTimePicker>(form, "dtpREDTS").Value = new DateTime(2024, 2, 1);
+            Ui.Get<DateTimePicker>(form, "dtpREDTS").Value = DateTime.ParseExact(jsdt, "yyyyMMdd", null);
             Ui.Get<CheckBox>(form, "chkView").Checked = true;
             Ui.Call(form, "btnSend_Click", null, EventArgs.Empty);
             Ui.Get<Thread>(form, "_thread").Join();
@@ -83,9 +82,9 @@ namespace OUTInterface.Tests
         [InlineData("H", "80006", "outlab", "sml_order WHERE O_DATE='20240201' AND O_NO='{0}' AND O_CODE='B01' AND H_CODE='20092' AND H_NAME='예시병원' AND NAME='홍길동' AND J_NO_1='800101' AND C_DATE='20240130' AND FLAG1='U' AND FLAG2='S' AND G_NO='SB1' AND DEPT='직장' AND DOCT='김의사'")]
         [InlineData("K", "80007", "outlab", "FENBETO_ORDER WHERE O_DATE='20240201' AND O_NO='{0}' AND O_CODE='B01' AND H_NAME='예시병원' AND INSU_NO='11' AND NAME='홍길동' AND P_DATE='20240130' AND FLAG1='U' AND FLAG2='S' AND D_NAME='김의사'")]
         [InlineData("Q", "80008", "outlab", "ngtdba.ddhsutam WHERE SUTAJSDT='20240201' AND SUTAJSNO='{0}' AND SUTACUCD='20092' AND SUTAFLAG='D' AND SUTABOCD='11' AND SUTAHNME='예시병원' AND SUTAPTNM='홍길동' AND SUTAJNID='8001011'")]
-        [InlineData("P", "80009", "my", "tb_smlocs WHERE JSDT='20240201' AND JSNO='{0}' AND FLAG='B' AND HNME='예시병원' AND JNID='8001011' AND BOCD='11' AND TRNM='직장' AND DTNM='김의사' AND BSCD='B01'")]
+        [InlineData("P", "80009", "my", "tb_smlocs WHERE JSDT='20240201' AND JSNO='{0}' AND FLAG='B' AND HNME='예시병원' AND JNID='8001011234567' AND BOCD='11' AND TRNM='직장' AND DTNM='김의사' AND BSCD='B01'")]
         [InlineData("U", "80010", "my", "uploadmst WHERE SAMPLENO='20240201-{0}' AND CSTCD='20092' AND PATNM='홍길동' AND BIRDTE='800101' AND BIGO2='B01' AND DOCNM='김의사' AND HOSPLC='직장' AND Age='44'")]
-        [InlineData("L", "80011", "my", "uploadmst WHERE SAMPLENO='20240201-{0}' AND CSTCD='20092' AND PATNM='홍길동' AND DOCNM='김의사'")]
+        [InlineData("L", "80011", "jjlab", "uploadmst WHERE SAMPLENO='20240201-{0}' AND CSTCD='20092' AND PATNM='홍길동' AND DOCNM='김의사'")]
         [InlineData("9", "80012", "outlab", "LORVAREN_FENBETO_SELTADEX_ORDER WHERE JSDT='20240201' AND JSNO='{0}' AND TYPE='B' AND PTNM='홍길동' AND JNID='8001011' AND AGEE=44 AND JKNM='직장' AND MENM='김의사' AND WARD='3W'")]
         [InlineData("T", "80013", "outlab", "LabOutPatient WHERE CenterCode='CT' AND LabOutNo='20240201{0}' AND PatientName='홍길동' AND CompName='예시병원' AND PatientDoctorName='김의사'")]
         [InlineData("V", "80014", "outlab", "ITG_SML_LORBELIA WHERE JSDT='20240201' AND JSNO='{0}' AND FLAG='B' AND HNME='예시병원' AND JNID='8001011' AND BOCD='11' AND BCNO='BC001' AND DTNM='김의사' AND JKNM='직장'")]
@@ -149,7 +148,7 @@ namespace OUTInterface.Tests
         [InlineData("Q", "outlab", "UPDATE ngtdba.ddhsutam SET SUTAGUBN='R', SUTAJJNO='P24-0001', SUTACHR1='판독 소견^@둘째 줄', SUTAUDTM='20240202' WHERE SUTAJSDT='20240201' AND SUTAJSNO='{0}'")]
         [InlineData("P", "my", "UPDATE tb_smlocs SET GUBN='R', JJNO='P24-0001', RLST='판독 소견', UDTM='20240202102030' WHERE JSDT='20240201' AND JSNO='{0}'")]
         [InlineData("U", "my", "INSERT INTO everresult_lab VALUES ('{1}','PF201','PF201','B01','20092','홍길동','예시병원','P24-0001','C123','판독 소견','20240202',DATE_FORMAT(NOW(),'%Y%m%d'),'조직병리')")]
-        [InlineData("L", "my", "INSERT INTO everresult_lab VALUES ('{1}','PF201','PF201','B01','20092','홍길동','예시병원','P24-0001','C123','판독 소견','20240202',DATE_FORMAT(NOW(),'%Y%m%d'),'조직병리')")]
+        [InlineData("L", "jjlab", "INSERT INTO everresult_lab VALUES ('{1}','PF201','PF201','B01','20092','홍길동','예시병원','P24-0001','C123','판독 소견','20240202',DATE_FORMAT(NOW(),'%Y%m%d'),'조직병리')")]
         [InlineData("9", "outlab", "UPDATE LORVAREN_FENBETO_SELTADEX_RESULT SET JJNO='B24-0001', RLST='R', RSLT1='판독 소견', RSLT2='  ', RSLT4='끝', FLAG='D', UDTM='2024-02-02 10:20:30' WHERE JSDT='20240201' AND JSNO='{0}'")]
         [InlineData("T", "outlab", "UPDATE LabOutResult SET ResultText='판독 소견', PathologyNo='P24-1', ReportDateTime='2024-02-02 10:20:30', ResultStatus='R' WHERE CenterCode='CT' AND LabOutNo='20240201{0}'")]
         [InlineData("F", "outlab", "INSERT INTO ITG_SML_FOUPL (JSDT,JSNO,GSCD,CUCD,GUBN,PTNM,JJNO,CHR1,UDTM,UID) VALUES ('20240201','{0}','PF201','20092','R','홍길동','P24-0001','판독 소견','2024-02-02 10:20:30','U-1')")]
@@ -163,7 +162,7 @@ namespace OUTInterface.Tests
             {
                 Send(form, code);
                 string sql = string.Format(labReport, jsno, key);
-                if (db == "my") TestDb.My(sql); else Pg(sql);
+                Scalar(db, sql);
 
                 Ui.Dialogs(() => Ui.Call(form, "mnuSelectResult_Click", null, EventArgs.Empty), Ui.Input(key));
 

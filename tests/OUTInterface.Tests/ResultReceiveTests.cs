@@ -72,12 +72,18 @@ namespace OUTInterface.Tests
                     TestDb.My("DELETE FROM everresult_lab WHERE EMRequestNo='" + key + "'; DELETE FROM uploadmst WHERE SAMPLENO='" + key + "';"
                               + " INSERT INTO uploadmst (SAMPLENO,CSTITEMCD,REQDTE,RESULT_DOWN) VALUES ('" + key + "','" + GSCD + "','" + DateTime.Now.ToString("yyyyMMdd") + "','F');"
                               + " INSERT INTO everresult_lab VALUES ('" + key + "','" + GSCD + "','" + GSCD + "','B01','20092','홍길동','예시의원','" + jjno + "','C123','" + TEXT + "','"
-                              + JSDT + "','" + DateTime.Now.ToString("yyyyMMdd") + "','조직병리')");
+                              + JSDT + "','" + DateTime.Now.ToString("yyyyMMdd") + "','조직병리')", code == "L" ? "jjlab" : "outlab");
                     break;
                 case "9":
-                    Pg("DELETE FROM LORVAREN_FENBETO_SELTADEX_RESULT" + w + "; DELETE FROM LORVAREN_FENBETO_SELTADEX_ORDER" + w
-                       + "; INSERT INTO LORVAREN_FENBETO_SELTADEX_ORDER (JSDT,JSNO,GSCD,CUCD,PTNM,CHNO,CSNM,STAT) VALUES (" + k + ",'20092','홍길동','C123','예시의원','W')"
-                       + "; INSERT INTO LORVAREN_FENBETO_SELTADEX_RESULT (JSDT,JSNO,GSCD,JJNO,RLST,RSLT1,FLAG,UDTM) VALUES (" + k + ",'" + jjno + "','R','" + TEXT + "','D','2024-05-11 10:20:30')");
+                    // The program sends the receipt; the lab takes it as waiting and writes its result.
+                    string r = " WHERE C01JSDT='" + JSDT + "' AND C01JSNO='" + jsno + "'";
+                    TestDb.Pg("sldb", "DELETE FROM sldblib.GC01MP" + r + "; DELETE FROM sldblib.GB01MP" + r.Replace("C01", "B01") + "; DELETE FROM sldblib.GB07MP" + r.Replace("C01", "B07")
+                                      + "; DELETE FROM sldblib.GC15MP" + r.Replace("C01", "C15") + "; DELETE FROM sldblib.GB26MP" + r.Replace("C01", "B26"));
+                    Pg("DELETE FROM LORVAREN_FENBETO_SELTADEX_RESULT" + w + "; DELETE FROM LORVAREN_FENBETO_SELTADEX_ORDER" + w);
+                    OrderSendTests.Receipt("9", jsno, jsdt: JSDT, gscd: GSCD);
+                    using (frmMain form = Ui.Open()) OrderSendTests.Send(form, "9", JSDT);
+                    Pg("UPDATE LORVAREN_FENBETO_SELTADEX_ORDER SET CSNM='예시의원'" + w + "; UPDATE LORVAREN_FENBETO_SELTADEX_RESULT SET JJNO='" + jjno
+                       + "', RLST='R', RSLT1='" + TEXT + "', FLAG='D', UDTM='2024-05-11 10:20:30'" + w);
                     break;
                 default: // the centre, centre code C + lab code
                     string c = "'C" + code + "','" + JSDT + "','" + JSDT + jsno + "'", cw = " WHERE CenterCode='C" + code + "' AND LabOutNo='" + JSDT + jsno + "'";

@@ -46,7 +46,7 @@ namespace OUTInterface.Tests
                         LabSet = ", ADTM='2024-01-05 09:00:00', DOCT='이판독', SPLNO='S77', LICE='L88'",
                         Text = "병리번호 : P24-0001\r\n판독 소견\r\n접수일자 : 2024-01-05 09:00:00\r\n보고일자 : 2024-01-06 10:20:30\r\n"
                              + "판독의사 : 이판독\r\n전문의번호 : S77\r\n면허번호 : L88\r\n",
-                        Insert = () => clsOCS_ACE.OrderInsert("20092", JSDT, JSNO, GSCD, "조직병리검사", "C123", "홍길동", "K1", "조직", "19800101", "800101", "1",
+                        Insert = () => clsOCS_ACE.OrderInsert("20092", JSDT, JSNO, GSCD, "조직병리검사", "C123", "홍길동", "K1", "조직", "19800101", "800101", "1234567",
                                                               "M", "44", "", "3W", "내과", "김의사", "비고", "", "20240105", "", "예시의원", "B01", "B", "S1", "11"),
                         Result = clsOCS_ACE.getResult, ByKey = () => clsOCS_ACE.getDataByKey(JSDT, JSNO),
                         Done = () => clsOCS_ACE.UpdateStatus(JSDT, JSNO, GSCD, ""), Init = () => clsOCS_ACE.UpdateInit(JSDT, JSNO, GSCD),
@@ -55,7 +55,7 @@ namespace OUTInterface.Tests
                     return new Lab
                     {
                         Type = typeof(clsOCS_CLEAR), Table = "ITG_SML_CLEAR", LabSet = ", EXNO='X1'",
-                        Insert = () => clsOCS_CLEAR.OrderInsert("20092", JSDT, JSNO, GSCD, "조직병리검사", "C123", "홍길동", "K1", "조직", "19800101", "800101", "1",
+                        Insert = () => clsOCS_CLEAR.OrderInsert("20092", JSDT, JSNO, GSCD, "조직병리검사", "C123", "홍길동", "K1", "조직", "19800101", "800101", "1234567",
                                                                 "M", "44", "", "3W", "내과", "김의사", "비고", "", "20240105", "", "예시의원", "B01", "장비", "B", "S1", "11"),
                         Result = clsOCS_CLEAR.getResult, ByKey = () => clsOCS_CLEAR.getDataByKey(JSDT, JSNO),
                         Done = () => clsOCS_CLEAR.UpdateStatus(JSDT, JSNO, GSCD, ""), Init = () => clsOCS_CLEAR.UpdateInit(JSDT, JSNO, GSCD, "65"),
@@ -64,7 +64,7 @@ namespace OUTInterface.Tests
                     return new Lab
                     {
                         Type = typeof(clsOCS_HANA), Table = "LORVAREN_SML", LabSet = ", EXNO='X1'",
-                        Insert = () => clsOCS_HANA.OrderInsert("20092", JSDT, JSNO, GSCD, "조직병리검사", "C123", "홍길동", "K1", "조직", "19800101", "800101", "1",
+                        Insert = () => clsOCS_HANA.OrderInsert("20092", JSDT, JSNO, GSCD, "조직병리검사", "C123", "홍길동", "K1", "조직", "19800101", "800101", "1234567",
                                                                "M", "44", "", "3W", "내과", "김의사", "비고", "", "20240105", "", "예시의원", "B01", "B", "S1", "11"),
                         Result = clsOCS_HANA.getResult, ByKey = () => clsOCS_HANA.getDataByKey(JSDT, JSNO),
                         Done = () => clsOCS_HANA.UpdateStatus(JSDT, JSNO, GSCD, ""), Init = () => clsOCS_HANA.UpdateInit(JSDT, JSNO, GSCD, "65"),
@@ -73,7 +73,7 @@ namespace OUTInterface.Tests
                     return new Lab
                     {
                         Type = typeof(clsOCS_OPENDR), Table = "ITG_SML",
-                        Insert = () => clsOCS_OPENDR.OrderInsert("20092", JSDT, JSNO, GSCD, "조직병리검사", "C123", "홍길동", "K1", "조직", "19800101", "800101", "1",
+                        Insert = () => clsOCS_OPENDR.OrderInsert("20092", JSDT, JSNO, GSCD, "조직병리검사", "C123", "홍길동", "K1", "조직", "19800101", "800101", "1234567",
                                                                  "M", "44", "", "3W", "내과", "김의사", "비고", "", "20240105", "", "예시의원", "B01", "B", "S1", "11"),
                         Result = clsOCS_OPENDR.getResult, ByKey = () => clsOCS_OPENDR.getDataByKey(JSDT, JSNO),
                         Done = () => clsOCS_OPENDR.UpdateStatus(JSDT, JSNO, GSCD, ""), Init = () => clsOCS_OPENDR.UpdateInit(JSDT, JSNO, GSCD, "65"),
@@ -82,7 +82,7 @@ namespace OUTInterface.Tests
                     return new Lab
                     {
                         Type = typeof(clsOCS_SMPLAB), Table = "ITG_SML_SMPLAB", LabSet = ", EXNO='X1', LIMG='Y'",
-                        Insert = () => clsOCS_SMPLAB.OrderInsert("20092", JSDT, JSNO, GSCD, "조직병리검사", "C123", "홍길동", "K1", "조직", "19800101", "800101", "1",
+                        Insert = () => clsOCS_SMPLAB.OrderInsert("20092", JSDT, JSNO, GSCD, "조직병리검사", "C123", "홍길동", "K1", "조직", "19800101", "800101", "1234567",
                                                                  "M", "44", "", "3W", "내과", "김의사", "비고", "", "20240105", "", "예시의원", "B01", "B", "S1", "11", "BC001"),
                         Result = clsOCS_SMPLAB.getResult, ByKey = () => clsOCS_SMPLAB.getDataByKey(JSDT, JSNO),
                         Done = () => clsOCS_SMPLAB.UpdateStatus(JSDT, JSNO, GSCD, ""), Init = () => clsOCS_SMPLAB.UpdateInit(JSDT, JSNO, GSCD, "65"),
@@ -91,7 +91,7 @@ namespace OUTInterface.Tests
                     return new Lab
                     {
                         Type = typeof(clsOCS_LORBELIA), Table = "ITG_SML_LORBELIA", LabSet = ", EXNO='X1'",
-                        Insert = () => clsOCS_LORBELIA.OrderInsert("20092", JSDT, JSNO, GSCD, "조직병리검사", "C123", "홍길동", "K1", "조직", "19800101", "800101", "1",
+                        Insert = () => clsOCS_LORBELIA.OrderInsert("20092", JSDT, JSNO, GSCD, "조직병리검사", "C123", "홍길동", "K1", "조직", "19800101", "800101", "1234567",
                                                                    "M", "44", "", "3W", "내과", "김의사", "비고", "", "20240105", "", "예시의원", "B01", "B", "S1", "11", "BC001", ""),
                         Result = clsOCS_LORBELIA.getResult, ByKey = () => clsOCS_LORBELIA.getDataByKey(JSDT, JSNO),
                         Done = () => clsOCS_LORBELIA.UpdateStatus(JSDT, JSNO, GSCD, ""), Init = () => clsOCS_LORBELIA.UpdateInit(JSDT, JSNO, GSCD, "B"),
@@ -139,7 +139,7 @@ namespace OUTInterface.Tests
         {
             Connect(typeof(clsOCS_CLEAR));
             TestDb.Pg("outlab", "DELETE FROM ITG_SML_CLEAR WHERE JSDT='20240105' AND JSNO='90003'");
-            Func<int> insert = () => clsOCS_CLEAR.OrderInsert("20092", JSDT, "90003", GSCD, "조직병리검사", "C123", "홍길동", "K1", "조직", "19800101", "800101", "1",
+            Func<int> insert = () => clsOCS_CLEAR.OrderInsert("20092", JSDT, "90003", GSCD, "조직병리검사", "C123", "홍길동", "K1", "조직", "19800101", "800101", "1234567",
                                                             "M", "44", "", "3W", "내과", "김의사", "비고", "", "20240105", "", "예시의원", "B01", "장비", "B", "S1", "11");
             Assert.Equal(1, insert());
             Assert.Equal(-2, insert());
@@ -153,9 +153,9 @@ namespace OUTInterface.Tests
             const string key = " WHERE O_DATE='20240105' AND O_NO='90001'";
             TestDb.Pg("outlab", "DELETE FROM FENBETO_RESULT" + key + "; DELETE FROM FENBETO_ORDER" + key);
 
-            Assert.Equal(1, clsOCS_WELRETRO.OrderInsert("20092", JSDT, JSNO, GSCD, "", "조직병리검사", "C123", "홍길동", "K1", "조직", "19800101", "800101", "1", "M", "44",
+            Assert.Equal(1, clsOCS_WELRETRO.OrderInsert("20092", JSDT, JSNO, GSCD, "", "조직병리검사", "C123", "홍길동", "K1", "조직", "19800101", "800101", "1234567", "M", "44",
                                                         "20240104", "3W", "내과", "김의사", "비고", "", "20240105", "", "예시의원", "B01", "장비", "S", "S1", "11", "Y1"));
-            Assert.Equal(1L, Scalar("SELECT count(*) FROM FENBETO_ORDER" + key + " AND FLAG1='U' AND FLAG2='S' AND J_NO='8001011'"
+            Assert.Equal(1L, Scalar("SELECT count(*) FROM FENBETO_ORDER" + key + " AND FLAG1='U' AND FLAG2='S' AND J_NO='8001011234567'"
                                     + " AND U_DATE=to_char(now(),'YYYYMMDD') AND U_TIME ~ '^[0-9]{6}$'"));
 
             TestDb.Pg("outlab", "UPDATE FENBETO_ORDER SET FLAG1='Y', Y_DATE='20240106', Y_TIME='102030'" + key
@@ -183,7 +183,7 @@ namespace OUTInterface.Tests
         {
             Connect(typeof(clsOCS_SHHPATH));
             TestDb.Pg("outlab", "DELETE FROM LORVAREN_FENBETO_SELTADEX_RESULT" + KEY + "; DELETE FROM LORVAREN_FENBETO_SELTADEX_ORDER" + KEY);
-            Func<int> insert = () => clsOCS_SHHPATH.OrderInsert(JSDT, JSNO, GSCD, "조직병리검사", "B", "20092", "홍길동", "C123", "8001011", "M", "44", "E1", "내과", "김의사", "3W");
+            Func<int> insert = () => clsOCS_SHHPATH.OrderInsert(JSDT, JSNO, GSCD, "조직병리검사", "B", "20092", "홍길동", "C123", "8001011234567", "M", "44", "E1", "내과", "김의사", "3W");
 
             Assert.Equal(1, insert());
             Assert.Equal(-1, insert());
@@ -193,10 +193,7 @@ namespace OUTInterface.Tests
             TestDb.Pg("outlab", "UPDATE LORVAREN_FENBETO_SELTADEX_ORDER SET CSNM='예시의원'" + KEY
                                 + "; UPDATE LORVAREN_FENBETO_SELTADEX_RESULT SET JJNO='B24-0001', RLST='R', RSLT1='소견 1', RSLT2='  ', RSLT4='끝',"
                                 + " FLAG='D', UDTM='2024-01-06 10:20:30'" + KEY);
-            // STAT stays NULL until the reset puts the order into the waiting set.
-            Assert.Empty(clsOCS_SHHPATH.getResult(JSDT).Select("JSNO='" + JSNO + "'"));
-            Assert.Equal(1, clsOCS_SHHPATH.UpdateInit(JSDT, JSNO, GSCD));
-
+            // The lab starts a sent order as waiting (STAT 'W'): once it has written its result, getResult returns it.
             DataRow result = clsOCS_SHHPATH.getResult(JSDT).Select("JSNO='" + JSNO + "'").Single();
             Assert.Equal(new object[] { "B", "예시의원", "소견 1\r\r  끝", JSDT, "R" }, new[] { "GBN", "CUNM", "TEXT", "JSDT1", "RLST1" }.Select(c => result[c]));
 
@@ -216,7 +213,7 @@ namespace OUTInterface.Tests
             Connect(typeof(clsOCS_SHHPATH));
             TestDb.Pg("outlab", "DELETE FROM LORVAREN_FENBETO_SELTADEX_RESULT WHERE JSNO='90002'; DELETE FROM LORVAREN_FENBETO_SELTADEX_ORDER WHERE JSNO='90002'");
 
-            Assert.Equal(-1, clsOCS_SHHPATH.OrderInsert(JSDT, "90002", GSCD, "조직병리검사", "B", "20092", "홍길동", "C123", "8001011", "M", "4a", "E1", "내과", "김의사", "3W"));
+            Assert.Equal(-1, clsOCS_SHHPATH.OrderInsert(JSDT, "90002", GSCD, "조직병리검사", "B", "20092", "홍길동", "C123", "8001011234567", "M", "4a", "E1", "내과", "김의사", "3W"));
             Assert.NotEqual("", clsOCS_SHHPATH.msError);
             Assert.Equal(0L, Scalar("SELECT count(*) FROM LORVAREN_FENBETO_SELTADEX_ORDER WHERE JSNO='90002'"));
         }

@@ -30,13 +30,19 @@ namespace OUTInterface.Tests
                 return cmd.ExecuteScalar();
         }
 
-        public static void My(string sql)
+        public static void My(string sql, string db = "outlab")
         {
-            using (var cn = new MySqlConnector.MySqlConnection("Server=" + Host + ";Port=3306;Database=outlab;Uid=" + User + ";Pwd=" + Pwd + ";"))
+            MyScalar(sql, db);
+        }
+
+        /// <summary>MariaDB: outlab holds THANK and WOORIMADI, jjlab is JJLAB's own database.</summary>
+        public static object MyScalar(string sql, string db = "outlab")
+        {
+            using (var cn = new MySqlConnector.MySqlConnection("Server=" + Host + ";Port=3306;Database=" + db + ";Uid=" + User + ";Pwd=" + Pwd + ";"))
             {
                 cn.Open();
                 using (var cmd = new MySqlConnector.MySqlCommand(sql, cn))
-                    cmd.ExecuteNonQuery();
+                    return cmd.ExecuteScalar();
             }
         }
     }
