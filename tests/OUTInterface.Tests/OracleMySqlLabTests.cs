@@ -29,15 +29,7 @@ namespace OUTInterface.Tests
 
         static object Pg(string sql) { return TestDb.PgScalar("outlab", sql); }
 
-        static object My(string sql)
-        {
-            using (var cn = new MySqlConnector.MySqlConnection("Server=" + TestDb.Host + ";Port=3306;Database=outlab;Uid=" + TestDb.User + ";Pwd=" + TestDb.Pwd + ";"))
-            {
-                cn.Open();
-                using (var cmd = new MySqlConnector.MySqlCommand(sql, cn))
-                    return cmd.ExecuteScalar();
-            }
-        }
+        static object My(string sql) { return TestDb.MyScalar(sql); }
 
         static void AssertRow(DataRow row, string[] columns, string[] names, object[] values)
         {

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -63,7 +62,6 @@ namespace OUTInterface.Tests
             Ui.Get<DateTimePicker>(form, "dtpREDTS").Value = DateTime.ParseExact(jsdt, "yyyyMMdd", null);
             Ui.Get<CheckBox>(form, "chkView").Checked = true;
             Ui.Call(form, "btnSend_Click", null, EventArgs.Empty);
-            Ui.Get<Thread>(form, "_thread").Join();
             Application.DoEvents();
         }
 

@@ -19,14 +19,7 @@ namespace OUTInterface.Tests
         static void Pg(string sql) { TestDb.Pg("outlab", sql); }
         static object Sl(string sql) { return TestDb.PgScalar("sldb", sql); }
         static object PgS(string sql) { return TestDb.PgScalar("outlab", sql); }
-        static object MyS(string sql)
-        {
-            using (var cn = new MySqlConnector.MySqlConnection("Server=" + TestDb.Host + ";Port=3306;Database=outlab;Uid=" + TestDb.User + ";Pwd=" + TestDb.Pwd + ";"))
-            {
-                cn.Open();
-                using (var cmd = new MySqlConnector.MySqlCommand(sql, cn)) return cmd.ExecuteScalar();
-            }
-        }
+        static object MyS(string sql) { return TestDb.MyScalar(sql); }
 
         static string Stored(string jsno, string col = "C29TEXT")
         {
