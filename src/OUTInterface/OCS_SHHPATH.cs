@@ -108,6 +108,7 @@ namespace OUTInterface
                                       string rsJKNM, string rsMENM, string rsWARD)
         {
             OleDbParameter      parameter = null;
+            OleDbTransaction    oTran = null;
             string              sSQL;
             int                 iRowAffected = 0;
 
@@ -165,6 +166,10 @@ namespace OUTInterface
                     return iRowAffected;
                 }
 
+                // The order row and its empty result row are written together or not at all.
+                oTran = oleDbCn.BeginTransaction();
+                oleDbCmd.Transaction = oTran;
+
                 sSQL = "";
                 // The column list has 15 names and the VALUES list 15 placeholders; OLE DB binds
                 // them by position, so parameters must be added in this exact column order.
@@ -201,10 +206,9 @@ namespace OUTInterface
                 parameter.Value = rsSECD;
                 oleDbCmd.Parameters.Add(parameter);
 
-                //TYPE
+                //거래처코드(CUCD)
                 parameter       = new OleDbParameter("param6", OleDbType.Char, 5);
-                // Every inserted order gets this fixed TYPE value; getDataByKey returns it as GBN.
-                parameter.Value = "99999";
+                parameter.Value = rsCUCD;
                 oleDbCmd.Parameters.Add(parameter);
 
                 //환자명(PTNM)
@@ -280,14 +284,16 @@ namespace OUTInterface
                 // returns 1 even though two rows were written.
                 iRowAffected = oleDbCmd.ExecuteNonQuery();
 
-                // The connection is closed only on success; after an exception it is left to the
-                // next call's state check.
+                oTran.Commit();
                 oleDbCn.Close();
             }
             catch (Exception ex)
             {
                 iRowAffected = -1;
                 msError = ex.Message;
+                // Closing rolls back an unfinished order and result row; without a transaction
+                // the connection is left to the next call's state check.
+                if (oTran != null) oleDbCn.Close();
                 return iRowAffected;
             }
 

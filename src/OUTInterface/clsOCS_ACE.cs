@@ -170,7 +170,7 @@ namespace OUTInterface
 
                 // OLE DB binds '?' placeholders by position, and parameter names are ignored. By
                 // position, param4 (rsGBN) goes to FLAG, param5 to GUBN, param7 (rsCUNM) to HNME,
-                // param14 (rsBOGI) to BOCD, param16 (rsNOTE) to SBNO, param18 (rsJKNM) to DEPT,
+                // param14 (rsBOGI) to BOCD, param16 (rsSBNO) to SBNO, param18 (rsJKNM) to DEPT,
                 // param19 (rsCHDT) to SEDT, param20 (rsHGCD) to EPCD, and param21 (rsMENM) to
                 // REQ_DOCT. Reordering either list changes which column gets which value.
                 SQL += " INSERT INTO kpc_sml_ocs( " + System.Environment.NewLine;
@@ -254,7 +254,7 @@ namespace OUTInterface
                 oleDbCmd.Parameters.Add(odpm);
 
                 odpm = new OleDbParameter("param16", OleDbType.VarWChar, 50);
-                odpm.Value = rsNOTE;  //비고
+                odpm.Value = rsSBNO;  //병리번호
                 oleDbCmd.Parameters.Add(odpm);
 
                 odpm = new OleDbParameter("param17", OleDbType.VarWChar, 50);
@@ -375,8 +375,9 @@ namespace OUTInterface
                 return odt;
 
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                msError = e.Message;
                 return new DataTable();
             }
             finally

@@ -231,7 +231,7 @@ namespace OUTInterface
         public static DataTable getResult()
         {
             // Returns rows with FLAG C or B that are in state R. Any exception yields an empty
-            // table, which looks the same as having nothing to send. msSql keeps the query text.
+            // table, with its message in msError. msSql keeps the query text.
             try
             {
                 msSql = "";
@@ -297,6 +297,7 @@ namespace OUTInterface
             }
             catch (Exception e)
             {
+                msError = e.Message;
                 return new DataTable();
             }
             finally

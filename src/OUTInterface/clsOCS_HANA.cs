@@ -158,12 +158,12 @@ namespace OUTInterface
                 SQL = SQL + "                      JSDT, JSNO, GSCD, FLAG, GUBN," + System.Environment.NewLine;
                 SQL = SQL + "                      CUCD, HNME, GSNM, PTNM, CHNO," + System.Environment.NewLine;
                 SQL = SQL + "                      JNID, SEXX, AGEE, BOCD, DTNM, " + System.Environment.NewLine;
-                SQL = SQL + "                      IDTM" + System.Environment.NewLine;
+                SQL = SQL + "                      IDTM, EXNO" + System.Environment.NewLine;
                 SQL = SQL + "                      ) " + System.Environment.NewLine;
                 SQL = SQL + "  VALUES ( ?, ?, ?, ?, ?, " + System.Environment.NewLine;
                 SQL = SQL + "           ?, ?, ?, ?, ?, " + System.Environment.NewLine;
                 SQL = SQL + "           ?, ?, ?, ?, ?, " + System.Environment.NewLine;
-                SQL = SQL + "         getDate()) " + System.Environment.NewLine;
+                SQL = SQL + "         getDate(), ?) " + System.Environment.NewLine;
 
 
                 oleDbCmd.Parameters.Clear();
@@ -233,6 +233,10 @@ namespace OUTInterface
                 oPARM.Value = rsMENM;
                 oleDbCmd.Parameters.Add(oPARM);
 
+                // EXNO holds the order's own key (JSDT_JSNO_GSCD), which getResult hands back.
+                oPARM = new OleDbParameter("param16", OleDbType.VarChar, 30);
+                oPARM.Value = rsExno;
+                oleDbCmd.Parameters.Add(oPARM);
 
                 oleDbCmd.CommandText = SQL;
 
@@ -325,10 +329,10 @@ namespace OUTInterface
                 return dt;
 
             }
-            catch (Exception)
+            catch (Exception e)
             {
-                // Any failure yields an empty table, so callers cannot tell a database error from
-                // "no finished results". msError is not set here.
+                // Any failure yields an empty table, with its message kept in msError.
+                msError = e.Message;
                 return new DataTable();
             }
             finally
@@ -530,9 +534,9 @@ namespace OUTInterface
                 return nRowAffected;
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                // msError is not set here, so -1 carries no reason.
+                msError = ex.Message;
                 nRowAffected = -1;
 
                 return nRowAffected;

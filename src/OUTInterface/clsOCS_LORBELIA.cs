@@ -232,7 +232,8 @@ namespace OUTInterface
                 param.Value = rsMENM;
                 oleDbCmd.Parameters.Add(param);
 
-                param = new OleDbParameter("param17", OleDbType.VarChar, 1);
+                // The repeat count may run to two digits or more.
+                param = new OleDbParameter("param17", OleDbType.VarChar, 3);
                 param.Value = rsADD;
                 oleDbCmd.Parameters.Add(param);
 
@@ -263,7 +264,7 @@ namespace OUTInterface
 
         /// <summary>
         /// Returns rows with FLAG 'C' or 'B' and GUBN 'R'. On any error it returns an empty table
-        /// rather than throwing, so an empty result can also mean a failed read.
+        /// rather than throwing, with the message kept in msError.
         /// </summary>
         public static DataTable getResult()
         {
@@ -332,6 +333,7 @@ namespace OUTInterface
             }
             catch (Exception e)
             {
+                msError = e.Message;
                 return new DataTable();
             }
             finally

@@ -177,12 +177,10 @@ namespace OUTInterface
                 oledb_par = new OracleParameter("param1", OracleDbType.Varchar2, 4);  oledb_par.Value = rsBSCD; oleDbCmd.Parameters.Add(oledb_par);    // --> OCS 0.1    --> SML3.0 : 검체코드
                 oledb_par = new OracleParameter("param2", OracleDbType.Varchar2, 7);  oledb_par.Value = rsCUCD; oleDbCmd.Parameters.Add(oledb_par);  // --> OCS 0.2    --> SML3.0 : 이송과
 
-                // Names longer than 25 characters are cut to their first 24, not 25, so a
-                // 30-character name is stored as 24 characters; names of exactly 25 pass through
-                // whole.
+                // Names longer than 25 characters are cut to their first 25.
                 if (rsCUNM.Length > 25)
                 {
-                    rsCUNM = rsCUNM.Substring(0, 24);                    
+                    rsCUNM = rsCUNM.Substring(0, 25);                    
                 }
                 oledb_par = new OracleParameter("param3", OracleDbType.Varchar2, 25); oledb_par.Value = rsCUNM; oleDbCmd.Parameters.Add(oledb_par);    
 
@@ -220,10 +218,11 @@ namespace OUTInterface
             }
             catch (Exception ex)
             {
-                // On failure the shared connection is dropped, so the next call reconnects. The
-                // message is stored in msError and -1 is returned rather than thrown.
+                // On failure the shared connection is closed and dropped, so the next call
+                // reconnects. The message is stored in msError and -1 is returned rather than thrown.
                 L_iResult = -1;
                 msError = ex.Message;
+                if (oleDbCn != null) oleDbCn.Close();
                 oleDbCn = null;
                 return L_iResult;
             }
@@ -312,10 +311,12 @@ namespace OUTInterface
 
                 return dt;
             }
-            catch (Exception)
+            catch (Exception e)
             {
-                // Errors are swallowed and an empty table is returned, so the caller cannot tell a
-                // failure from having no results.
+                // The error's message is kept in msError and an empty table is returned; the
+                // failed connection is closed and cleared.
+                msError = e.Message;
+                if (oleDbCn != null) oleDbCn.Close();
                 oleDbCn = null;
                 return new DataTable();
             }

@@ -220,7 +220,7 @@ namespace OUTInterface
 
         /// <summary>
         /// Returns finished results: FLAG 'C' or 'B' with GUBN 'R'. Any exception yields an empty
-        /// table and the error is not recorded anywhere.
+        /// table, with the error kept in msError.
         /// </summary>
         public static DataTable getResult()
         {
@@ -285,6 +285,7 @@ namespace OUTInterface
             }
             catch (Exception e)
             {
+                msError = e.Message;
                 return new DataTable();
             }
             finally
@@ -470,6 +471,7 @@ namespace OUTInterface
             }
             catch (Exception e)
             {
+                msError = e.Message;
                 rtnVal = -1;
                 return rtnVal;
             }
@@ -583,9 +585,9 @@ namespace OUTInterface
                 //Parameter 추가
                 var _with6 = oleDbCmd.Parameters;
                 _with6.Clear();
-                // No size is given, unlike the other parameters. The value is also sent as
-                // VarChar, while OrderInsert writes PTNM as VarWChar.
-                oeParameter = new System.Data.OleDb.OleDbParameter("param0", System.Data.OleDb.OleDbType.VarChar);
+                // No size is given, unlike the other parameters. The value is sent as VarWChar,
+                // as OrderInsert writes PTNM.
+                oeParameter = new System.Data.OleDb.OleDbParameter("param0", System.Data.OleDb.OleDbType.VarWChar);
                 oeParameter.Value = rsPATNM;
                 _with6.Add(oeParameter);
                 oeParameter = new System.Data.OleDb.OleDbParameter("param1", System.Data.OleDb.OleDbType.VarChar, 8);

@@ -314,8 +314,8 @@ namespace OUTInterface
             }
             catch (Exception e)
             {
-                // A failed query returns an empty table, so a failure looks the same as having no
-                // results.
+                // A failed query returns an empty table; its message is kept in msError.
+                msError = e.Message;
                 return new DataTable();
             }
             finally
@@ -472,6 +472,7 @@ namespace OUTInterface
             }
             catch (Exception e)
             {
+                msError = e.Message;
                 limReturn = -1;
                 return limReturn;
             }
@@ -538,6 +539,7 @@ namespace OUTInterface
             }
             catch (Exception e)
             {
+                msError = e.Message;
                 limReturn = -1;
                 return limReturn;
             }
@@ -607,6 +609,7 @@ namespace OUTInterface
             }
             catch (Exception e)
             {
+                msError = e.Message;
                 limReturn = -1;
                 return limReturn;
             }

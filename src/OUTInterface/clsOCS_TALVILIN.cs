@@ -209,7 +209,8 @@ namespace OUTInterface
                 oParm.Value = rsCHNO;
                 oleDbCmd.Parameters.Add(oParm);
 
-                oParm = new OracleParameter("param7", OracleDbType.Varchar2, 30);
+                // Sized for the hex form: two digits per byte of the 30-byte name.
+                oParm = new OracleParameter("param7", OracleDbType.Varchar2, 60);
 
                 // An empty name stays empty instead of being hex-encoded.
                 if (rsPTNM != "")
@@ -246,7 +247,8 @@ namespace OUTInterface
                 {
                     rsCUNM = rsCUNM.Substring(0, 40);
                 }
-                oParm = new OracleParameter("param13", OracleDbType.Varchar2, 40);
+                // Sized for the hex form: two digits per byte of the 40-byte name.
+                oParm = new OracleParameter("param13", OracleDbType.Varchar2, 80);
 
 
                 oParm.Value = str2hex(rsCUNM);
@@ -263,7 +265,8 @@ namespace OUTInterface
             {
                 liRtn = -1;
                 msError = aD.Message;
-                // Clearing the connection forces a full reconnect on the next call.
+                // The failed connection is closed and cleared, so the next call reconnects.
+                if (oleDbCn != null) oleDbCn.Close();
                 oleDbCn = null;
                 return liRtn;
             }
@@ -275,8 +278,7 @@ namespace OUTInterface
 
         /// <summary>
         /// Lists rows whose status is 'R' and whose flag is D, C or E, ordered by date, number and
-        /// test code. On any error it returns an empty table, so the caller cannot tell a failure
-        /// from having no rows.
+        /// test code. On any error it returns an empty table, with the message kept in msError.
         /// </summary>
         public static DataTable getResult()
         {
@@ -316,8 +318,8 @@ namespace OUTInterface
                 lsSql += "     , SUTAUDTM   AS REDT " + Environment.NewLine;
                 lsSql += "     , ''         AS ERROR" + Environment.NewLine;
                 // Translates the stored flag to the code the caller uses: D becomes B, C stays C,
-                // and any other flag, here only E, becomes D. UpdateInit and UpdatePatNM map B
-                // back to D before matching.
+                // and any other flag, here only E, becomes D. UpdateInit, UpdateStatusBio and
+                // UpdatePatNM map B back to D and D back to E before matching.
                 lsSql += "     , case when SUTAFLAG = 'D' then 'B' when SUTAFLAG = 'C' then 'C' else 'D' END GBN " + Environment.NewLine;
                 lsSql += "     , SUTASPLS   AS EXNO" + Environment.NewLine;
 
@@ -343,8 +345,10 @@ namespace OUTInterface
                 oleDbCn.Close();
                 return inTable;
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                msError = e.Message;
+                if (oleDbCn != null) oleDbCn.Close();
                 oleDbCn = null;
                 DataTable inTable = new DataTable();
                 return inTable;
@@ -485,6 +489,10 @@ namespace OUTInterface
                 {
                     rsFLG = "C";
                 }
+                else if (rsFLG == "D")
+                {
+                    rsFLG = "E";
+                }
 
                 oleDbCmd.Parameters.Clear();
                 // The status letter is decided before rsError is overwritten by its hex form
@@ -497,7 +505,7 @@ namespace OUTInterface
                 oParm.Value = lsFLG;
                 oleDbCmd.Parameters.Add(oParm);
 
-                oParm = new OracleParameter("param2", OracleDbType.Varchar2, 30);
+                oParm = new OracleParameter("param2", OracleDbType.Varchar2, 60);
                 if (rsError != "")
                 {
                     rsError = str2hex(rsError);
@@ -559,8 +567,9 @@ namespace OUTInterface
                 oleDbCmd.CommandType = CommandType.Text;
 
                 // Accepts either the numeric code or the letter from GBN and turns it into the
-                // stored SUTAFLAG, so "65" or "B" matches D and "60" or "C" matches C. Any other
-                // value is used unchanged and will only match a row whose flag equals it.
+                // stored SUTAFLAG, so "65" or "B" matches D, "60" or "C" matches C and getResult's
+                // "D" matches E. Any other value is used unchanged and will only match a row whose
+                // flag equals it.
                 if (rsFLG == "65" || rsFLG == "B")
                 {
                     rsFLG = "D";
@@ -568,6 +577,10 @@ namespace OUTInterface
                 else if (rsFLG == "60" || rsFLG == "C")
                 {
                     rsFLG = "C";
+                }
+                else if (rsFLG == "D")
+                {
+                    rsFLG = "E";
                 }
 
 
@@ -646,6 +659,10 @@ namespace OUTInterface
                 else if (rsFLG == "60" || rsFLG == "C")
                 {
                     rsFLG = "C";
+                }
+                else if (rsFLG == "D")
+                {
+                    rsFLG = "E";
                 }
 
 

@@ -248,7 +248,7 @@ namespace OUTInterface
                 parameters = new MySqlParameter("param16", MySqlDbType.VarChar, 16);
                 parameters.Value = rsMENM;
                 oleDbCmd.Parameters.Add(parameters);
-                parameters = new MySqlParameter("param17", MySqlDbType.VarChar, 8);
+                parameters = new MySqlParameter("param17", MySqlDbType.VarChar, 14);
                 // IDTM uses a 14-character yyyyMMddHHmmss stamp taken from this machine's clock,
                 // not the database's.
                 parameters.Value = DateTime.Now.ToString("yyyyMMddHHmmss");
@@ -287,7 +287,7 @@ namespace OUTInterface
         /// <returns></returns>
         public static DataTable getResult()
         {
-            // Failures return an empty table, which looks the same as having no 'R' rows.
+            // Failures return an empty table, with the message kept in msError.
             DataTable dt = new DataTable();
 
             try
@@ -345,8 +345,8 @@ namespace OUTInterface
             }
             catch (Exception ex)
             {
-                // The exception is discarded. Callers cannot tell a failure apart from an empty
-                // result.
+                // The exception's message is kept in msError and an empty table returned.
+                msError = ex.Message;
                 return new DataTable();
             }
             finally

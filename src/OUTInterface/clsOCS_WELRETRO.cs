@@ -106,9 +106,9 @@ namespace OUTInterface
                                       string rsBSNM, string rsGBN, string rsSTCD, string rsBOGI, string rsYYCD)
         {
 
-            // Result codes: -2 means the receipt date and number already exist, -1 means an
-            // exception was caught (see msError), and any other value is the number of rows
-            // inserted.
+            // Result codes: -2 means the receipt date, number and test code already exist, -1
+            // means an exception was caught (see msError), and any other value is the number of
+            // rows inserted.
             int intResult = -1;
             OleDbParameter oleDbParam = null;
 
@@ -138,6 +138,7 @@ namespace OUTInterface
                 strSql = strSql + " where 1=1 " + Environment.NewLine;
                 strSql = strSql + "   and O_DATE  = ?" + Environment.NewLine;
                 strSql = strSql + "   and O_NO    = ?" + Environment.NewLine;
+                strSql = strSql + "   and G_CODE  = ?" + Environment.NewLine;
 
 
                 oleDbCmd.Parameters.Clear();
@@ -150,6 +151,10 @@ namespace OUTInterface
 
                 oleDbParam = new OleDbParameter("@param2", OleDbType.VarChar);
                 oleDbParam.Value = rsJSNO;
+                oleDbCmd.Parameters.Add(oleDbParam);
+
+                oleDbParam = new OleDbParameter("@param3", OleDbType.VarChar);
+                oleDbParam.Value = rsGSCD;
                 oleDbCmd.Parameters.Add(oleDbParam);
 
                 oleDbCmd.CommandText = strSql;
@@ -189,8 +194,8 @@ namespace OUTInterface
                 strSql = strSql + "           'U', CONVERT(CHAR(8), GETDATE(), 112),replace(CONVERT(CHAR(8), GETDATE(), 24),':', ''), ?, " + Environment.NewLine;
                 strSql = strSql + "           ?, ? ) " + Environment.NewLine;
 
-                // Clears the two parameters left over from the duplicate check. Without this, the
-                // INSERT would bind them first and every value would shift by two positions.
+                // Clears the three parameters left over from the duplicate check. Without this, the
+                // INSERT would bind them first and every value would shift by three positions.
                 oleDbCmd.Parameters.Clear();
 
                 // Positional mapping: 1 O_CODE, 2 H_CODE, 3 H_NAME, 4 O_DATE, 5 O_NO, 6 G_CODE, 7
@@ -382,10 +387,11 @@ namespace OUTInterface
                 return dt;
 
             }
-            catch (Exception)
+            catch (Exception e)
             {
-                // Any failure, including a connection failure, returns an empty table. The caller
-                // cannot tell an error apart from having nothing to send.
+                // Any failure, including a connection failure, returns an empty table; the message
+                // is kept in msError.
+                msError = e.Message;
                 return new DataTable();
             }
             finally

@@ -12,8 +12,8 @@ namespace OUTInterface
     class clsOCS_WOORIMADI
     {
         /// <summary>
-        /// Set only by OrderInsert when it fails, and never cleared, so it may still hold an older
-        /// message after a later success.
+        /// Set only by OrderInsert and getResult when they fail, and never cleared, so it may
+        /// still hold an older message after a later success.
         /// </summary>
         public static string msError = "";
         /// <summary>
@@ -356,6 +356,7 @@ namespace OUTInterface
             }
             catch (Exception ex)
             { 
+                msError = ex.Message;
                 return new DataTable(); 
             }
             finally

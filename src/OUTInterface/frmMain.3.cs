@@ -449,7 +449,7 @@ namespace OUTInterface
             }
             catch (Exception Err)
             {
-
+                txtError.AppendText("[" + System.DateTime.Now.ToString("yyyy-MM-dd HH:mm") + "] " + Err.Message + System.Environment.NewLine);
             }
         }
 
@@ -516,7 +516,7 @@ namespace OUTInterface
                     // The file is saved to the desktop and named from the current time, so saves
                     // made in different seconds do not overwrite each other. A missing desktop folder is made first.
                     System.IO.Directory.CreateDirectory(SaveFolder);
-                    spdGrid.SaveExcel(SaveFolder + "\\" + DateTime.Now.ToString("yyyyMMddhh24mmss") + ".xls", FarPoint.Win.Spread.Model.IncludeHeaders.ColumnHeadersCustomOnly);
+                    spdGrid.SaveExcel(SaveFolder + "\\" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".xls", FarPoint.Win.Spread.Model.IncludeHeaders.ColumnHeadersCustomOnly);
 
                     System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
                     System.Windows.Forms.MessageBox.Show("저장완료!!", "", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
@@ -556,17 +556,22 @@ namespace OUTInterface
 
             this.Cursor = System.Windows.Forms.Cursors.WaitCursor;
 
-            if (spdCucdList.winSpread_Sheet1.Rows.Count < 0) return;
-            if (spdCucdList.winSpread_Sheet1.ActiveRowIndex < 0) return;
+            try
+            {
+                if (spdCucdList.winSpread_Sheet1.Rows.Count < 0) return;
+                if (spdCucdList.winSpread_Sheet1.ActiveRowIndex < 0) return;
 
-            // The result fetch takes a one-slot array that holds the active row index.
-            System.Array objValue = new object[1];
-            objValue.SetValue(spdCucdList.winSpread_Sheet1.ActiveRowIndex, 0);
+                // The result fetch takes a one-slot array that holds the active row index.
+                System.Array objValue = new object[1];
+                objValue.SetValue(spdCucdList.winSpread_Sheet1.ActiveRowIndex, 0);
 
-            sbGetResultData(objValue);
-
-            this.Cursor = System.Windows.Forms.Cursors.Default;
-            mbIsTimerRun = false; //임시
+                sbGetResultData(objValue);
+            }
+            finally
+            {
+                this.Cursor = System.Windows.Forms.Cursors.Default;
+                mbIsTimerRun = false; //임시
+            }
         }
 
 

@@ -101,9 +101,10 @@ namespace OUTInterface
                             byte[] btBytes = File.ReadAllBytes(file.FullName);
                             ftpWebRequest.ContentLength = btBytes.Length;
 
-                            Stream stream = ftpWebRequest.GetRequestStream();
-                            stream.Write(btBytes, 0, btBytes.Length);
-                            stream.Close();
+                            using (Stream stream = ftpWebRequest.GetRequestStream())
+                            {
+                                stream.Write(btBytes, 0, btBytes.Length);
+                            }
                             success++;
 
                             // The uploaded file is moved into today's backup folder, so the next
@@ -128,6 +129,11 @@ namespace OUTInterface
                             {
                                 return;
                             }
+                        }
+                        catch (Exception ex)
+                        {
+                            // Any other failure (a move, a file name) is logged and the next file goes on.
+                            sLine += " 실패 - " + ex.Message;
                         }
                         logger.Info(sLine);
                         preName = nowName;
@@ -164,7 +170,7 @@ namespace OUTInterface
             {
                 // if the remote file was found, download it
                 using (Stream inputStream = response.GetResponseStream())
-                using (Stream outputStream = File.OpenWrite(fileName))
+                using (Stream outputStream = File.Create(fileName))
                 {
                     byte[] buffer = new byte[4096];
                     int bytesRead;
@@ -180,6 +186,7 @@ namespace OUTInterface
             }
             else
             {
+                response.Close();
                 return false;
             }
         }

@@ -320,7 +320,8 @@ namespace OUTInterface
                                         case "TEXT":
                                             // The signer is looked up by Signer1Id, and the last
                                             // matching row wins. Each match produces " name (
-                                            // license / board ) ".
+                                            // license / board ) "; with none, the default line.
+                                            msNoteQuatalia = "";
                                             foreach (DataRow row in QuataliaDOCInf.Rows)
                                             {
                                                 if (row["id"].ToString() == records[i].Signer1Id)
@@ -483,7 +484,8 @@ namespace OUTInterface
         /// <summary>
         /// Because the caller passes ref _token, the assignment below writes the field itself,
         /// which is what lets the follow-up calls pass their _token check. Called with any other
-        /// variable, those calls throw, the empty catch swallows it, and the method returns false.
+        /// variable, those calls throw, the catch clears the token and keeps the message in
+        /// msQuataliaError, and the method returns false.
         /// Also loads DicBogi and QuataliaDOCInf, which createNewOrder and the result parser rely
         /// on.
         /// </summary>
@@ -545,6 +547,9 @@ namespace OUTInterface
             }
             catch (Exception E)
             {
+                // A failed load leaves no token behind, so the next call logs in again.
+                token = "";
+                msQuataliaError = E.Message;
             }
             return false;
         }

@@ -191,6 +191,8 @@ namespace System.Data.OleDb
             var pgCmd = new NpgsqlCommand(TSql.Translate(CommandText, out markers), Connection.Pg);
             pgCmd.CommandTimeout = CommandTimeout;
             if (markers > Parameters.Count) throw new InvalidOperationException("필요한 매개 변수 중 하나 이상에 값이 없습니다.");
+            // SQL Server refuses a request with more than 2,100 parameters.
+            if (markers > 2100) throw new InvalidOperationException("The incoming request has too many parameters. The server supports a maximum of 2100 parameters.");
             for (int i = 0; i < markers; i++) pgCmd.Parameters.Add(Parameters[i].ToNpgsql());
             return pgCmd;
         }

@@ -43,7 +43,7 @@ DROP TABLE IF EXISTS ITG_SML_LORBELIA;
 CREATE TABLE ITG_SML_LORBELIA (JSDT varchar(8) NOT NULL, JSNO varchar(5) NOT NULL, GSCD varchar(5) NOT NULL,
  FLAG varchar(1), GUBN varchar(1), CUCD varchar(7), HNME varchar(40), GSNM varchar(50), PTNM varchar(50),
  CHNO varchar(15), JNID varchar(7), SEXX varchar(1), AGEE varchar(3), BOCD varchar(20), BCNO varchar(11),
- DTNM varchar(7), IDTM timestamp, IADD varchar(1), JKNM varchar(50),
+ DTNM varchar(7), IDTM timestamp, IADD varchar(3), JKNM varchar(50),
  JJNO varchar(20), CHR1 text, UDTM timestamp, EXNO varchar(30),                                          -- lab side
  EROR varchar(1000), DDTM timestamp, PRIMARY KEY (JSDT, JSNO, GSCD));
 

@@ -113,6 +113,33 @@ namespace OUTInterface.Tests
             Assert.Equal(JSDT + "-90021", Outlab("SELECT SystemUniqID FROM LabOutPatient WHERE CenterCode = '" + CC + "'"));
         }
 
+        // A second batch for the same receipt: its patient, an order and a test exist already (the highest key among them),
+        // one order holds two test codes.
+        [Fact]
+        public void OrderInsertDCL_BatchOverExistingReceipt_WritesOnlyTheNewRows()
+        {
+            var svc = new DiogeneServiceImpl();
+            var first = new DclDtoList { serverInfo = ServerInfo, dclDto = new Dictionary<int, DclDto>
+                { { 0, Row("90022", "PA001", "01") }, { 1, Row("90022", "PA003", "01", "Y2") }, { 2, Row("90022", "PA004", "01", "Y2") } } };
+            var second = new DclDtoList { serverInfo = ServerInfo, dclDto = new Dictionary<int, DclDto>
+                { { 0, Row("90022", "PA001", "01") }, { 1, Row("90022", "PA001", "02") }, { 2, Row("90022", "PA002", "01") }, { 3, Row("90022", "PA003", "02", "Y2") } } };
+            using (var txt = new TextBox())
+            {
+                Assert.True(svc.OrderInsertDCL(first, txt).IsSuccess);
+                Assert.True(svc.OrderInsertDCL(second, txt).IsSuccess);
+            }
+            Assert.Equal(new long[] { 1, 2, 4, 6 }, new[] { "LabOutPatient", "LabOutOrder", "LabOutTest", "LabOutResult" }.Select(t => Count(t)).ToArray());
+        }
+
+        [Fact]
+        public void OrderInsertDCL_240Results_AllWritten()
+        {
+            var dto = new DclDtoList { serverInfo = ServerInfo, dclDto = Enumerable.Range(1, 240).ToDictionary(i => i - 1, i => Row("90023", "PA001", i.ToString("000"))) };
+            using (var txt = new TextBox())
+                Assert.True(new DiogeneServiceImpl().OrderInsertDCL(dto, txt).IsSuccess);
+            Assert.Equal(240, Count("LabOutResult"));
+        }
+
         [Fact]
         public void CheckList_WritesResultRows()
         {
@@ -137,19 +164,21 @@ namespace OUTInterface.Tests
         public void GSCDList_And_CheckMached_LogMissingSubTests()
         {
             TestDb.Pg(Sldb, "DELETE FROM sldblib.GA03MP WHERE A03GSCD = 'Z9001'; DELETE FROM sldblib.GA04MP WHERE A04GSCD = 'Z9001';"
-                          + " DELETE FROM sldblib.GC01MP WHERE C01JSDT = '" + JSDT + "' AND C01JSNO = '90051';"
-                          + " DELETE FROM sldblib.GB26CP WHERE B26JSDT = '" + JSDT + "' AND B26JSNO = '90051';"
+                          + " DELETE FROM sldblib.GC01MP WHERE C01JSDT = '" + JSDT + "' AND C01JSNO IN ('90051', '90052');"
+                          + " DELETE FROM sldblib.GB26CP WHERE B26JSDT = '" + JSDT + "' AND B26JSNO IN ('90051', '90052');"
                           + " INSERT INTO sldblib.GA03MP (A03GSCD, A03USYN, A03FIL2) VALUES ('Z9001', 'Y', '11304');"
                           + " INSERT INTO sldblib.GA04MP (A04GSCD, A04ATCD) VALUES ('Z9001', '01'), ('Z9001', '02'), ('Z9001', '03');"
                           + " INSERT INTO sldblib.GC01MP (C01JSDT, C01JSNO, C01GSCD, C01ATCD) VALUES ('" + JSDT + "', '90051', 'Z9001', '01'),"
-                          + " ('" + JSDT + "', '90051', 'Z9001', '02'), ('" + JSDT + "', '90051', 'Z9001', '03')");
+                          + " ('" + JSDT + "', '90051', 'Z9001', '02'), ('" + JSDT + "', '90051', 'Z9001', '03'), ('" + JSDT + "', '90052', 'Z9001', '01')");
             var svc = new DiogeneServiceImpl();
             DclDtoList list = svc.GetGSCDList(new DclDtoList());
             Assert.Equal(3, list.gscdList["Z9001"]);
 
             // Two of the three sub-tests in the list: the receipt's three GC01MP rows differ, so GB26CP gets "S (2)".
-            svc.CheckMached(new List<DclDto> { Row("90051", "Z9001", "01"), Row("90051", "Z9001", "02") }, list.gscdList, ServerInfo);
+            // Receipt 90052 lists one of its one GC01MP row: each receipt is compared with its own count, so it logs nothing.
+            svc.CheckMached(new List<DclDto> { Row("90052", "Z9001", "01"), Row("90051", "Z9001", "01"), Row("90051", "Z9001", "02") }, list.gscdList, ServerInfo);
             Assert.Equal("S (2)", TestDb.PgScalar(Sldb, "SELECT B26SMSG FROM sldblib.GB26CP WHERE B26JSDT = '" + JSDT + "' AND B26JSNO = '90051' AND B26GSCD = 'Z9001' AND B26FIL3 = 'NEW'"));
+            Assert.Equal(0L, Convert.ToInt64(TestDb.PgScalar(Sldb, "SELECT count(*) FROM sldblib.GB26CP WHERE B26JSDT = '" + JSDT + "' AND B26JSNO = '90052'")));
         }
 
         [Fact]

@@ -77,10 +77,11 @@ namespace OUTInterface.Tests
             const string key = " WHERE SUTAJSDT='20240105' AND SUTAJSNO='91001'";
             TestDb.Pg("outlab", "DELETE FROM NGTDBA.DDHSUTAM" + key);
 
+            // A customer name of 26 EUC-KR bytes (52 hex digits) is stored whole.
             Assert.Equal(1, clsOCS_TALVILIN.OrderInsert("20092", JSDT, JSNO, GSCD, "조직병리검사", "C123", "홍길동", "800101", "1234567", "M", "44", "",
-                                                        "김의사", "비고", "", "예시의원", "B01", "D"));
+                                                        "김의사", "비고", "", "예시대학교병원건강검진센터", "B01", "D"));
             Assert.Equal(1L, Pg("SELECT count(*) FROM NGTDBA.DDHSUTAM" + key + " AND SUTACONM='11365200' AND SUTAGUBN='W' AND SUTAFLAG='D'"
-                                + " AND SUTAGSNM='조직병리검사' AND SUTAPTNM='홍길동' AND SUTAHNME='예시의원' AND SUTABOCD='-' AND SUTAIDTM=to_char(now(),'YYYYMMDD')"));
+                                + " AND SUTAGSNM='조직병리검사' AND SUTAPTNM='홍길동' AND SUTAHNME='예시대학교병원건강검진센터' AND SUTABOCD='-' AND SUTAIDTM=to_char(now(),'YYYYMMDD')"));
 
             TestDb.Pg("outlab", "UPDATE NGTDBA.DDHSUTAM SET SUTAGUBN='R', SUTAJJNO='P24-0001', SUTACHR1='판독 소견^@둘째 줄', SUTAUDTM='20240106', SUTASPLS='S1'" + key);
 
@@ -90,7 +91,7 @@ namespace OUTInterface.Tests
             {
                 AssertRow(row, DisplayColumns.Where(c => c != "RETM" && c != "BSCD" && c != "STATUS").ToArray(), new[] { "GSCD", "CUCD", "JJNO", "REDT", "GBN", "EXNO" },
                           new object[] { GSCD, "20092", "P24-0001", "20240106", "B", "S1" });
-                Assert.Equal(new[] { "홍길동", "예시의원", "판독 소견^@둘째 줄" }, new[] { "PTNM", "CUNM", "TEXT" }.Select(c => frmMain.HexToStr(row[c].ToString())));
+                Assert.Equal(new[] { "홍길동", "예시대학교병원건강검진센터", "판독 소견^@둘째 줄" }, new[] { "PTNM", "CUNM", "TEXT" }.Select(c => frmMain.HexToStr(row[c].ToString())));
             }
 
             Assert.Equal("R", byKey["STATUS"]);
@@ -101,6 +102,13 @@ namespace OUTInterface.Tests
 
             Assert.Equal(1, clsOCS_TALVILIN.UpdateInit(JSDT, JSNO, GSCD, "65"));
             Assert.Equal("R", Pg("SELECT SUTAGUBN FROM NGTDBA.DDHSUTAM" + key));
+
+            // A row the lab flagged E comes back with GBN "D", and that GBN marks and resets the row.
+            TestDb.Pg("outlab", "UPDATE NGTDBA.DDHSUTAM SET SUTAFLAG='E'" + key);
+            string gbn = clsOCS_TALVILIN.getResult().Select("JSNO='" + JSNO + "'").Single()["GBN"].ToString();
+            Assert.Equal("D", gbn);
+            Assert.Equal(1, clsOCS_TALVILIN.UpdateStatusBio(JSDT, JSNO, GSCD, gbn, ""));
+            Assert.Equal(1, clsOCS_TALVILIN.UpdateInit(JSDT, JSNO, GSCD, gbn));
         }
 
         [Fact]

@@ -72,9 +72,9 @@ namespace OUTInterface.Tests
 
         // Per code: the lab's database and the row that must hold the sent receipt ({0} JSNO), with the columns that show the argument mapping.
         [Theory]
-        [InlineData("E", "80001", "outlab", "kpc_sml_ocs WHERE JSDT='20240201' AND JSNO='{0}' AND FLAG='B' AND GUBN='W' AND HNME='예시병원' AND JNID='8001011' AND BOCD='11' AND STCD='S001' AND WARD='3W' AND DEPT='직장' AND SEDT='20240131' AND EPCD='F6' AND REQ_DOCT='김의사'")]
+        [InlineData("E", "80001", "outlab", "kpc_sml_ocs WHERE JSDT='20240201' AND JSNO='{0}' AND FLAG='B' AND GUBN='W' AND HNME='예시병원' AND JNID='8001011' AND BOCD='11' AND STCD='S001' AND SBNO='SB1' AND WARD='3W' AND DEPT='직장' AND SEDT='20240131' AND EPCD='F6' AND REQ_DOCT='김의사'")]
         [InlineData("G", "80002", "outlab", "ITG_SML_CLEAR WHERE JSDT='20240201' AND JSNO='{0}' AND FLAG='B' AND HNME='예시병원' AND JNID='8001011' AND BOCD='11' AND DTNM='김의사' AND BSCD='B01'")]
-        [InlineData("Z", "80003", "outlab", "LORVAREN_SML WHERE JSDT='20240201' AND JSNO='{0}' AND FLAG='B' AND HNME='예시병원' AND PTNM='홍길동' AND BOCD='11' AND DTNM='김의사'")]
+        [InlineData("Z", "80003", "outlab", "LORVAREN_SML WHERE JSDT='20240201' AND JSNO='{0}' AND EXNO='20240201_{0}_PF201' AND FLAG='B' AND HNME='예시병원' AND PTNM='홍길동' AND BOCD='11' AND DTNM='김의사'")]
         [InlineData("O", "80004", "outlab", "ITG_SML WHERE JSDT='20240201' AND JSNO='{0}' AND FLAG='B' AND HNME='예시병원' AND CHNO='C123' AND BOCD='11' AND DTNM='김의사'")]
         [InlineData("Y", "80005", "outlab", "ITG_SML_SMPLAB WHERE JSDT='20240201' AND JSNO='{0}' AND FLAG='B' AND HNME='예시병원' AND BOCD='11' AND BCNO='BC001' AND DTNM='김의사'")]
         [InlineData("H", "80006", "outlab", "sml_order WHERE O_DATE='20240201' AND O_NO='{0}' AND O_CODE='B01' AND H_CODE='20092' AND H_NAME='예시병원' AND NAME='홍길동' AND J_NO_1='800101' AND C_DATE='20240130' AND FLAG1='U' AND FLAG2='S' AND G_NO='SB1' AND DEPT='직장' AND DOCT='김의사'")]
@@ -83,7 +83,7 @@ namespace OUTInterface.Tests
         [InlineData("P", "80009", "my", "tb_smlocs WHERE JSDT='20240201' AND JSNO='{0}' AND FLAG='B' AND HNME='예시병원' AND JNID='8001011234567' AND BOCD='11' AND TRNM='직장' AND DTNM='김의사' AND BSCD='B01'")]
         [InlineData("U", "80010", "my", "uploadmst WHERE SAMPLENO='20240201-{0}' AND CSTCD='20092' AND PATNM='홍길동' AND BIRDTE='800101' AND BIGO2='B01' AND DOCNM='김의사' AND HOSPLC='직장' AND Age='44'")]
         [InlineData("L", "80011", "jjlab", "uploadmst WHERE SAMPLENO='20240201-{0}' AND CSTCD='20092' AND PATNM='홍길동' AND DOCNM='김의사'")]
-        [InlineData("9", "80012", "outlab", "LORVAREN_FENBETO_SELTADEX_ORDER WHERE JSDT='20240201' AND JSNO='{0}' AND TYPE='B' AND PTNM='홍길동' AND JNID='8001011' AND AGEE=44 AND JKNM='직장' AND MENM='김의사' AND WARD='3W'")]
+        [InlineData("9", "80012", "outlab", "LORVAREN_FENBETO_SELTADEX_ORDER WHERE JSDT='20240201' AND JSNO='{0}' AND TYPE='B' AND CUCD='20092' AND PTNM='홍길동' AND JNID='8001011' AND AGEE=44 AND JKNM='직장' AND MENM='김의사' AND WARD='3W'")]
         [InlineData("T", "80013", "outlab", "LabOutPatient WHERE CenterCode='CT' AND LabOutNo='20240201{0}' AND PatientName='홍길동' AND CompName='예시병원' AND PatientDoctorName='김의사'")]
         [InlineData("V", "80014", "outlab", "ITG_SML_LORBELIA WHERE JSDT='20240201' AND JSNO='{0}' AND FLAG='B' AND HNME='예시병원' AND JNID='8001011' AND BOCD='11' AND BCNO='BC001' AND DTNM='김의사' AND JKNM='직장'")]
         public void Send_EachLabCode_StoresOrderAtLabAndHistory(string code, string jsno, string db, string labRow)

@@ -48,6 +48,26 @@ namespace OUTInterface.Tests
             return form;
         }
 
+        /// <summary>
+        /// A stand-in of its own on a free port, with a fresh state dir and the given data file (results.json when null);
+        /// the form is pointed at it.
+        /// </summary>
+        static Process Stub(frmMain form, string state, string data = null)
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            string server = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(server, "stubs/rest/server.py"))) server = Path.GetDirectoryName(server.TrimEnd('/'));
+            Process stub = Process.Start(new ProcessStartInfo("python3", Path.Combine(server, "stubs/rest/server.py") + " --port " + port + " --state " + state
+                                                              + (data == null ? "" : " --data " + data)) { UseShellExecute = false, RedirectStandardOutput = true });
+            stub.StandardOutput.ReadLine();
+            Ui.Set(form, "_endpoint", "http://127.0.0.1:" + port);
+            Ui.Set(form, "msQuataliaServer", "http://127.0.0.1:" + port);
+            return stub;
+        }
+
         /// <summary>The send button, as the user clicks it; the send runs on its own thread.</summary>
         static void Send(frmMain form)
         {
@@ -95,6 +115,33 @@ namespace OUTInterface.Tests
             }
         }
 
+        // The login goes through but the reference data fails to load: the failure is logged and no token is kept.
+        [Fact]
+        public void SendButton_ReferenceDataFails_LogsItAndKeepsNoToken()
+        {
+            Receipt("20240418", "00404");
+            string state = Path.Combine(Path.GetTempPath(), "outif-rest-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(state);
+            File.WriteAllText(state + "/data.json", "{\"refdb\": \"없음\", \"doctors\": [], \"results\": []}");
+            using (frmMain form = Open(new DateTime(2024, 4, 18)))
+            using (Process stub = Stub(form, state, state + "/data.json"))
+            {
+                try
+                {
+                    Send(form);
+                    string line = Ui.Text(form, "txtJobList").Split('\n').Single(l => l.Contains("20240418-00404 P0001 접수전송 실패"));
+                    Assert.NotEqual("", line.Split(new[] { "]  - " }, StringSplitOptions.None)[1].Trim());
+                    Assert.Equal("", Ui.Get<string>(form, "_token"));
+                }
+                finally
+                {
+                    stub.Kill();
+                    stub.WaitForExit();
+                    Directory.Delete(state, true);
+                }
+            }
+        }
+
         [Fact]
         public void Lookup_ShowsReportOfPartnerNumber()
         {
@@ -132,22 +179,11 @@ namespace OUTInterface.Tests
         {
             TestDb.Pg("sldb", "DELETE FROM sldblib.GC29MP WHERE (C29JSDT, C29JSNO) IN (('20240304','00101'),('20240304','00102'),('20240311','00201'))");
             string state = Path.Combine(Path.GetTempPath(), "outif-rest-" + Guid.NewGuid().ToString("N"));
-            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            string server = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(server, "stubs/rest/server.py"))) server = Path.GetDirectoryName(server.TrimEnd('/'));
-            using (Process stub = Process.Start(new ProcessStartInfo("python3", Path.Combine(server, "stubs/rest/server.py") + " --port " + port + " --state " + state)
-                                                { UseShellExecute = false, RedirectStandardOutput = true }))
             using (frmMain form = Open(new DateTime(2024, 3, 11)))
+            using (Process stub = Stub(form, state))
             {
                 try
                 {
-                    stub.StandardOutput.ReadLine();
-                    Ui.Set(form, "_endpoint", "http://127.0.0.1:" + port);
-                    Ui.Set(form, "msQuataliaServer", "http://127.0.0.1:" + port);
-
                     Ui.Call(form, "btnResult_Click", null, EventArgs.Empty);
                     foreach (string key in new[] { "20240304-00101 P0001", "20240304-00102 C0001", "20240311-00201 P0002" })
                         Assert.Contains(key + " 결과수신 성공", Ui.Text(form, "txtJobList"));

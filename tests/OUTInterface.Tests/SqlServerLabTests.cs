@@ -157,6 +157,10 @@ namespace OUTInterface.Tests
                                                         "20240104", "3W", "내과", "김의사", "비고", "", "20240105", "", "예시의원", "B01", "장비", "S", "S1", "11", "Y1"));
             Assert.Equal(1L, Scalar("SELECT count(*) FROM FENBETO_ORDER" + key + " AND FLAG1='U' AND FLAG2='S' AND J_NO='8001011234567'"
                                     + " AND U_DATE=to_char(now(),'YYYYMMDD') AND U_TIME ~ '^[0-9]{6}$'"));
+            // The receipt's second test code goes in too.
+            Assert.Equal(1, clsOCS_WELRETRO.OrderInsert("20092", JSDT, JSNO, "PA002", "", "세포병리검사", "C123", "홍길동", "K1", "조직", "19800101", "800101", "1234567", "M", "44",
+                                                        "20240104", "3W", "내과", "김의사", "비고", "", "20240105", "", "예시의원", "B01", "장비", "P", "S1", "11", "Y1"));
+            TestDb.Pg("outlab", "DELETE FROM FENBETO_ORDER" + key + " AND G_CODE='PA002'");
 
             TestDb.Pg("outlab", "UPDATE FENBETO_ORDER SET FLAG1='Y', Y_DATE='20240106', Y_TIME='102030'" + key
                                 + "; INSERT INTO FENBETO_RESULT VALUES ('20240105','90001','PA001','1','P24-0001','소견 1'), ('20240105','90001','PA001','2','P24-0001','소견 2')");
@@ -205,6 +209,33 @@ namespace OUTInterface.Tests
             Assert.Equal(1, clsOCS_SHHPATH.UpdateStatus(JSDT, JSNO, GSCD, ""));
             Assert.Equal("D", Scalar("SELECT STAT FROM LORVAREN_FENBETO_SELTADEX_ORDER" + KEY));
             Assert.Empty(clsOCS_SHHPATH.getResult(JSDT).Select("JSNO='" + JSNO + "'"));
+        }
+
+        [Fact]
+        public void Shhpath_ResultRowFails_NoOrderRowKept_AndTheRetryGoes()
+        {
+            Connect(typeof(clsOCS_SHHPATH));
+            TestDb.Pg("outlab", "DELETE FROM LORVAREN_FENBETO_SELTADEX_RESULT WHERE JSNO='90004'; DELETE FROM LORVAREN_FENBETO_SELTADEX_ORDER WHERE JSNO='90004';"
+                                + " INSERT INTO LORVAREN_FENBETO_SELTADEX_RESULT (JSDT, JSNO, GSCD) VALUES ('" + JSDT + "', '90004', '" + GSCD + "')");
+            Func<int> insert = () => clsOCS_SHHPATH.OrderInsert(JSDT, "90004", GSCD, "조직병리검사", "B", "20092", "홍길동", "C123", "8001011234567", "M", "44", "E1", "내과", "김의사", "3W");
+
+            Assert.Equal(-1, insert());
+            Assert.Equal(0L, Scalar("SELECT count(*) FROM LORVAREN_FENBETO_SELTADEX_ORDER WHERE JSNO='90004'"));
+            TestDb.Pg("outlab", "DELETE FROM LORVAREN_FENBETO_SELTADEX_RESULT WHERE JSNO='90004'");
+            Assert.Equal(1, insert());
+        }
+
+        [Fact]
+        public void Lorbelia_RepeatRequest_StoresTwoDigitCount()
+        {
+            Connect(typeof(clsOCS_LORBELIA));
+            TestDb.Pg("outlab", "DELETE FROM ITG_SML_LORBELIA WHERE CHNO='C900';"
+                                + " INSERT INTO ITG_SML_LORBELIA (JSDT, JSNO, GSCD, PTNM, CHNO, JNID) SELECT '20240104', '90005', 'PB0' || lpad(n::text, 2, '0'), '김반복', 'C900', '8001011'"
+                                + " FROM generate_series(1, 10) n");
+
+            Assert.Equal(1, clsOCS_LORBELIA.OrderInsert("20092", JSDT, "90005", GSCD, "조직병리검사", "C900", "김반복", "K1", "조직", "19800101", "800101", "1234567",
+                                                        "M", "44", "", "3W", "내과", "김의사", "비고", "", "20240105", "", "예시의원", "B01", "B", "S1", "11", "BC001", "Y"));
+            Assert.Equal("10", Scalar("SELECT IADD FROM ITG_SML_LORBELIA WHERE JSDT='" + JSDT + "' AND JSNO='90005'"));
         }
 
         [Fact]

@@ -177,9 +177,8 @@ namespace OUTInterface.Models.dcl.service
             strQuery += "  from LabOutTest " + Environment.NewLine;
             strQuery += " where " + Environment.NewLine;
 
-            // Keys are looked up as 0 to Count-1. Entries are expected to be keyed by consecutive
-            // indexes starting at zero.
-            for (int i = 0; i < dto.dclDto.Count; i++)
+            // Every key is looked up, so gaps left by an earlier filter do not matter.
+            foreach (int i in dto.dclDto.Keys)
             {
 
                 if (dto.dclDto.ContainsKey(i))
@@ -220,14 +219,15 @@ namespace OUTInterface.Models.dcl.service
                 HashSet<string> key = new HashSet<string>();
                 foreach (DataRow row in dt.Rows)
                 {
-                    // The match compares untrimmed values, and each returned row removes at most
-                    // one dto entry.
-                    dto.dclDto.Remove(dto.dclDto.Where(
+                    // The match compares untrimmed values, and each returned row removes every
+                    // dto entry it matches.
+                    foreach (int k in dto.dclDto.Where(
                         x => x.Value.CenterCode == row["CenterCode"].ToString() &&
                         x.Value.JSDT + x.Value.JSNO == row["LabOutNo"].ToString() &&
                         x.Value.YYCD == row["OrderCode"].ToString() &&
                         x.Value.GSCD == row["TestCode"].ToString()
-                        ).FirstOrDefault().Key);
+                        ).Select(x => x.Key).ToList())
+                        dto.dclDto.Remove(k);
 
                     // The on-screen key is trimmed and the HashSet collapses duplicate rows into
                     // one line.
@@ -257,7 +257,7 @@ namespace OUTInterface.Models.dcl.service
             strQuery += "  from LabOutOrder " + Environment.NewLine;
             strQuery += " where " + Environment.NewLine;
 
-            for (int i = 0; i < dto.dclDto.Count; i++)
+            foreach (int i in dto.dclDto.Keys)
             {
 
                 if (dto.dclDto.ContainsKey(i))
@@ -291,11 +291,12 @@ namespace OUTInterface.Models.dcl.service
                 HashSet<string> key = new HashSet<string>();
                 foreach (DataRow row in dt.Rows)
                 {
-                    dto.dclDto.Remove(dto.dclDto.Where(
+                    foreach (int k in dto.dclDto.Where(
                         x => x.Value.CenterCode == row["CenterCode"].ToString() &&
                         x.Value.JSDT + x.Value.JSNO == row["LabOutNo"].ToString() &&
                         x.Value.YYCD == row["OrderCode"].ToString()
-                        ).FirstOrDefault().Key);
+                        ).Select(x => x.Key).ToList())
+                        dto.dclDto.Remove(k);
 
                     key.Add(row["LabOutNo"].ToString().Trim() + " " + row["OrderCode"].ToString().Trim());
                 }
@@ -322,7 +323,7 @@ namespace OUTInterface.Models.dcl.service
             strQuery += "  from LabOutResult " + Environment.NewLine;
             strQuery += " where  " + Environment.NewLine;
 
-            for (int i = 0; i < dto.dclDto.Count; i++)
+            foreach (int i in dto.dclDto.Keys)
             {
 
                 if (dto.dclDto.ContainsKey(i))
@@ -361,13 +362,14 @@ namespace OUTInterface.Models.dcl.service
                 HashSet<string> key = new HashSet<string>();
                 foreach (DataRow row in dt.Rows)
                 {
-                    dto.dclDto.Remove(dto.dclDto.Where(
+                    foreach (int k in dto.dclDto.Where(
                         x => x.Value.CenterCode == row["CenterCode"].ToString() &&
                         x.Value.JSDT + x.Value.JSNO == row["LabOutNo"].ToString() &&
                         x.Value.YYCD == row["OrderCode"].ToString() &&
                         x.Value.GSCD == row["TestCode"].ToString() &&
                         x.Value.ATCD == row["TestSubCode"].ToString()
-                        ).FirstOrDefault().Key);
+                        ).Select(x => x.Key).ToList())
+                        dto.dclDto.Remove(k);
 
                     key.Add(row["LabOutNo"].ToString().Trim() + " " + row["OrderCode"].ToString().Trim() + " " + row["TestCode"].ToString().Trim() + " " + row["TestSubCode"].ToString().Trim());
                 }
@@ -403,7 +405,7 @@ namespace OUTInterface.Models.dcl.service
             strQuery += "  from LabOutPatient " + Environment.NewLine;
             strQuery += " where  " + Environment.NewLine;
 
-            for (int i = 0; i < dto.dclDto.Count; i++)
+            foreach (int i in dto.dclDto.Keys)
             {
 
                 if (dto.dclDto.ContainsKey(i))
@@ -436,10 +438,11 @@ namespace OUTInterface.Models.dcl.service
                 HashSet<string> key = new HashSet<string>();
                 foreach (DataRow row in dt.Rows)
                 {
-                    dto.dclDto.Remove(dto.dclDto.Where(
+                    foreach (int k in dto.dclDto.Where(
                         x => x.Value.CenterCode == row["CenterCode"].ToString() &&
                         x.Value.JSDT + x.Value.JSNO == row["LabOutNo"].ToString()
-                        ).FirstOrDefault().Key);
+                        ).Select(x => x.Key).ToList())
+                        dto.dclDto.Remove(k);
 
                     key.Add(row["CenterCode"].ToString().Trim() + " " + row["LabOutNo"].ToString().Trim());
                 }
@@ -567,8 +570,8 @@ namespace OUTInterface.Models.dcl.service
         }
 
         /// <summary>
-        /// Inserts one LabOutOrder row per distinct (CenterCode, LabOutNo, GSCD). An empty list
-        /// returns LabOutOrder_INSERT_ERROR the same way as InsertPatient.
+        /// Inserts one LabOutOrder row per distinct (CenterCode, LabOutNo, YYCD), the order key. An
+        /// empty list returns LabOutOrder_INSERT_ERROR the same way as InsertPatient.
         /// </summary>
         public ResponseStatus InsertOrder(DclDtoList insertList, OleDbTransaction transaction, TextBox txtJobList)
         {
@@ -591,7 +594,7 @@ namespace OUTInterface.Models.dcl.service
             msSql += " VALUES " + Environment.NewLine;
 
             semi = true;
-            var distinctList = dclDto.AsEnumerable().GroupBy(d => new { d.Value.CenterCode, JSNO = d.Value.JSDT + d.Value.JSNO, d.Value.GSCD }).Select(g => g.First().Value).ToList();
+            var distinctList = dclDto.AsEnumerable().GroupBy(d => new { d.Value.CenterCode, JSNO = d.Value.JSDT + d.Value.JSNO, d.Value.YYCD }).Select(g => g.First().Value).ToList();
 
             try
             {
@@ -743,6 +746,7 @@ namespace OUTInterface.Models.dcl.service
             msSql += " VALUES " + Environment.NewLine;
 
             semi = true;
+            string sInsertHead = msSql;
             try
             {
                 // Dictionary value order is used as-is. Row order has no effect on the insert.
@@ -760,7 +764,7 @@ namespace OUTInterface.Models.dcl.service
                     semi = false;
 
                     // There are 9 placeholders per row, so at most 233 rows fit within the
-                    // 2100-parameter limit.
+                    // 2100-parameter limit; every 200 rows go as a statement of their own.
                     msSql += "       ( ?, ?, ?, ?, ?, " + Environment.NewLine;
                     msSql += "           ?, ?, ?, ? ) " + Environment.NewLine;
 
@@ -777,6 +781,16 @@ namespace OUTInterface.Models.dcl.service
                     // between them.
                     parameters.Add(new OleDbParameter("param" + (parameters.Count + 1).ToString(), OleDbType.VarChar) { Value = (item.JSDT + "-" + item.JSNO + "-" + item.GSCD + item.ATCD) });
 
+                    if ((i + 1) % 200 == 0)
+                    {
+                        oleDbCmd.Parameters.Clear();
+                        oleDbCmd.Parameters.AddRange(parameters.ToArray());
+                        oleDbCmd.CommandText = msSql;
+                        iResult = oleDbCmd.ExecuteNonQuery();
+                        parameters.Clear();
+                        msSql = sInsertHead;
+                        semi = true;
+                    }
                 }
 
                 if (semi == false)
@@ -1144,10 +1158,9 @@ namespace OUTInterface.Models.dcl.service
                     foreach (DataRow row in dt.Rows)
                     {
                         C01GSCD = row["C01GSCD"].ToString();
-                        // The lookup matches on GSCD only and takes the first entry's actualCount.
-                        // When several orders share a GSCD, they are all compared against that one
-                        // number.
-                        int expectedCount = insertList.Where(item => item.gscd == C01GSCD).Select(item => item.actualCount).FirstOrDefault();
+                        // The lookup matches the row's own receipt (LabOutNo) and GSCD, so orders
+                        // that share a GSCD are each compared against their own count.
+                        int expectedCount = insertList.Where(item => item.LabOutNo == row["C01JSDT"].ToString().Trim() + row["C01JSNO"].ToString().Trim() && item.gscd == C01GSCD).Select(item => item.actualCount).FirstOrDefault();
 
                         if (int.Parse(row["ROW_CNT"].ToString()) != expectedCount)
                         {
