@@ -589,8 +589,9 @@ namespace OUTInterface
                 return result;
 
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                msError = e.Message;
                 result = -1;
                 return result;
             }
@@ -663,8 +664,9 @@ namespace OUTInterface
                 return result;
 
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                msError = e.Message;
                 result = -1;
                 return result;
             }
@@ -741,8 +743,9 @@ namespace OUTInterface
                 return result;
 
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                msError = e.Message;
                 result = -1;
                 return result;
             }

@@ -415,7 +415,7 @@ namespace OUTInterface
         /// <summary>
         /// Marks one row D when rsError is empty or E otherwise, stores rsError in EROR (empty text
         /// included) and stamps DDTM with the server time. Returns the affected row count, which is
-        /// 0 when no row has the key. Any exception returns -1 and leaves msError unchanged.
+        /// 0 when no row has the key. Any exception returns -1 with its message in msError.
         /// </summary>
         public static int UpdateStatus(string rsJSDT, string rsJSNO, string rsGSCD, string rsError)
         {
@@ -486,6 +486,7 @@ namespace OUTInterface
             }
             catch (Exception e)
             {
+                msError = e.Message;
                 inRowCount = -1;
                 return inRowCount;
             }
@@ -561,6 +562,7 @@ namespace OUTInterface
             }
             catch (Exception e)
             {
+                msError = e.Message;
                 inRowCount = -1;
                 return inRowCount;
             }
@@ -639,6 +641,7 @@ namespace OUTInterface
             }
             catch (Exception e)
             {
+                msError = e.Message;
                 inRowCount = -1;
                 return inRowCount;
             }

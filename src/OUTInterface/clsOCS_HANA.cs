@@ -614,8 +614,9 @@ namespace OUTInterface
                 return nRowAffected;
 
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                msError = e.Message;
                 nRowAffected = -1;
 
                 return nRowAffected;
@@ -702,8 +703,9 @@ namespace OUTInterface
                 return nRowAffected;
 
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                msError = e.Message;
                 nRowAffected = -1;
 
                 return nRowAffected;

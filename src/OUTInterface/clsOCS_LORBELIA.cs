@@ -519,6 +519,7 @@ namespace OUTInterface
             }
             catch (Exception e)
             {
+                msError = e.Message;
                 ret = -1;
                 return ret;
             }
@@ -591,6 +592,7 @@ namespace OUTInterface
             }
             catch (Exception e)
             {
+                msError = e.Message;
                 ret = -1;
                 return ret;
             }
@@ -666,6 +668,7 @@ namespace OUTInterface
             }
             catch (Exception e)
             {
+                msError = e.Message;
                 ret = -1;
                 return ret;
             }

@@ -485,10 +485,11 @@ namespace OUTInterface
 
                 return L_iResult;
             }
-            catch (Exception)
+            catch (Exception e)
             {
-                // Failures return -1 with no message and leave oleDbCn as it was, whereas
-                // OrderInsert sets both msError and null.
+                msError = e.Message;
+                // Failures return -1 with the message in msError and leave oleDbCn as it was,
+                // whereas OrderInsert closes it and sets it to null.
                 L_iResult = -1;
                 return L_iResult;
             }
@@ -564,8 +565,9 @@ namespace OUTInterface
 
                 return L_iResult;
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                msError = e.Message;
                 L_iResult = -1;
                 return L_iResult;
             }
@@ -640,8 +642,9 @@ namespace OUTInterface
 
                 return L_iResult;
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                msError = e.Message;
                 L_iResult = -1;
                 return L_iResult;
             }

@@ -540,6 +540,7 @@ namespace OUTInterface
             }
             catch (Exception e)
             {
+                msError = e.Message;
                 rtnVal = -1;
                 return rtnVal;
             }
@@ -610,6 +611,7 @@ namespace OUTInterface
             }
             catch (Exception e)
             {
+                msError = e.Message;
                 rtnVal = -1;
                 return rtnVal;
             }

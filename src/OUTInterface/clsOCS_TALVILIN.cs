@@ -532,8 +532,9 @@ namespace OUTInterface
 
                 return liRtn;
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                msError = e.Message;
                 liRtn = -1;
                 return liRtn;
             }
@@ -616,8 +617,9 @@ namespace OUTInterface
 
                 return liRtn;
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                msError = e.Message;
                 liRtn = -1;
                 return liRtn;
             }
@@ -703,8 +705,9 @@ namespace OUTInterface
 
                 return liRtn;
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                msError = e.Message;
                 liRtn = -1;
                 return liRtn;
             }

@@ -508,9 +508,10 @@ namespace OUTInterface
             }
             catch (Exception ex)
             {
+                msError = ex.Message;
                 result = -1;
-                // Returns -1 on failure with no message kept, and msError is not set. A result of
-                // 0 means no row matched the key.
+                // Returns -1 on failure with the message kept in msError. A result of 0 means no
+                // row matched the key.
                 return result;
             }
             finally
@@ -577,6 +578,7 @@ namespace OUTInterface
             }
             catch (Exception ex)
             {
+                msError = ex.Message;
                 result = -1;
                 return result;
             }
@@ -650,6 +652,7 @@ namespace OUTInterface
             }
             catch (Exception ex)
             {
+                msError = ex.Message;
                 // Returns -1 on any failure. A result of 0 means the key matched no row.
                 result = -1;
                 return result;

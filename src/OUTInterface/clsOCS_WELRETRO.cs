@@ -615,8 +615,9 @@ namespace OUTInterface
                 return intResult;
 
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                msError = e.Message;
                 intResult = -1;
                 return intResult;
             }
@@ -702,8 +703,9 @@ namespace OUTInterface
                 return intResult;
 
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                msError = e.Message;
                 intResult = -1;
                 return intResult;
             }
@@ -794,8 +796,9 @@ namespace OUTInterface
                 return intResult;
 
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                msError = e.Message;
                 intResult = -1;
                 return intResult;
             }

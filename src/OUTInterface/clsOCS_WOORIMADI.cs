@@ -12,8 +12,8 @@ namespace OUTInterface
     class clsOCS_WOORIMADI
     {
         /// <summary>
-        /// Set only by OrderInsert and getResult when they fail, and never cleared, so it may
-        /// still hold an older message after a later success.
+        /// Set by any method that fails, and never cleared, so it may still hold an older message
+        /// after a later success.
         /// </summary>
         public static string msError = "";
         /// <summary>
@@ -511,6 +511,7 @@ namespace OUTInterface
             }
             catch (Exception ex)
             {
+                msError = ex.Message;
                 rowAffected = -1;
                 return rowAffected;
             }
@@ -574,6 +575,7 @@ namespace OUTInterface
             }
             catch (Exception ex)
             {
+                msError = ex.Message;
                 rowAffected = -1;
                 return rowAffected;
             }
