@@ -33,7 +33,7 @@ namespace OUTInterface.Tests
         static object Outlab(string sql) { return TestDb.PgScalar("outlab", sql); }
         static long Count(string table, string where = "") { return Convert.ToInt64(Outlab("SELECT count(*) FROM " + table + " WHERE CenterCode = '" + CC + "'" + where)); }
 
-        // As frmMain.2.cs calls it: centre code, CUCD, JSDT, JSNO, GSCD, ATCD, ... YYCD.
+        // As frmMain.QuataliaResultAndOrderSend.cs calls it: centre code, CUCD, JSDT, JSNO, GSCD, ATCD, ... YYCD.
         static int Send(string jsno, string gscd, string atcd, string ptnm = "홍길동")
         {
             return clsOCS_INFO.OrderInsert(CC, "20092", JSDT, jsno, gscd, atcd, "조직병리검사", "C123", ptnm, "K1", "조직", "19800101", "800101", "1234567",

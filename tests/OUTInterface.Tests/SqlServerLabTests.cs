@@ -34,7 +34,7 @@ namespace OUTInterface.Tests
             public Func<DataTable> Result, ByKey;
         }
 
-        // The order as frmMain sends it (SECD 65 -> FLAG "B"); the reset gets the raw C01SECD, as frmMain.3.cs passes it.
+        // The order as frmMain sends it (SECD 65 -> FLAG "B"); the reset gets the raw C01SECD, as frmMain.LorbeliaSendScheduleAndButtons.cs passes it.
         static Lab Get(string code)
         {
             switch (code)
