@@ -70,26 +70,26 @@ namespace OUTInterface
                         // The last 7 characters of the file name are cut off, so files whose names
                         // differ only in that tail count as one group. Only the first file of a
                         // group gets a numbered "[nn]" prefix.
-                        nowName = file.Name.ToString().Substring(0, file.Name.ToString().Length - 7);
+                        nowName = file.Name.Substring(0, file.Name.Length - 7);
 
                         if (preName == nowName)
                         {
                             // Later files of the same group get blanks the width of "[nn] "
                             // instead, so their sizes line up under the first file.
-                            sLine = "".ToString().PadLeft(fCount.ToString().Length + 3, Convert.ToChar(" "));
+                            sLine = "".PadLeft(fCount.ToString().Length + 3, ' ');
                         }
                         else
                         {
                             j++;
                             // The number is zero-padded to as many digits as the file count. With
                             // 120 files the first group shows "[001] ".
-                            sLine = "[" + j.ToString().PadLeft(fCount.ToString().Length, Convert.ToChar("0")) + "] ";
+                            sLine = "[" + j.ToString().PadLeft(fCount.ToString().Length, '0') + "] ";
                         }
 
                         // The size is in whole rounded KB, formatted with a thousands separator
                         // and padded to 5 characters. Under the "#,###" format a size of 0 prints
                         // as nothing.
-                        sLine += string.Format("{0:#,###}", Convert.ToDouble(fSize)).ToString().PadLeft(5, Convert.ToChar(" ")) + " KB - ";
+                        sLine += string.Format("{0:#,###}", fSize).PadLeft(5, ' ') + " KB - ";
                         sLine += file.Name;
                         try
                         {
@@ -253,10 +253,7 @@ namespace OUTInterface
                 switch (sOutCode)
                 {
                     case "I"://한미약품
-                        if (GetAuthority(ref _token, msQuataliaLoginID, msQuataliaLoginPW))
-                        {
-
-                        }
+                        GetAuthority(ref _token, msQuataliaLoginID, msQuataliaLoginPW);
                         dt = await sbGetResultQuatalia_new(sVal.Split('-')[0], sVal.Split('-')[1]);
 
                         sbDisplayResult(sOutCode, dt);
@@ -392,8 +389,8 @@ namespace OUTInterface
         private void sbDisplayResult(string rsOutCode, DataTable rdt)
         {
 
-            string rsJJNO = "";
-            string sJJNO = "";
+            string sRowKey = "";
+            string sPrevRowKey = "";
             // Report lines longer than this width, as measured by clsCommonVB.LengthH, are cut
             // into chunks of this size, each on its own line in the TEXT cell.
             int liInput = 96;
@@ -405,17 +402,17 @@ namespace OUTInterface
                 {
                     // For code "C" the key also includes GSCD_O, so two rows that differ only in
                     // GSCD_O get separate grid rows.
-                    rsJJNO = rdt.Rows[i]["JSDT"].ToString().Trim() + rdt.Rows[i]["JSNO"].ToString().Trim() + rdt.Rows[i]["GSCD"].ToString().Trim() + rdt.Rows[i]["GSCD_O"].ToString().Trim();
+                    sRowKey = rdt.Rows[i]["JSDT"].ToString().Trim() + rdt.Rows[i]["JSNO"].ToString().Trim() + rdt.Rows[i]["GSCD"].ToString().Trim() + rdt.Rows[i]["GSCD_O"].ToString().Trim();
                 }
                 else
                 {
-                    rsJJNO = rdt.Rows[i]["JSDT"].ToString().Trim() + rdt.Rows[i]["JSNO"].ToString().Trim() + rdt.Rows[i]["GSCD"].ToString().Trim();
+                    sRowKey = rdt.Rows[i]["JSDT"].ToString().Trim() + rdt.Rows[i]["JSNO"].ToString().Trim() + rdt.Rows[i]["GSCD"].ToString().Trim();
                 }
 
                 // Rows that share a key with the row just before them add only their TEXT to the
                 // grid row already made, so a report split over several rows lands in one cell.
                 // This works only if rows with the same key arrive next to each other.
-                if (rsJJNO != sJJNO)
+                if (sRowKey != sPrevRowKey)
                 {
                     spdResult.winSpread_Sheet1.Rows.Count += 1;
                     // Each new result row is set to a fixed height of 80 so that wrapped report
@@ -621,7 +618,7 @@ namespace OUTInterface
 
                 // Remember this key so the next row can tell whether it continues the same grid
                 // row.
-                sJJNO = rsJJNO;
+                sPrevRowKey = sRowKey;
             }
         }
 

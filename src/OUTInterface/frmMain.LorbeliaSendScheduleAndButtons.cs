@@ -25,9 +25,7 @@ namespace OUTInterface
             mbCallException = true;
             String sid = "D";
 
-            Array objValue = new object[2];
-
-            objValue = (System.Array)objRow;
+            Array objValue = (System.Array)objRow;
 
             // Moving the active row here matters, because every cell read and sbSetOutServer below
             // use ActiveRowIndex.
@@ -99,9 +97,7 @@ namespace OUTInterface
                 // The stored query text is cleared first, so btnOrderQuery_Click shows only a
                 // query run by this send.
                 CommonDA.clsDaOCS.msSql = "";
-                System.Data.DataTable dt = new System.Data.DataTable();
-
-                dt = CommonDA.clsDaOCS.fnGetOutPatientList(dtpREDTS.Value.ToString("yyyyMMdd"), mocd);
+                System.Data.DataTable dt = CommonDA.clsDaOCS.fnGetOutPatientList(dtpREDTS.Value.ToString("yyyyMMdd"), mocd);
 
                 logger.Info(msLineBoldDep);
                 logger.Info("[" + dtpREDTS.Value.ToString("yyyy-MM-dd") + " - " + aesnam + "] 접수데이터!!");
@@ -524,9 +520,6 @@ namespace OUTInterface
                 catch (Exception err)
                 {
                     System.Windows.Forms.MessageBox.Show("저장실패! 사유 :" + err.Message);
-                }
-                finally
-                {
                 }
             }
 

@@ -27,9 +27,7 @@ namespace OUTInterface
                 {
                     // A failed login is not handled here; the request still goes out with whatever
                     // token is held.
-                    if (GetAuthority(ref _token, msQuataliaLoginID, msQuataliaLoginPW) == false)
-                    {
-                    }
+                    GetAuthority(ref _token, msQuataliaLoginID, msQuataliaLoginPW);
                 }
 
                 Dictionary<string, object> parameters = new Dictionary<string, object>();
@@ -112,67 +110,65 @@ namespace OUTInterface
                         string targetJsno = barcode.Substring(13, 5);
                         if (targetJsno.Equals(rsJSNO))
                         {
+                            System.Data.DataRow drORDER = dt.NewRow();
+
+                            drORDER.BeginEdit();
+
+                            foreach (System.Data.DataColumn col in dt.Columns)
                             {
-                                System.Data.DataRow drORDER = dt.NewRow();
-
-                                drORDER.BeginEdit();
-
-                                foreach (System.Data.DataColumn col in dt.Columns)
+                                switch (col.ColumnName)
                                 {
-                                    switch (col.ColumnName)
-                                    {
-                                        case "GBN":
-                                            drORDER[col.ColumnName] = dtOrder.Rows[i]["ExamClassification"].ToString().Trim();
-                                            break;
+                                    case "GBN":
+                                        drORDER[col.ColumnName] = dtOrder.Rows[i]["ExamClassification"].ToString().Trim();
+                                        break;
 
-                                        case "JSDT":
-                                            drORDER[col.ColumnName] = rsDATE;
-                                            break;
+                                    case "JSDT":
+                                        drORDER[col.ColumnName] = rsDATE;
+                                        break;
 
-                                        case "JSNO":
-                                            drORDER[col.ColumnName] = rsJSNO;
-                                            break;
+                                    case "JSNO":
+                                        drORDER[col.ColumnName] = rsJSNO;
+                                        break;
 
-                                        case "GSCD":
-                                            // Single quotes are doubled because the value goes
-                                            // into a DataTable.Select filter string; an unmapped
-                                            // exam code passes through unchanged.
-                                            System.Data.DataRow[] dr = dtTestCode.Select("HANMICODE = '" + dtOrder.Rows[i]["ExamCode"].ToString().Trim().Replace("'", "''") + "'");
-                                            if (dr.Length == 0)
-                                            {
-                                                drORDER[col.ColumnName] = dtOrder.Rows[i]["ExamCode"].ToString().Trim();
-                                            }
-                                            else
-                                            {
-                                                drORDER[col.ColumnName] = dr[0]["GSCD"].ToString();
-                                            }
+                                    case "GSCD":
+                                        // Single quotes are doubled because the value goes
+                                        // into a DataTable.Select filter string; an unmapped
+                                        // exam code passes through unchanged.
+                                        System.Data.DataRow[] dr = dtTestCode.Select("HANMICODE = '" + dtOrder.Rows[i]["ExamCode"].ToString().Trim().Replace("'", "''") + "'");
+                                        if (dr.Length == 0)
+                                        {
+                                            drORDER[col.ColumnName] = dtOrder.Rows[i]["ExamCode"].ToString().Trim();
+                                        }
+                                        else
+                                        {
+                                            drORDER[col.ColumnName] = dr[0]["GSCD"].ToString();
+                                        }
 
-                                            break;
+                                        break;
 
-                                        case "PTNM":
-                                            drORDER[col.ColumnName] = dtOrder.Rows[i]["PatientName"].ToString().Trim();
-                                            break;
+                                    case "PTNM":
+                                        drORDER[col.ColumnName] = dtOrder.Rows[i]["PatientName"].ToString().Trim();
+                                        break;
 
-                                        case "CUNM":
-                                            drORDER[col.ColumnName] = dtOrder.Rows[i]["HospitalName"].ToString().Trim();
-                                            break;
+                                    case "CUNM":
+                                        drORDER[col.ColumnName] = dtOrder.Rows[i]["HospitalName"].ToString().Trim();
+                                        break;
 
-                                        case "CHNO":
-                                            drORDER[col.ColumnName] = dtOrder.Rows[i]["ChartNumber"].ToString().Trim();
-                                            break;
-
-
-                                    }
+                                    case "CHNO":
+                                        drORDER[col.ColumnName] = dtOrder.Rows[i]["ChartNumber"].ToString().Trim();
+                                        break;
 
 
                                 }
 
-                                drORDER.EndEdit();
-
-
-                                dt.Rows.Add(drORDER);
 
                             }
+
+                            drORDER.EndEdit();
+
+
+                            dt.Rows.Add(drORDER);
+
                         }
                     }
                     return dt;
@@ -375,11 +371,6 @@ namespace OUTInterface
                 // Only the message is kept; the stack and inner exception are lost to the caller.
                 throw new Exception(ex.Message);
             }
-            finally
-            {
-
-            }
-
         }
 
         /// <summary>
@@ -401,21 +392,18 @@ namespace OUTInterface
                 {
                     if (_token == "")
                     {
-                        if (GetAuthority(ref _token, msQuataliaLoginID, msQuataliaLoginPW) == false)
-                        {
-                        }
+                        GetAuthority(ref _token, msQuataliaLoginID, msQuataliaLoginPW);
                     }
 
-                    Dictionary<string, object> parameterss = new Dictionary<string, object>();
-                    parameterss.Clear();
+                    Dictionary<string, object> parameters = new Dictionary<string, object>();
 
 
-                    parameterss.Add("ReceiptDate", rsJSDT);
-                    parameterss.Add("ReceiptNumber", rsJSNO);
-                    parameterss.Add("ExamCode", rsGSCD);
-                    parameterss.Add("ExportedDate", DateTime.Now.ToString("yyyy-MM-dd"));
-                    parameterss.Add("ExportedTime", DateTime.Now.ToString("HH:mm:ss"));
-                    bOK = SendDataByApiPatch("/api/v1/integrated", parameterss);
+                    parameters.Add("ReceiptDate", rsJSDT);
+                    parameters.Add("ReceiptNumber", rsJSNO);
+                    parameters.Add("ExamCode", rsGSCD);
+                    parameters.Add("ExportedDate", DateTime.Now.ToString("yyyy-MM-dd"));
+                    parameters.Add("ExportedTime", DateTime.Now.ToString("HH:mm:ss"));
+                    bOK = SendDataByApiPatch("/api/v1/integrated", parameters);
                 }
 
                 // bOK stays false when the PATCH was skipped, so a row carrying an error also
@@ -438,11 +426,6 @@ namespace OUTInterface
                 liRtn = -1;
                 return liRtn;
             }
-            finally
-            {
-
-            }
-
         }
 
 
@@ -460,8 +443,7 @@ namespace OUTInterface
 
             string bLoop = "D";
 
-            Array cArr = new object[] { };
-            cArr = (Array)objRow;
+            Array cArr = (Array)objRow;
             spdCucdList.winSpread_Sheet1.ActiveRowIndex = Convert.ToInt32(cArr.GetValue(0));
             bLoop = cArr.GetValue(1).ToString();
 
@@ -486,17 +468,17 @@ namespace OUTInterface
             string pcMENM = "";
             string pcCUNM = "";
             string pcBSCD = "";
-            string pcARJSNO = "";
+            string pcSBNO = "";
             string pcCHDT = "";
-            string pcABNF = "";
-            string pcNAJARR = "";
+            string pcHGCD = "";
+            string pcBOGI = "";
             string pcSTCD = "";
             string pcWARD = "";
             string pcETCD = "";
-            string pcADRESS = "";
+            string pcEMER = "";
             string pcYYCD = "";
             string pcATCD = "";
-            string pcSBNO = "";
+            string pcSECD = "";
             string pcGUBN = "";
             string pcOCSCODE = "";
             string pcOCSNAME = "";
@@ -531,9 +513,7 @@ namespace OUTInterface
 
 
                 CommonDA.clsDaOCS.msSql = "";
-                System.Data.DataTable dt = new System.Data.DataTable();
-
-                dt = CommonDA.clsDaOCS.fnGetOutPatientListBSValsalin(dtpREDTS.Value.ToString("yyyyMMdd"), pcGUBN);
+                System.Data.DataTable dt = CommonDA.clsDaOCS.fnGetOutPatientListBSValsalin(dtpREDTS.Value.ToString("yyyyMMdd"), pcGUBN);
 
                 logger.Info(msLineBoldDep);
                 logger.Info("[" + dtpREDTS.Value.ToString("yyyy-MM-dd") + " - " + pcCLCD + "] 접수데이터!!");
@@ -575,17 +555,17 @@ namespace OUTInterface
                     pcMENM = dt.Rows[i]["B01MENM"].ToString().Trim();
                     pcCUNM = dt.Rows[i]["ACFNAM"].ToString().Trim();
                     pcBSCD = dt.Rows[i]["C01BSCD"].ToString().Trim();
-                    pcSBNO = dt.Rows[i]["C01SECD"].ToString().Trim();
+                    pcSECD = dt.Rows[i]["C01SECD"].ToString().Trim();
                     pcCHDT = dt.Rows[i]["C15CHDT"].ToString().Trim();
-                    pcABNF = dt.Rows[i]["C15FIL6"].ToString().Trim();
-                    pcNAJARR = dt.Rows[i]["A11BOGI"].ToString().Trim();
+                    pcHGCD = dt.Rows[i]["C15FIL6"].ToString().Trim();
+                    pcBOGI = dt.Rows[i]["A11BOGI"].ToString().Trim();
                     pcSTCD = dt.Rows[i]["C01STCD"].ToString().Trim();
                     pcWARD = dt.Rows[i]["B01WARD"].ToString().Trim();
                     pcETCD = dt.Rows[i]["B01ETCD"].ToString().Trim();
-                    pcADRESS = dt.Rows[i]["ADDENM"].ToString().Trim();
+                    pcEMER = dt.Rows[i]["ADDENM"].ToString().Trim();
                     pcYYCD = dt.Rows[i]["C01YYCD"].ToString().Trim();
                     pcATCD = dt.Rows[i]["C01ATCD"].ToString().Trim();
-                    pcARJSNO = dt.Rows[i]["C15SBNO"].ToString().Trim();
+                    pcSBNO = dt.Rows[i]["C15SBNO"].ToString().Trim();
 
 
 
@@ -594,45 +574,45 @@ namespace OUTInterface
                     // to clsOCS_WOORIMADI, the others to their own lab class. Any other code sends
                     // nothing and iRet keeps the last row's value, or -1 on the first row.
                     // 검사분류(C01SECD) 65 는 조직(B), 그 외는 세포(C)
-                    string sGBN = pcSBNO == "65" ? "B" : "C";
+                    string sGBN = pcSECD == "65" ? "B" : "C";
                     switch (pcGUBN)
                     {
                         case "E":
-                            iRet = clsOCS_ACE.OrderInsert(pcCUCD, pcJSDT, pcJSNO, pcGSCD, pcGSFN, pcCHNO, pcPTNM, pcKCCD, pcRST2, pcBIDT, pcJN01, pcJN02, pcSEXX, pcAGEE, pcPIDT, pcWARD, pcJKNM, pcMENM, pcETCD, pcARJSNO, pcCHDT, pcABNF, pcCUNM, pcBSCD, sGBN, pcSTCD, pcNAJARR);
+                            iRet = clsOCS_ACE.OrderInsert(pcCUCD, pcJSDT, pcJSNO, pcGSCD, pcGSFN, pcCHNO, pcPTNM, pcKCCD, pcRST2, pcBIDT, pcJN01, pcJN02, pcSEXX, pcAGEE, pcPIDT, pcWARD, pcJKNM, pcMENM, pcETCD, pcSBNO, pcCHDT, pcHGCD, pcCUNM, pcBSCD, sGBN, pcSTCD, pcBOGI);
                             pcError = clsOCS_ACE.msError;
                             break;
                         case "G":
-                            iRet = clsOCS_CLEAR.OrderInsert(pcCUCD, pcJSDT, pcJSNO, pcGSCD, pcGSFN, pcCHNO, pcPTNM, pcKCCD, pcRST2, pcBIDT, pcJN01, pcJN02, pcSEXX, pcAGEE, pcPIDT, pcWARD, pcJKNM, pcMENM, pcETCD, pcARJSNO, pcCHDT, pcABNF, pcCUNM, pcBSCD, "", sGBN, pcSTCD, pcNAJARR);
+                            iRet = clsOCS_CLEAR.OrderInsert(pcCUCD, pcJSDT, pcJSNO, pcGSCD, pcGSFN, pcCHNO, pcPTNM, pcKCCD, pcRST2, pcBIDT, pcJN01, pcJN02, pcSEXX, pcAGEE, pcPIDT, pcWARD, pcJKNM, pcMENM, pcETCD, pcSBNO, pcCHDT, pcHGCD, pcCUNM, pcBSCD, "", sGBN, pcSTCD, pcBOGI);
                             pcError = clsOCS_CLEAR.msError;
                             break;
                         case "Z":
-                            iRet = clsOCS_HANA.OrderInsert(pcCUCD, pcJSDT, pcJSNO, pcGSCD, pcGSFN, pcCHNO, pcPTNM, pcKCCD, pcRST2, pcBIDT, pcJN01, pcJN02, pcSEXX, pcAGEE, pcPIDT, pcWARD, pcJKNM, pcMENM, pcETCD, pcARJSNO, pcCHDT, pcABNF, pcCUNM, pcBSCD, sGBN, pcSTCD, pcNAJARR);
+                            iRet = clsOCS_HANA.OrderInsert(pcCUCD, pcJSDT, pcJSNO, pcGSCD, pcGSFN, pcCHNO, pcPTNM, pcKCCD, pcRST2, pcBIDT, pcJN01, pcJN02, pcSEXX, pcAGEE, pcPIDT, pcWARD, pcJKNM, pcMENM, pcETCD, pcSBNO, pcCHDT, pcHGCD, pcCUNM, pcBSCD, sGBN, pcSTCD, pcBOGI);
                             pcError = clsOCS_HANA.msError;
                             break;
                         case "O":
-                            iRet = clsOCS_OPENDR.OrderInsert(pcCUCD, pcJSDT, pcJSNO, pcGSCD, pcGSFN, pcCHNO, pcPTNM, pcKCCD, pcRST2, pcBIDT, pcJN01, pcJN02, pcSEXX, pcAGEE, pcPIDT, pcWARD, pcJKNM, pcMENM, pcETCD, pcARJSNO, pcCHDT, pcABNF, pcCUNM, pcBSCD, sGBN, pcSTCD, pcNAJARR);
+                            iRet = clsOCS_OPENDR.OrderInsert(pcCUCD, pcJSDT, pcJSNO, pcGSCD, pcGSFN, pcCHNO, pcPTNM, pcKCCD, pcRST2, pcBIDT, pcJN01, pcJN02, pcSEXX, pcAGEE, pcPIDT, pcWARD, pcJKNM, pcMENM, pcETCD, pcSBNO, pcCHDT, pcHGCD, pcCUNM, pcBSCD, sGBN, pcSTCD, pcBOGI);
                             pcError = clsOCS_OPENDR.msError;
                             break;
                         case "Y":
-                            iRet = clsOCS_SMPLAB.OrderInsert(pcCUCD, pcJSDT, pcJSNO, pcGSCD, pcGSFN, pcCHNO, pcPTNM, pcKCCD, pcRST2, pcBIDT, pcJN01, pcJN02, pcSEXX, pcAGEE, pcPIDT, pcWARD, pcJKNM, pcMENM, pcETCD, pcARJSNO, pcCHDT, pcABNF, pcCUNM, pcBSCD, sGBN, pcSTCD, pcNAJARR, dt.Rows[i]["BCPRTNO"].ToString().Trim());
+                            iRet = clsOCS_SMPLAB.OrderInsert(pcCUCD, pcJSDT, pcJSNO, pcGSCD, pcGSFN, pcCHNO, pcPTNM, pcKCCD, pcRST2, pcBIDT, pcJN01, pcJN02, pcSEXX, pcAGEE, pcPIDT, pcWARD, pcJKNM, pcMENM, pcETCD, pcSBNO, pcCHDT, pcHGCD, pcCUNM, pcBSCD, sGBN, pcSTCD, pcBOGI, dt.Rows[i]["BCPRTNO"].ToString().Trim());
                             pcError = clsOCS_SMPLAB.msError;
                             break;
                         case "P":
-                            iRet = clsOCS_THANK.OrderInsert(pcCUCD, pcJSDT, pcJSNO, pcGSCD, pcGSFN, pcCHNO, pcPTNM, pcKCCD, pcRST2, pcBIDT, pcJN01, pcJN02, pcSEXX, pcAGEE, pcPIDT, pcWARD, pcJKNM, pcMENM, pcETCD, pcARJSNO, pcCHDT, pcABNF, pcCUNM, pcBSCD, sGBN, pcSTCD, pcNAJARR, dt.Rows[i]["BCPRTNO"].ToString().Trim(), "");
+                            iRet = clsOCS_THANK.OrderInsert(pcCUCD, pcJSDT, pcJSNO, pcGSCD, pcGSFN, pcCHNO, pcPTNM, pcKCCD, pcRST2, pcBIDT, pcJN01, pcJN02, pcSEXX, pcAGEE, pcPIDT, pcWARD, pcJKNM, pcMENM, pcETCD, pcSBNO, pcCHDT, pcHGCD, pcCUNM, pcBSCD, sGBN, pcSTCD, pcBOGI, dt.Rows[i]["BCPRTNO"].ToString().Trim(), "");
                             pcError = clsOCS_THANK.msError;
                             break;
                         case "H":
                             // 조직 S, 세포 P
-                            iRet = clsOCS_OBTEDOR.OrderInsert(pcCUCD, pcJSDT, pcJSNO, pcGSCD, pcGSFN, pcCHNO, pcPTNM, pcKCCD, pcRST2, pcBIDT, pcJN01, pcJN02, pcSEXX, pcAGEE, pcPIDT, pcJKNM, pcMENM, pcETCD, pcARJSNO, pcCUNM, pcBSCD, sGBN == "B" ? "S" : "P");
+                            iRet = clsOCS_OBTEDOR.OrderInsert(pcCUCD, pcJSDT, pcJSNO, pcGSCD, pcGSFN, pcCHNO, pcPTNM, pcKCCD, pcRST2, pcBIDT, pcJN01, pcJN02, pcSEXX, pcAGEE, pcPIDT, pcJKNM, pcMENM, pcETCD, pcSBNO, pcCUNM, pcBSCD, sGBN == "B" ? "S" : "P");
                             pcError = clsOCS_OBTEDOR.msError;
                             break;
                         case "K":
-                            iRet = clsOCS_WELRETRO.OrderInsert(pcCUCD, pcJSDT, pcJSNO, pcGSCD, pcATCD, pcGSFN, pcCHNO, pcPTNM, pcKCCD, pcRST2, pcBIDT, pcJN01, pcJN02, pcSEXX, pcAGEE, pcPIDT, pcWARD, pcJKNM, pcMENM, pcETCD, pcARJSNO, pcCHDT, pcABNF, pcCUNM, pcBSCD, "", sGBN == "B" ? "S" : "P", pcSTCD, pcNAJARR, pcYYCD);
+                            iRet = clsOCS_WELRETRO.OrderInsert(pcCUCD, pcJSDT, pcJSNO, pcGSCD, pcATCD, pcGSFN, pcCHNO, pcPTNM, pcKCCD, pcRST2, pcBIDT, pcJN01, pcJN02, pcSEXX, pcAGEE, pcPIDT, pcWARD, pcJKNM, pcMENM, pcETCD, pcSBNO, pcCHDT, pcHGCD, pcCUNM, pcBSCD, "", sGBN == "B" ? "S" : "P", pcSTCD, pcBOGI, pcYYCD);
                             pcError = clsOCS_WELRETRO.msError;
                             break;
                         case "Q":
                             // 조직 D, 세포 C
-                            iRet = clsOCS_TALVILIN.OrderInsert(pcCUCD, pcJSDT, pcJSNO, pcGSCD, pcGSFN, pcCHNO, pcPTNM, pcJN01, pcJN02, pcSEXX, pcAGEE, pcNAJARR, pcMENM, pcETCD, pcARJSNO, pcCUNM, pcBSCD, sGBN == "B" ? "D" : "C");
+                            iRet = clsOCS_TALVILIN.OrderInsert(pcCUCD, pcJSDT, pcJSNO, pcGSCD, pcGSFN, pcCHNO, pcPTNM, pcJN01, pcJN02, pcSEXX, pcAGEE, pcBOGI, pcMENM, pcETCD, pcSBNO, pcCUNM, pcBSCD, sGBN == "B" ? "D" : "C");
                             pcError = clsOCS_TALVILIN.msError;
                             break;
                         case "9":
@@ -667,7 +647,7 @@ namespace OUTInterface
                             {
                                 pcPIDT = "";
                             }
-                            iRet = clsOCS_INFO.OrderInsert(pcOCSCODE, pcCUCD, pcJSDT, pcJSNO, pcGSCD, pcATCD, pcGSFN, pcCHNO, pcPTNM, pcKCCD, pcRST2, pcBIDT, pcJN01, pcJN02, pcSEXX, pcAGEE, pcPIDT, pcWARD, pcJKNM, pcMENM, pcETCD, pcARJSNO, pcCHDT, pcABNF, pcCUNM, pcBSCD, pcADRESS, pcSBNO, pcSTCD, pcNAJARR, pcYYCD);
+                            iRet = clsOCS_INFO.OrderInsert(pcOCSCODE, pcCUCD, pcJSDT, pcJSNO, pcGSCD, pcATCD, pcGSFN, pcCHNO, pcPTNM, pcKCCD, pcRST2, pcBIDT, pcJN01, pcJN02, pcSEXX, pcAGEE, pcPIDT, pcWARD, pcJKNM, pcMENM, pcETCD, pcSBNO, pcCHDT, pcHGCD, pcCUNM, pcBSCD, pcEMER, pcSECD, pcSTCD, pcBOGI, pcYYCD);
 
                             pcError = clsOCS_INFO.msError;
 

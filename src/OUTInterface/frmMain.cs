@@ -90,10 +90,7 @@ namespace OUTInterface
             newSlip.ChartNumber = rsCHNO;
             // Set only when at least one part is non-empty, so "123456" and "" give "123456-".
             // When both are empty the property keeps its default.
-            if (rsJNO1 == "" && rsJNO2 == "")
-            {
-            }
-            else
+            if (rsJNO1 != "" || rsJNO2 != "")
             {
                 newSlip.ResidentRegistrationNumber = rsJNO1 + "-" + rsJNO2;
             }
@@ -128,7 +125,7 @@ namespace OUTInterface
         /// </summary>
         private async Task logResponseContent(HttpResponseMessage resp)
         {
-            var cont = await resp.Content.ReadAsStringAsync(); ;
+            var cont = await resp.Content.ReadAsStringAsync();
             string result = "";
             if (!string.IsNullOrWhiteSpace(cont))
             {
@@ -262,10 +259,7 @@ namespace OUTInterface
                     }
 
                     // With zero records the table keeps its columns and has no rows.
-                    if (records.Count == 0)
-                    {
-                    }
-                    else
+                    if (records.Count > 0)
                     {
                         string[] separator = { "\r\n" };
                         string[] sTxt;
@@ -417,7 +411,6 @@ namespace OUTInterface
             {
                 throw new Exception(E.Message);
             }
-            finally { }
         }
         /// <summary>
         /// Returns -99 when the address is bad or login fails, -2 when the slip POST is not 2xx, -1
@@ -478,7 +471,6 @@ namespace OUTInterface
                 msQuataliaError = E.ToString();
                 return -1;
             }
-            finally { }
         }
 
         /// <summary>
@@ -514,8 +506,7 @@ namespace OUTInterface
                         var ResponseData = Response.Content.ReadAsStringAsync().Result;
                         token = JObject.Parse(ResponseData)["access_token"].ToString();
 
-                        DataTable dt1 = new DataTable();
-                        dt1 = GetDataByApiGet("/api/v1/refdb", new Dictionary<string, object>());
+                        DataTable dt1 = GetDataByApiGet("/api/v1/refdb", new Dictionary<string, object>());
 
                         // Keyed by ExamCode, and the first row for each code wins. The array holds
                         // columns 1..n-1 in order, skipping column 0, so five columns give an
@@ -535,7 +526,6 @@ namespace OUTInterface
                                 }
                             }
                         }
-                        QuataliaDOCInf = new DataTable();
                         QuataliaDOCInf = GetDataByApiGetdoc("/api/v1/doctor");
                         return true;
                     }
@@ -671,7 +661,6 @@ namespace OUTInterface
             if (string.IsNullOrWhiteSpace(_token))
                 throw new Exception("인증 정보가 없습니다.\n토큰을 정상적으로 할당했는지 확인하십시오.");
             string url = _endpoint + target;
-            DataTable dtRV = new DataTable();
             using (HttpClient Hc = new HttpClient())
             {
                 Hc.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", _token);
@@ -705,8 +694,7 @@ namespace OUTInterface
             if (_token == "") if (!GetAuthority(ref _token, msQuataliaLoginID, msQuataliaLoginPW)) return -99;
             try
             {
-                Dictionary<string, object> parameters = new Dictionary<string, object>();
-                parameters = createNewOrder(rsJSDT, rsJSNO, rsGSNM, rsCHNO, rsPTNM, rsJNO1, rsJNO2, rsSEXX, rsAGEE, rsCUNM, rsExamCode, rsSalesRep, rsSalesOfficeName, rsExamClassification, rsBCPRTNO);
+                Dictionary<string, object> parameters = createNewOrder(rsJSDT, rsJSNO, rsGSNM, rsCHNO, rsPTNM, rsJNO1, rsJNO2, rsSEXX, rsAGEE, rsCUNM, rsExamCode, rsSalesRep, rsSalesOfficeName, rsExamClassification, rsBCPRTNO);
                 // Any failure, including a missing DicBogi key in createNewOrder, ends in the
                 // catch below and returns -1.
                 DataTable dt = SendDataByApiPost("/api/v1/order", parameters);
@@ -714,10 +702,9 @@ namespace OUTInterface
             }
             catch (Exception E)
             {
-                msQuataliaError = E.Message.ToString();
+                msQuataliaError = E.Message;
                 return -1;
             }
-            finally { }
         }
         /// <summary>
         /// rsExamCode must be a key in DicBogi, or KeyNotFoundException is thrown. Exam,
@@ -728,15 +715,11 @@ namespace OUTInterface
                 string rsAGEE, string rsCUNM, string rsExamCode, string rsSalesRep, string rsSalesOfficeName, string rsExamClassification, string rsBarcode)
         {
             Dictionary<string, object> parameters = new Dictionary<string, object>();
-            parameters.Clear();
             parameters.Add("Age", rsAGEE);
             parameters.Add("Barcode", "MELNOTEC:" + rsBarcode);
             parameters.Add("ExamCode", rsExamCode);
             parameters.Add("Exam", DicBogi[rsExamCode][0]);
             parameters.Add("ChartNumber", rsCHNO);
-            if (rsJNO1 == "" && rsJNO2 == "")
-            {
-            }
             // Always sent: two empty parts give "-".
             parameters.Add("ResidentRegistrationNumber", rsJNO1 + "-" + rsJNO2);
             parameters.Add("HospitalName", rsCUNM);
