@@ -1,10 +1,7 @@
 using System;
-using System.Collections.Generic;
-using System.Linq;
 using System.Data;
 
 using System.Data.OleDb;
-
 
 namespace OUTInterface
 {

@@ -1,7 +1,5 @@
 using System;
-using System.Linq;
 using System.Data;
-using System.Windows.Forms;
 using Oracle.DataAccess.Client;
 
 namespace OUTInterface

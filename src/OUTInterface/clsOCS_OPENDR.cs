@@ -1,7 +1,5 @@
-using Microsoft.VisualBasic.CompilerServices;
 using System;
 using System.Data;
-using System.Runtime.InteropServices;
 
 namespace OUTInterface
 {

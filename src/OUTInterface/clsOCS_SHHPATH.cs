@@ -1,11 +1,8 @@
 using System;
-using System.IO;
-using System.Security.Policy;
 using System.Data;
 using System.Data.OleDb;
 using System.Xml;
 using System.Windows.Forms;
-using log4net;
 
 namespace OUTInterface
 {

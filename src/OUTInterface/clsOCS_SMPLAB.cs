@@ -1,17 +1,6 @@
 using System;
-using System.Collections.Generic;
-using System.Linq;
 using System.Data;
 using System.Data.OleDb;
-using System.Windows.Forms;
-
-
-using Common;
-
-using System.Net.Http;
-using OUTInterface;
-using System.Net.NetworkInformation;
-using log4net;
 
 namespace OUTInterface
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Data;
-using System.Linq;
 using MySqlConnector;
-using System.Windows.Forms;
 
 namespace OUTInterface
 {

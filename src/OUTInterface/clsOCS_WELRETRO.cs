@@ -1,11 +1,6 @@
 using System;
-using System.Collections.Generic;
-using System.Linq;
 using System.Data;
 using System.Data.OleDb;
-using System.Net.Http;
-
-using System.Security.Cryptography;
 
 namespace OUTInterface
 {

@@ -1,26 +1,10 @@
 using System;
 using System.Data;
 using System.IO;
-using System.IO.Ports;
 using System.Net;
-using System.Net.Http;
 using System.Text;
 using System.Windows.Forms;
-using CommonDA;
 using CommonVB;
-using FarPoint.Win.Spread;
-using FarPoint.Win.Spread.CellType;
-using log4net;
-using log4net.Config;
-using log4net.Repository;
-using MySqlX.XDevAPI;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
-using Oracle.DataAccess.Client;
-using SpreadGrid;
-using OracleCommand = Oracle.DataAccess.Client.OracleCommand;
-using OracleConnection = Oracle.DataAccess.Client.OracleConnection;
-using OracleParameter = Oracle.DataAccess.Client.OracleParameter;
 
 namespace OUTInterface
 {

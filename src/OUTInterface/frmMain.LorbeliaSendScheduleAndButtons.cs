@@ -2,12 +2,6 @@ using System;
 using System.Data;
 using System.Windows.Forms;
 using System.Threading;
-using Newtonsoft.Json;
-
-using MySqlConnector;
-using System.Net.Http;
-
-using log4net;
 
 namespace OUTInterface
 {

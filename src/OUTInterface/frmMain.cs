@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Data.SqlClient;
 using System.Windows.Forms;
 using InstituteInterface.NewClient.Models;
 using Newtonsoft.Json;
 using System.Net.Http;
-using Common;
 using System.Text;
 using System.Net.Http.Headers;
 using Newtonsoft.Json.Linq;

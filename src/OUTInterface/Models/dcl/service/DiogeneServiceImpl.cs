@@ -4,14 +4,11 @@ using OUTInterface.support.response;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.ComponentModel.Design;
 using System.Data;
 using System.Data.Odbc;
 using System.Data.OleDb;
-using System.Drawing.Printing;
 using System.Linq;
 using System.Reflection;
-using System.Security.Policy;
 using System.Windows.Forms;
 
 namespace OUTInterface.Models.dcl.service
