@@ -37,11 +37,9 @@ namespace OUTInterface
 
             try
             {
-                string cs = string.Empty;
 
-                cs = "Provider=SQLOLEDB;Data Source=" + msServer + ";User ID=" + msServerID + ";Password=" + msServerPwd + ";Initial Catalog=" + msCatalog + ";OLEDB.NET=true";
+                oleDbCn.ConnectionString = "Provider=SQLOLEDB;Data Source=" + msServer + ";User ID=" + msServerID + ";Password=" + msServerPwd + ";Initial Catalog=" + msCatalog + ";OLEDB.NET=true";
 
-                oleDbCn.ConnectionString = cs;
                 oleDbCn.Open();
 
             }
@@ -90,8 +88,6 @@ namespace OUTInterface
             int result = -1;
 
             OleDbParameter odpm = null;
-
-            string key = rsJSDT + "_" + rsJSNO + "_" + rsGSCD;
             
 
             try
@@ -116,7 +112,6 @@ namespace OUTInterface
                 //---------------------------------------
                 //중복 건 SELECT 함
                 //---------------------------------------
-                SQL = "";
                 SQL += "select * " + System.Environment.NewLine;
                 SQL += "  from kpc_sml_ocs" + System.Environment.NewLine;
                 SQL += " where 1=1 " + System.Environment.NewLine;
@@ -318,7 +313,6 @@ namespace OUTInterface
 
                 string SQL = "";
 
-                SQL = "";
 
                 SQL += "SELECT jsdt   AS JSDT" + System.Environment.NewLine;
                 SQL += "     , jsno   AS JSNO" + System.Environment.NewLine;
@@ -410,7 +404,6 @@ namespace OUTInterface
 
                 string SQL = "";
 
-                SQL = "";
 
                 SQL += "SELECT jsdt   AS JSDT" + System.Environment.NewLine;
                 SQL += "     , jsno   AS JSNO" + System.Environment.NewLine;
@@ -537,7 +530,6 @@ namespace OUTInterface
 
                 string SQL = "";
 
-                SQL = "";
 
                 SQL += " UPDATE kpc_sml_ocs" + System.Environment.NewLine;
                 SQL += "    SET GUBN = ? " + System.Environment.NewLine;
@@ -629,7 +621,6 @@ namespace OUTInterface
 
                 string SQL = "";
 
-                SQL = "";
 
                 SQL += " UPDATE kpc_sml_ocs" + System.Environment.NewLine;
                 SQL += "    SET GUBN = 'R' " + System.Environment.NewLine;
@@ -703,7 +694,6 @@ namespace OUTInterface
 
                 string SQL = "";
 
-                SQL = "";
 
                 SQL += " UPDATE kpc_sml_ocs" + System.Environment.NewLine;
                 SQL += "    SET ptnm = ? " + System.Environment.NewLine;

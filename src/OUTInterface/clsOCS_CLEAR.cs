@@ -35,9 +35,9 @@ namespace OUTInterface
                                                          + ";Initial Catalog=" + msCatalog + ";OLEDB.NET=true";
                 oleDbCn.Open();
             }
-            catch (Exception message)
+            catch (Exception e)
             {
-                throw new Exception(message.Message);
+                throw new Exception(e.Message);
             }
         }
 
@@ -55,7 +55,6 @@ namespace OUTInterface
         {
             int inRowCount = -1;
             OleDbParameter param = null;
-            string rsBCNO = rsJSDT + "_" + rsJSNO + "_" + rsGSCD ;
             try
             {
                 if (oleDbCn == null)
@@ -75,7 +74,6 @@ namespace OUTInterface
                 string strSql = "";
 
                 /// <summary>ⅩⅠⅠ.먼저  오더여부 핵심 키 로직 START  ORDIF</summary>
-                strSql = "";
                 strSql = strSql + "select * " + System.Environment.NewLine;
                 strSql = strSql + "  from ITG_SML_CLEAR" + System.Environment.NewLine;
                 strSql = strSql + " where 1=1 " + System.Environment.NewLine;
@@ -249,7 +247,6 @@ namespace OUTInterface
                 oleDbCmd.CommandType = CommandType.Text;
                 string strSql = "";
 
-                strSql = "";
                 strSql = strSql + "SELECT jsdt   AS JSDT" + System.Environment.NewLine;
                 strSql = strSql + "     , jsno   AS JSNO" + System.Environment.NewLine;
                 strSql = strSql + "     , gscd   AS GSCD" + System.Environment.NewLine;
@@ -288,12 +285,12 @@ namespace OUTInterface
 
 
 
-                DataTable dtTmep = new DataTable();
+                DataTable dtTemp = new DataTable();
 
-                da.Fill(dtTmep);
+                da.Fill(dtTemp);
 
                 oleDbCn.Close();
-                return dtTmep;
+                return dtTemp;
             }
             catch (Exception e)
             {
@@ -332,7 +329,6 @@ namespace OUTInterface
                 oleDbCmd.CommandType = CommandType.Text;
                 string strSql = "";
 
-                strSql = "";
                 strSql = strSql + "SELECT jsdt   AS JSDT" + System.Environment.NewLine;
                 strSql = strSql + "     , jsno   AS JSNO" + System.Environment.NewLine;
                 strSql = strSql + "     , gscd   AS GSCD" + System.Environment.NewLine;
@@ -394,12 +390,12 @@ namespace OUTInterface
 
 
 
-                DataTable dtTmep = new DataTable();
+                DataTable dtTemp = new DataTable();
 
-                da.Fill(dtTmep);
+                da.Fill(dtTemp);
 
                 oleDbCn.Close();
-                return dtTmep;
+                return dtTemp;
             }
             catch (Exception e)
             {
@@ -439,7 +435,6 @@ namespace OUTInterface
                 string strSql = "";
 
                 /** 실행 쿼리 */
-                strSql = "";
                 strSql = strSql + " UPDATE ITG_SML_CLEAR" + System.Environment.NewLine;
                 strSql = strSql + "    SET GUBN = ? " + System.Environment.NewLine;
                 strSql = strSql + "     ,  EROR = ? " + System.Environment.NewLine;
@@ -523,7 +518,6 @@ namespace OUTInterface
                 string strSql = "";
 
                 /** 실행 쿼리 */
-                strSql = "";
                 strSql = strSql + " UPDATE ITG_SML_CLEAR" + System.Environment.NewLine;
                 strSql = strSql + "    SET GUBN = 'R' " + System.Environment.NewLine;
                 strSql = strSql + "  WHERE 1=1 " + System.Environment.NewLine;
@@ -598,7 +592,6 @@ namespace OUTInterface
                 string strSql = "";
 
                 /** 실행 쿼리 */
-                strSql = "";
                 strSql = strSql + " UPDATE ITG_SML_CLEAR" + System.Environment.NewLine;
                 strSql = strSql + "    SET ptnm = ? " + System.Environment.NewLine;
                 strSql = strSql + "  WHERE 1=1 " + System.Environment.NewLine;

@@ -43,7 +43,7 @@ namespace OUTInterface
             catch (Exception ex)
             {
                 // Callers receive a plain Exception carrying only the provider's message.
-                throw (new Exception(ex.Message));
+                throw new Exception(ex.Message);
             }
 
         }
@@ -105,7 +105,6 @@ namespace OUTInterface
 
                 string SQL = "";
                 #region 자료 검색 중복데이터 처리  
-                SQL = "";
                 SQL = SQL + "select * " + System.Environment.NewLine;
                 SQL = SQL + "  from LORVAREN_SML" + System.Environment.NewLine;
                 SQL = SQL + " where 1=1 " + System.Environment.NewLine;
@@ -281,7 +280,6 @@ namespace OUTInterface
 
                 string SQL = "";
 
-                SQL = "";
                 SQL = SQL + "SELECT jsdt   AS JSDT" + System.Environment.NewLine;
                 SQL = SQL + "     , jsno   AS JSNO" + System.Environment.NewLine;
                 SQL = SQL + "     , gscd   AS GSCD" + System.Environment.NewLine;
@@ -347,7 +345,7 @@ namespace OUTInterface
         public static DataTable getDataByKey(string rsJSDT, string rsJSNO)
         {
 
-            OleDbParameter oParam = null;
+            OleDbParameter oPARM = null;
 
             try
             {
@@ -363,7 +361,6 @@ namespace OUTInterface
 
                 string SQL = "";
 
-                SQL = "";
                 SQL = SQL + "SELECT jsdt   AS JSDT" + System.Environment.NewLine;
                 SQL = SQL + "     , jsno   AS JSNO" + System.Environment.NewLine;
                 SQL = SQL + "     , gscd   AS GSCD" + System.Environment.NewLine;
@@ -390,13 +387,13 @@ namespace OUTInterface
 
                 oleDbCmd.Parameters.Clear();
 
-                oParam = new OleDbParameter("param1", OleDbType.VarChar, 8);
-                oParam.Value = rsJSDT;
-                oleDbCmd.Parameters.Add(oParam);
+                oPARM = new OleDbParameter("param1", OleDbType.VarChar, 8);
+                oPARM.Value = rsJSDT;
+                oleDbCmd.Parameters.Add(oPARM);
 
-                oParam = new OleDbParameter("param2", OleDbType.VarChar, 5);
-                oParam.Value = rsJSNO;
-                oleDbCmd.Parameters.Add(oParam);
+                oPARM = new OleDbParameter("param2", OleDbType.VarChar, 5);
+                oPARM.Value = rsJSNO;
+                oleDbCmd.Parameters.Add(oPARM);
 
                 oleDbCmd.CommandText = SQL;
 
@@ -444,7 +441,7 @@ namespace OUTInterface
             catch (Exception ex)
             {
                 // Callers receive a plain Exception carrying only the message.
-                throw (new Exception(ex.Message));
+                throw new Exception(ex.Message);
             }
             finally
             {
@@ -481,7 +478,6 @@ namespace OUTInterface
 
                 string SQL = "";
 
-                SQL = "";
                 SQL = SQL + " UPDATE LORVAREN_SML" + System.Environment.NewLine;
                 SQL = SQL + "    SET GUBN = ? " + System.Environment.NewLine;
                 SQL = SQL + "     ,  EROR = ? " + System.Environment.NewLine;
@@ -570,7 +566,6 @@ namespace OUTInterface
 
                 string SQL = "";
 
-                SQL = "";
                 SQL = SQL + " UPDATE LORVAREN_SML" + System.Environment.NewLine;
                 // Putting GUBN back to 'R' makes the row match getResult's filter again, provided
                 // its FLAG is 'C' or 'B'. Rows with another FLAG are reset but not read back by
@@ -650,7 +645,6 @@ namespace OUTInterface
 
                 string SQL = "";
 
-                SQL = "";
                 SQL = SQL + " UPDATE LORVAREN_SML" + System.Environment.NewLine;
                 // This parameter comes first because its "?" appears before the WHERE clause
                 // markers.

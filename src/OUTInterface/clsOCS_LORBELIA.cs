@@ -32,7 +32,7 @@ namespace OUTInterface
 
             try
             {
-                oleDbCn.ConnectionString = @"Provider=SQLOLEDB;Data Source=" 
+                oleDbCn.ConnectionString = "Provider=SQLOLEDB;Data Source=" 
                                                 + msServer + ";User ID=" 
                                                 + msServerID + ";Password=" 
                                                 + msServerPwd + ";Initial Catalog=" + msCatalog + ";OLEDB.NET=true";
@@ -63,9 +63,6 @@ namespace OUTInterface
         {
             int ret = -1, iRet = -1;
             OleDbParameter param = null;
-            // Duplicate key for an order: one row per receipt date, receipt number and test code.
-            // The lookup below and the returned -2 both rest on it.
-            string rsKey = rsJSDT + "_" + rsJSNO + "_" + rsGSCD;
 
             try
             {
@@ -407,8 +404,6 @@ namespace OUTInterface
                 // above, so the query still runs with the bound parameters.
                 int index = 0, pcnt = -1;
 
-                index = 0;
-                msSql = msSql.ToString();
 
                 index = msSql.IndexOf("?", index);
 
@@ -451,7 +446,7 @@ namespace OUTInterface
         public static int UpdateStatus(string rsJSDT, string rsJSNO, string rsGSCD, string rsError)
         {
             int ret = -1;
-            string rsGBN = "D";
+            string sStatus = "D";
             OleDbParameter param = null;
 
             try
@@ -485,10 +480,10 @@ namespace OUTInterface
                 // the row 'E'.
                 if (rsError != "")
                 {
-                    rsGBN = "E";
+                    sStatus = "E";
                 }
                 param = new OleDbParameter("param1", OleDbType.VarChar, 1);
-                param.Value = rsGBN;
+                param.Value = sStatus;
                 oleDbCmd.Parameters.Add(param);
 
                 param = new OleDbParameter("param2", OleDbType.VarWChar, 1000);
@@ -731,7 +726,7 @@ namespace OUTInterface
                 
                 return ret;
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 ret = -1;
 

@@ -75,7 +75,7 @@ namespace OUTInterface
             int L_iResult = -1;
 
             //주문서 정보
-            OracleParameter oledb_par;            
+            OracleParameter oParm;            
 
             //------------------------------------------------------------------
             // SML - Insert
@@ -112,9 +112,9 @@ namespace OUTInterface
                 strSql += "   and G_CODE  = :param3" + Environment.NewLine;
                     
                 oleDbCmd.Parameters.Clear();
-                oledb_par = new OracleParameter("param1", OracleDbType.Varchar2, 8); oledb_par.Value = rsJSDT; oleDbCmd.Parameters.Add(oledb_par);
-                oledb_par = new OracleParameter("param2", OracleDbType.Varchar2, 5); oledb_par.Value = rsJSNO; oleDbCmd.Parameters.Add(oledb_par);
-                oledb_par = new OracleParameter("param3", OracleDbType.Varchar2, 5); oledb_par.Value = rsGSCD; oleDbCmd.Parameters.Add(oledb_par);
+                oParm = new OracleParameter("param1", OracleDbType.Varchar2, 8); oParm.Value = rsJSDT; oleDbCmd.Parameters.Add(oParm);
+                oParm = new OracleParameter("param2", OracleDbType.Varchar2, 5); oParm.Value = rsJSNO; oleDbCmd.Parameters.Add(oParm);
+                oParm = new OracleParameter("param3", OracleDbType.Varchar2, 5); oParm.Value = rsGSCD; oleDbCmd.Parameters.Add(oParm);
 
                 oleDbCmd.CommandText = strSql;
                 // A timeout of 0 lets the command wait with no limit. Since the command object is
@@ -172,40 +172,40 @@ namespace OUTInterface
 
                 oleDbCmd.Parameters.Clear();                
                 
-                oledb_par = new OracleParameter("param1", OracleDbType.Varchar2, 4);  oledb_par.Value = rsBSCD; oleDbCmd.Parameters.Add(oledb_par);    // --> OCS 0.1    --> SML3.0 : 검체코드
-                oledb_par = new OracleParameter("param2", OracleDbType.Varchar2, 7);  oledb_par.Value = rsCUCD; oleDbCmd.Parameters.Add(oledb_par);  // --> OCS 0.2    --> SML3.0 : 이송과
+                oParm = new OracleParameter("param1", OracleDbType.Varchar2, 4);  oParm.Value = rsBSCD; oleDbCmd.Parameters.Add(oParm);    // --> OCS 0.1    --> SML3.0 : 검체코드
+                oParm = new OracleParameter("param2", OracleDbType.Varchar2, 7);  oParm.Value = rsCUCD; oleDbCmd.Parameters.Add(oParm);  // --> OCS 0.2    --> SML3.0 : 이송과
 
                 // Names longer than 25 characters are cut to their first 25.
                 if (rsCUNM.Length > 25)
                 {
                     rsCUNM = rsCUNM.Substring(0, 25);                    
                 }
-                oledb_par = new OracleParameter("param3", OracleDbType.Varchar2, 25); oledb_par.Value = rsCUNM; oleDbCmd.Parameters.Add(oledb_par);    
+                oParm = new OracleParameter("param3", OracleDbType.Varchar2, 25); oParm.Value = rsCUNM; oleDbCmd.Parameters.Add(oParm);    
 
-                oledb_par = new OracleParameter("param4", OracleDbType.Varchar2, 8); oledb_par.Value = rsJSDT; oleDbCmd.Parameters.Add(oledb_par);     // --> OCS 0.4.1  --> SML3.0 : 접수일자
-                oledb_par = new OracleParameter("param5", OracleDbType.Varchar2, 5); oledb_par.Value = rsJSNO; oleDbCmd.Parameters.Add(oledb_par);   // --> OCS 0.4.2  --> SML3.0 : 접수번호                
-                oledb_par = new OracleParameter("param6", OracleDbType.Varchar2, 5); oledb_par.Value = rsGSCD; oleDbCmd.Parameters.Add(oledb_par);   // --> OCS 0.4.3  --> SML3.0 : 검사코드
-                oledb_par = new OracleParameter("param7", OracleDbType.Varchar2, 50); oledb_par.Value = rsGSNM; oleDbCmd.Parameters.Add(oledb_par);    // --> OCS 0.4.4  --> SML3.0 : 검사명
+                oParm = new OracleParameter("param4", OracleDbType.Varchar2, 8); oParm.Value = rsJSDT; oleDbCmd.Parameters.Add(oParm);     // --> OCS 0.4.1  --> SML3.0 : 접수일자
+                oParm = new OracleParameter("param5", OracleDbType.Varchar2, 5); oParm.Value = rsJSNO; oleDbCmd.Parameters.Add(oParm);   // --> OCS 0.4.2  --> SML3.0 : 접수번호                
+                oParm = new OracleParameter("param6", OracleDbType.Varchar2, 5); oParm.Value = rsGSCD; oleDbCmd.Parameters.Add(oParm);   // --> OCS 0.4.3  --> SML3.0 : 검사코드
+                oParm = new OracleParameter("param7", OracleDbType.Varchar2, 50); oParm.Value = rsGSNM; oleDbCmd.Parameters.Add(oParm);    // --> OCS 0.4.4  --> SML3.0 : 검사명
 
                 // Unlike the other bound values, the patient name is given no size limit, so its
                 // length is bounded only by the column.
-                oledb_par = new OracleParameter("param8", OracleDbType.Varchar2); oledb_par.Value = rsPTNM; oleDbCmd.Parameters.Add(oledb_par);
-                oledb_par = new OracleParameter("param9", OracleDbType.Varchar2, 15); oledb_par.Value = rsCHNO; oleDbCmd.Parameters.Add(oledb_par);
+                oParm = new OracleParameter("param8", OracleDbType.Varchar2); oParm.Value = rsPTNM; oleDbCmd.Parameters.Add(oParm);
+                oParm = new OracleParameter("param9", OracleDbType.Varchar2, 15); oParm.Value = rsCHNO; oleDbCmd.Parameters.Add(oParm);
 
-                oledb_par = new OracleParameter("param10", OracleDbType.Varchar2, 6); oledb_par.Value = rsJNO1; oleDbCmd.Parameters.Add(oledb_par);    // --> OCS 0.8    --> SML3.0 : 외래번호[번호]
-                oledb_par = new OracleParameter("param11", OracleDbType.Varchar2, 7); oledb_par.Value = rsJNO2; oleDbCmd.Parameters.Add(oledb_par);    // --> OCS 0.9    --> SML3.0 : 외래번호[일자]
+                oParm = new OracleParameter("param10", OracleDbType.Varchar2, 6); oParm.Value = rsJNO1; oleDbCmd.Parameters.Add(oParm);    // --> OCS 0.8    --> SML3.0 : 외래번호[번호]
+                oParm = new OracleParameter("param11", OracleDbType.Varchar2, 7); oParm.Value = rsJNO2; oleDbCmd.Parameters.Add(oParm);    // --> OCS 0.9    --> SML3.0 : 외래번호[일자]
 
-                oledb_par = new OracleParameter("param12", OracleDbType.Varchar2, 1); oledb_par.Value = rsSEXX; oleDbCmd.Parameters.Add(oledb_par);   // --> OCS 0.10   --> SML3.0 : 성별
-                oledb_par = new OracleParameter("param13", OracleDbType.Varchar2, 3); oledb_par.Value = rsAGEE; oleDbCmd.Parameters.Add(oledb_par);   // --> OCS 0.11   --> SML3.0 : 나이
-                oledb_par = new OracleParameter("param14", OracleDbType.Varchar2, 30); oledb_par.Value = rsNOTE; oleDbCmd.Parameters.Add(oledb_par); // --> OCS 0.14   --> SML3.0 : 비고
-                oledb_par = new OracleParameter("param15", OracleDbType.Varchar2, 8); oledb_par.Value = rsPIDT; oleDbCmd.Parameters.Add(oledb_par);  // --> OCS 0.15   --> SML3.0 : 검사완료일자
+                oParm = new OracleParameter("param12", OracleDbType.Varchar2, 1); oParm.Value = rsSEXX; oleDbCmd.Parameters.Add(oParm);   // --> OCS 0.10   --> SML3.0 : 성별
+                oParm = new OracleParameter("param13", OracleDbType.Varchar2, 3); oParm.Value = rsAGEE; oleDbCmd.Parameters.Add(oParm);   // --> OCS 0.11   --> SML3.0 : 나이
+                oParm = new OracleParameter("param14", OracleDbType.Varchar2, 30); oParm.Value = rsNOTE; oleDbCmd.Parameters.Add(oParm); // --> OCS 0.14   --> SML3.0 : 비고
+                oParm = new OracleParameter("param15", OracleDbType.Varchar2, 8); oParm.Value = rsPIDT; oleDbCmd.Parameters.Add(oParm);  // --> OCS 0.15   --> SML3.0 : 검사완료일자
 
                 // rsGBN is stored in FLAG2 and must be "S" or "P" for the row ever to appear in
                 // getResult or getDataByKey, since both filter on FLAG2 IN ('S','P').
-                oledb_par = new OracleParameter("param16", OracleDbType.Varchar2, 1); oledb_par.Value = rsGBN; oleDbCmd.Parameters.Add(oledb_par);  // --> OCS 0.17   --> SML3.0 : C/S
-                oledb_par = new OracleParameter("param17", OracleDbType.Varchar2, 30); oledb_par.Value = rsSBNO; oleDbCmd.Parameters.Add(oledb_par);  // --> OCS 0.19   --> SML3.0 : 검체번호
-                oledb_par = new OracleParameter("param18", OracleDbType.Varchar2, 50); oledb_par.Value = rsJKNM; oleDbCmd.Parameters.Add(oledb_par);   // --> OCS 0.19.1 --> SML3.0 : 수진자
-                oledb_par = new OracleParameter("param19", OracleDbType.Varchar2, 50); oledb_par.Value = rsMENM; oleDbCmd.Parameters.Add(oledb_par);  // --> OCS 0.19.2 --> SML3.0 : 의사명
+                oParm = new OracleParameter("param16", OracleDbType.Varchar2, 1); oParm.Value = rsGBN; oleDbCmd.Parameters.Add(oParm);  // --> OCS 0.17   --> SML3.0 : C/S
+                oParm = new OracleParameter("param17", OracleDbType.Varchar2, 30); oParm.Value = rsSBNO; oleDbCmd.Parameters.Add(oParm);  // --> OCS 0.19   --> SML3.0 : 검체번호
+                oParm = new OracleParameter("param18", OracleDbType.Varchar2, 50); oParm.Value = rsJKNM; oleDbCmd.Parameters.Add(oParm);   // --> OCS 0.19.1 --> SML3.0 : 수진자
+                oParm = new OracleParameter("param19", OracleDbType.Varchar2, 50); oParm.Value = rsMENM; oleDbCmd.Parameters.Add(oParm);  // --> OCS 0.19.2 --> SML3.0 : 의사명
 
                 oleDbCmd.CommandText = strSql;
                 L_iResult = oleDbCmd.ExecuteNonQuery();
@@ -261,7 +261,6 @@ namespace OUTInterface
                 
                 string strSql = "";
 
-                strSql = "";
                 strSql += "SELECT A.O_DATE AS JSDT" + System.Environment.NewLine;
                 strSql += "     , A.O_NO   AS JSNO" + System.Environment.NewLine;
                 strSql += "     , A.G_CODE AS GSCD" + System.Environment.NewLine;
@@ -329,7 +328,7 @@ namespace OUTInterface
         /// </summary>
         public static DataTable getDataByKey(string rsJSDT, string rsJSNO)
         {
-            OracleParameter oledb_par;
+            OracleParameter oParm;
 
             try
             {
@@ -350,7 +349,6 @@ namespace OUTInterface
                 oleDbCmd.CommandType = System.Data.CommandType.Text;
 
                 string strSql = "";
-                strSql = "";
                 strSql += "SELECT A.O_DATE AS JSDT" + System.Environment.NewLine;
                 strSql += "     , A.O_NO   AS JSNO" + System.Environment.NewLine;
                 strSql += "     , A.G_CODE AS GSCD" + System.Environment.NewLine;
@@ -384,8 +382,8 @@ namespace OUTInterface
                 oleDbCmd.CommandTimeout = 0;
 
                 oleDbCmd.Parameters.Clear();
-                oledb_par = new OracleParameter("param1", OracleDbType.Varchar2, 8); oledb_par.Value = rsJSDT; oleDbCmd.Parameters.Add(oledb_par);
-                oledb_par = new OracleParameter("param2", OracleDbType.Varchar2, 5); oledb_par.Value = rsJSNO; oleDbCmd.Parameters.Add(oledb_par);
+                oParm = new OracleParameter("param1", OracleDbType.Varchar2, 8); oParm.Value = rsJSDT; oleDbCmd.Parameters.Add(oParm);
+                oParm = new OracleParameter("param2", OracleDbType.Varchar2, 5); oParm.Value = rsJSNO; oleDbCmd.Parameters.Add(oParm);
 
                 OracleDataAdapter da = new OracleDataAdapter(oleDbCmd);
                 DataTable dt = new DataTable();
@@ -419,7 +417,7 @@ namespace OUTInterface
             int L_iResult = -1;
             string strStatusBio = "D";
 
-            OracleParameter oledb_par; 
+            OracleParameter oParm; 
 
             try
             {
@@ -438,7 +436,6 @@ namespace OUTInterface
                 oleDbCmd.CommandType = System.Data.CommandType.Text;
                         
                 string strSql = "";
-                strSql = "";
                 strSql += " UPDATE SML_ORDER" + Environment.NewLine;
                 strSql += "    SET FLAG1  = :param1 " + Environment.NewLine;
                 strSql += "      , ERROR  = :param2 " + Environment.NewLine;
@@ -470,12 +467,12 @@ namespace OUTInterface
                     strStatusBio = "E";
                 }
 
-                oledb_par = new OracleParameter("param1", OracleDbType.Varchar2, 1); oledb_par.Value = strStatusBio; oleDbCmd.Parameters.Add(oledb_par);
-                oledb_par = new OracleParameter("param2", OracleDbType.Varchar2, 30); oledb_par.Value = rsError; oleDbCmd.Parameters.Add(oledb_par);
-                oledb_par = new OracleParameter("param3", OracleDbType.Varchar2, 8); oledb_par.Value = rsJSDT; oleDbCmd.Parameters.Add(oledb_par);
-                oledb_par = new OracleParameter("param4", OracleDbType.Varchar2, 5); oledb_par.Value = rsJSNO; oleDbCmd.Parameters.Add(oledb_par);
-                oledb_par = new OracleParameter("param5", OracleDbType.Varchar2, 5); oledb_par.Value = rsGSCD; oleDbCmd.Parameters.Add(oledb_par);
-                oledb_par = new OracleParameter("param6", OracleDbType.Varchar2, 1); oledb_par.Value = rsFLG; oleDbCmd.Parameters.Add(oledb_par);
+                oParm = new OracleParameter("param1", OracleDbType.Varchar2, 1); oParm.Value = strStatusBio; oleDbCmd.Parameters.Add(oParm);
+                oParm = new OracleParameter("param2", OracleDbType.Varchar2, 30); oParm.Value = rsError; oleDbCmd.Parameters.Add(oParm);
+                oParm = new OracleParameter("param3", OracleDbType.Varchar2, 8); oParm.Value = rsJSDT; oleDbCmd.Parameters.Add(oParm);
+                oParm = new OracleParameter("param4", OracleDbType.Varchar2, 5); oParm.Value = rsJSNO; oleDbCmd.Parameters.Add(oParm);
+                oParm = new OracleParameter("param5", OracleDbType.Varchar2, 5); oParm.Value = rsGSCD; oleDbCmd.Parameters.Add(oParm);
+                oParm = new OracleParameter("param6", OracleDbType.Varchar2, 1); oParm.Value = rsFLG; oleDbCmd.Parameters.Add(oParm);
 
                 oleDbCmd.CommandText = strSql;
                 L_iResult = oleDbCmd.ExecuteNonQuery();
@@ -505,7 +502,7 @@ namespace OUTInterface
         {            
             int L_iResult = -1;
 
-            OracleParameter oledb_par;
+            OracleParameter oParm;
 
             try
             {
@@ -539,7 +536,6 @@ namespace OUTInterface
                 string strSql = "";
                 //------------------------------------------------------------------------------
                 // 3.전송상태 초기화 UPDATE
-                strSql = "";
                 strSql += " UPDATE SML_ORDER" + Environment.NewLine;
                 // Setting FLAG1 back to 'Y' puts the row into the set that getResult selects, so
                 // its result is read out again on the next poll.
@@ -551,10 +547,10 @@ namespace OUTInterface
                 strSql += "    AND FLAG2  = :param4 " + Environment.NewLine;
 
                 oleDbCmd.Parameters.Clear();
-                oledb_par = new OracleParameter("param1", OracleDbType.Varchar2, 8); oledb_par.Value = rsJSDT; oleDbCmd.Parameters.Add(oledb_par);
-                oledb_par = new OracleParameter("param2", OracleDbType.Varchar2, 5); oledb_par.Value = rsJSNO; oleDbCmd.Parameters.Add(oledb_par);
-                oledb_par = new OracleParameter("param3", OracleDbType.Varchar2, 5); oledb_par.Value = rsGSCD; oleDbCmd.Parameters.Add(oledb_par);
-                oledb_par = new OracleParameter("param4", OracleDbType.Varchar2, 1); oledb_par.Value = rsFLG; oleDbCmd.Parameters.Add(oledb_par);
+                oParm = new OracleParameter("param1", OracleDbType.Varchar2, 8); oParm.Value = rsJSDT; oleDbCmd.Parameters.Add(oParm);
+                oParm = new OracleParameter("param2", OracleDbType.Varchar2, 5); oParm.Value = rsJSNO; oleDbCmd.Parameters.Add(oParm);
+                oParm = new OracleParameter("param3", OracleDbType.Varchar2, 5); oParm.Value = rsGSCD; oleDbCmd.Parameters.Add(oParm);
+                oParm = new OracleParameter("param4", OracleDbType.Varchar2, 1); oParm.Value = rsFLG; oleDbCmd.Parameters.Add(oParm);
 
                 oleDbCmd.CommandText = strSql;
                 L_iResult = oleDbCmd.ExecuteNonQuery();
@@ -584,7 +580,7 @@ namespace OUTInterface
         {
             int L_iResult = -1;
 
-            OracleParameter oledb_par;
+            OracleParameter oParm;
 
             try
             {
@@ -617,7 +613,6 @@ namespace OUTInterface
                 string strSql = "";
                 //------------------------------------------------------------------------------
                 // 3.환자명 UPDATE
-                strSql = "";
                 strSql += " UPDATE SML_ORDER" + Environment.NewLine;
                 strSql += "    SET NAME   = :param0 " + Environment.NewLine;
                 strSql += "  WHERE 1=1 " + Environment.NewLine;
@@ -627,11 +622,11 @@ namespace OUTInterface
                 strSql += "    AND FLAG2  = :param4 " + Environment.NewLine;
 
                 oleDbCmd.Parameters.Clear();
-                oledb_par = new OracleParameter("param0", OracleDbType.Varchar2); oledb_par.Value = rsPATNM; oleDbCmd.Parameters.Add(oledb_par);
-                oledb_par = new OracleParameter("param1", OracleDbType.Varchar2, 8); oledb_par.Value = rsJSDT; oleDbCmd.Parameters.Add(oledb_par);
-                oledb_par = new OracleParameter("param2", OracleDbType.Varchar2, 5); oledb_par.Value = rsJSNO; oleDbCmd.Parameters.Add(oledb_par);
-                oledb_par = new OracleParameter("param3", OracleDbType.Varchar2, 5); oledb_par.Value = rsGSCD; oleDbCmd.Parameters.Add(oledb_par);
-                oledb_par = new OracleParameter("param4", OracleDbType.Varchar2, 1); oledb_par.Value = rsFLG; oleDbCmd.Parameters.Add(oledb_par);
+                oParm = new OracleParameter("param0", OracleDbType.Varchar2); oParm.Value = rsPATNM; oleDbCmd.Parameters.Add(oParm);
+                oParm = new OracleParameter("param1", OracleDbType.Varchar2, 8); oParm.Value = rsJSDT; oleDbCmd.Parameters.Add(oParm);
+                oParm = new OracleParameter("param2", OracleDbType.Varchar2, 5); oParm.Value = rsJSNO; oleDbCmd.Parameters.Add(oParm);
+                oParm = new OracleParameter("param3", OracleDbType.Varchar2, 5); oParm.Value = rsGSCD; oleDbCmd.Parameters.Add(oParm);
+                oParm = new OracleParameter("param4", OracleDbType.Varchar2, 1); oParm.Value = rsFLG; oleDbCmd.Parameters.Add(oParm);
 
                 oleDbCmd.CommandText = strSql;
                 L_iResult = oleDbCmd.ExecuteNonQuery();

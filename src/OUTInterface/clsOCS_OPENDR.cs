@@ -57,7 +57,6 @@ namespace OUTInterface
             // from ExecuteNonQuery.
             int rtnVal = -1;
             System.Data.OleDb.OleDbParameter oeParameter = null;
-            string sDay = rsJSDT + "_" + rsJSNO + "_" + rsGSCD;
             
             try
             {
@@ -68,7 +67,7 @@ namespace OUTInterface
                 }
                 // Each method closes the connection when it succeeds, so every later call comes
                 // through here and opens a new connection.
-                if (!(oleDbCn.State == System.Data.ConnectionState.Open))
+                if (oleDbCn.State != System.Data.ConnectionState.Open)
                 {
                     Connection();
                 }
@@ -79,7 +78,6 @@ namespace OUTInterface
                 oleDbCmd.Connection = oleDbCn;
                 oleDbCmd.CommandType = System.Data.CommandType.Text;
                 string oSql = "";
-                oSql = "";
 
                 oSql = oSql + "select * " + Environment.NewLine;
                 oSql = oSql + "  from ITG_SML" + Environment.NewLine;
@@ -90,19 +88,18 @@ namespace OUTInterface
                 
                 // OLE DB matches '?' placeholders by position, not by name, so parameters must be
                 // added in the same order the '?' marks appear in the SQL.
-                var _with2 = oleDbCmd.Parameters;
-                _with2.Clear();
+                oleDbCmd.Parameters.Clear();
 
                 
                 oeParameter = new System.Data.OleDb.OleDbParameter("param1", System.Data.OleDb.OleDbType.VarChar, 8);
                 oeParameter.Value = rsJSDT;
-                _with2.Add(oeParameter);
+                oleDbCmd.Parameters.Add(oeParameter);
                 oeParameter = new System.Data.OleDb.OleDbParameter("param2", System.Data.OleDb.OleDbType.VarChar, 5);
                 oeParameter.Value = rsJSNO;
-                _with2.Add(oeParameter);
+                oleDbCmd.Parameters.Add(oeParameter);
                 oeParameter = new System.Data.OleDb.OleDbParameter("param3", System.Data.OleDb.OleDbType.VarChar, 5);
                 oeParameter.Value = rsGSCD;
-                _with2.Add(oeParameter);
+                oleDbCmd.Parameters.Add(oeParameter);
 
                 
                 oleDbCmd.CommandText = oSql;
@@ -136,63 +133,62 @@ namespace OUTInterface
                 oSql = oSql + "         getDate()) " + Environment.NewLine;
 
                 //Parameter 추가
-                var _with3 = oleDbCmd.Parameters;
                 // The same shared command ran the duplicate check just above, so its three
                 // parameters have to be cleared before the fifteen insert parameters are added.
-                _with3.Clear();
+                oleDbCmd.Parameters.Clear();
 
                 
                 oeParameter = new System.Data.OleDb.OleDbParameter("param1", System.Data.OleDb.OleDbType.VarChar, 8);
                 oeParameter.Value = rsJSDT;
-                _with3.Add(oeParameter);
+                oleDbCmd.Parameters.Add(oeParameter);
                 oeParameter = new System.Data.OleDb.OleDbParameter("param2", System.Data.OleDb.OleDbType.VarChar, 5);
                 oeParameter.Value = rsJSNO;
-                _with3.Add(oeParameter);
+                oleDbCmd.Parameters.Add(oeParameter);
                 oeParameter = new System.Data.OleDb.OleDbParameter("param3", System.Data.OleDb.OleDbType.VarChar, 5);
                 oeParameter.Value = rsGSCD;
-                _with3.Add(oeParameter);
+                oleDbCmd.Parameters.Add(oeParameter);
                 oeParameter = new System.Data.OleDb.OleDbParameter("param4", System.Data.OleDb.OleDbType.VarChar, 1);
                 // FLAG holds the caller's one-character kind code. getResult and getDataByKey only
                 // return rows with FLAG 'C' or 'B'.
                 oeParameter.Value = rsGBN;
-                _with3.Add(oeParameter);
+                oleDbCmd.Parameters.Add(oeParameter);
                 oeParameter = new System.Data.OleDb.OleDbParameter("param5", System.Data.OleDb.OleDbType.VarChar, 1);
                 // GUBN always starts as 'W' for a new order. getResult only reads rows where GUBN
                 // is 'R', so new rows stay hidden from it until the status changes.
                 oeParameter.Value = 'W';
-                _with3.Add(oeParameter);
+                oleDbCmd.Parameters.Add(oeParameter);
                 oeParameter = new System.Data.OleDb.OleDbParameter("param6", System.Data.OleDb.OleDbType.VarChar, 7);
                 oeParameter.Value = rsCUCD;
-                _with3.Add(oeParameter);
+                oleDbCmd.Parameters.Add(oeParameter);
                 oeParameter = new System.Data.OleDb.OleDbParameter("param7", System.Data.OleDb.OleDbType.VarWChar, 40);
                 oeParameter.Value = rsCUNM;
-                _with3.Add(oeParameter);
+                oleDbCmd.Parameters.Add(oeParameter);
                 oeParameter = new System.Data.OleDb.OleDbParameter("param8", System.Data.OleDb.OleDbType.VarWChar, 50);
                 oeParameter.Value = rsGSNM;
-                _with3.Add(oeParameter);
+                oleDbCmd.Parameters.Add(oeParameter);
                 oeParameter = new System.Data.OleDb.OleDbParameter("param9", System.Data.OleDb.OleDbType.VarWChar, 50);
                 oeParameter.Value = rsPTNM;
-                _with3.Add(oeParameter);
+                oleDbCmd.Parameters.Add(oeParameter);
                 oeParameter = new System.Data.OleDb.OleDbParameter("param10", System.Data.OleDb.OleDbType.VarChar, 15);
                 oeParameter.Value = rsCHNO;
-                _with3.Add(oeParameter);
+                oleDbCmd.Parameters.Add(oeParameter);
                 oeParameter = new System.Data.OleDb.OleDbParameter("param11", System.Data.OleDb.OleDbType.VarChar, 7);
                 // JNID is the two parts joined with no separator. The parameter is 7 characters
                 // wide, so the two parts together must fit in 7.
                 oeParameter.Value = rsJNO1 + rsJNO2;
-                _with3.Add(oeParameter);
+                oleDbCmd.Parameters.Add(oeParameter);
                 oeParameter = new System.Data.OleDb.OleDbParameter("param12", System.Data.OleDb.OleDbType.VarChar, 1);
                 oeParameter.Value = rsSEXX;
-                _with3.Add(oeParameter);
+                oleDbCmd.Parameters.Add(oeParameter);
                 oeParameter = new System.Data.OleDb.OleDbParameter("param13", System.Data.OleDb.OleDbType.VarChar, 3);
                 oeParameter.Value = rsAGEE;
-                _with3.Add(oeParameter);
+                oleDbCmd.Parameters.Add(oeParameter);
                 oeParameter = new System.Data.OleDb.OleDbParameter("param14", System.Data.OleDb.OleDbType.VarChar, 20);
                 oeParameter.Value = rsBOGI;
-                _with3.Add(oeParameter);
+                oleDbCmd.Parameters.Add(oeParameter);
                 oeParameter = new System.Data.OleDb.OleDbParameter("param15", System.Data.OleDb.OleDbType.VarChar, 7);
                 oeParameter.Value = rsMENM;
-                _with3.Add(oeParameter);
+                oleDbCmd.Parameters.Add(oeParameter);
 
                 
                 oleDbCmd.CommandText = oSql;
@@ -231,7 +227,7 @@ namespace OUTInterface
                 {
                     Connection();
                 }
-                if (!(oleDbCn.State == System.Data.ConnectionState.Open))
+                if (oleDbCn.State != System.Data.ConnectionState.Open)
                 {
                     Connection();
                 }
@@ -239,7 +235,6 @@ namespace OUTInterface
                 oleDbCmd.Connection = oleDbCn;
                 oleDbCmd.CommandType = System.Data.CommandType.Text;
                 string sSql = "";
-                sSql = "";
 
                 sSql = sSql + "SELECT jsdt   AS JSDT" + Environment.NewLine;
                 sSql = sSql + "     , jsno   AS JSNO" + Environment.NewLine;
@@ -309,7 +304,7 @@ namespace OUTInterface
                 {
                     Connection();
                 }
-                if (!(oleDbCn.State == System.Data.ConnectionState.Open))
+                if (oleDbCn.State != System.Data.ConnectionState.Open)
                 {
                     Connection();
                 }
@@ -317,7 +312,6 @@ namespace OUTInterface
                 oleDbCmd.Connection = oleDbCn;
                 oleDbCmd.CommandType = System.Data.CommandType.Text;
                 string sSql = "";
-                sSql = "";
 
                 sSql = sSql + "SELECT jsdt   AS JSDT" + Environment.NewLine;
                 sSql = sSql + "     , jsno   AS JSNO" + Environment.NewLine;
@@ -346,15 +340,14 @@ namespace OUTInterface
                 sSql = sSql + "   AND jsno = ? " + Environment.NewLine;
 
                 //Parameter 추가
-                var _with4 = oleDbCmd.Parameters;
-                _with4.Clear();
+                oleDbCmd.Parameters.Clear();
 
                 oeParameter = new System.Data.OleDb.OleDbParameter("param1", System.Data.OleDb.OleDbType.VarChar, 8);
                 oeParameter.Value = rsJSDT;
-                _with4.Add(oeParameter);
+                oleDbCmd.Parameters.Add(oeParameter);
                 oeParameter = new System.Data.OleDb.OleDbParameter("param2", System.Data.OleDb.OleDbType.VarChar, 5);
                 oeParameter.Value = rsJSNO;
-                _with4.Add(oeParameter);
+                oleDbCmd.Parameters.Add(oeParameter);
 
                 oleDbCmd.CommandText = sSql;
                 oleDbCmd.CommandTimeout = 0;
@@ -415,7 +408,7 @@ namespace OUTInterface
                 {
                     Connection();
                 }
-                if (!(oleDbCn.State == System.Data.ConnectionState.Open))
+                if (oleDbCn.State != System.Data.ConnectionState.Open)
                 {
                     Connection();
                 }
@@ -423,7 +416,6 @@ namespace OUTInterface
                 oleDbCmd.Connection = oleDbCn;
                 oleDbCmd.CommandType = System.Data.CommandType.Text;
                 string oSql = "";
-                oSql = "";
                 oSql = oSql + " UPDATE ITG_SML" + Environment.NewLine;
                 oSql = oSql + "    SET GUBN = ? " + Environment.NewLine;
                 oSql = oSql + "     ,  EROR = ? " + Environment.NewLine;
@@ -434,8 +426,7 @@ namespace OUTInterface
                 oSql = oSql + "    AND GSCD = ? " + Environment.NewLine;
 
                 //Parameter 추가
-                var _with5 = oleDbCmd.Parameters;
-                _with5.Clear();
+                oleDbCmd.Parameters.Clear();
 
                 // An empty error text marks the row 'D'. Any other text, even a single space,
                 // marks it 'E'. A null rsError is not equal to "", so it also gives 'E'.
@@ -446,20 +437,20 @@ namespace OUTInterface
 
                 oeParameter = new System.Data.OleDb.OleDbParameter("param1", System.Data.OleDb.OleDbType.VarChar, 1);
                 oeParameter.Value = sStatus;
-                _with5.Add(oeParameter);
+                oleDbCmd.Parameters.Add(oeParameter);
                 // EROR accepts up to 1000 characters.
                 oeParameter = new System.Data.OleDb.OleDbParameter("param2", System.Data.OleDb.OleDbType.VarWChar, 1000);
                 oeParameter.Value = rsError;
-                _with5.Add(oeParameter);
+                oleDbCmd.Parameters.Add(oeParameter);
                 oeParameter = new System.Data.OleDb.OleDbParameter("param3", System.Data.OleDb.OleDbType.VarChar, 8);
                 oeParameter.Value = rsJSDT;
-                _with5.Add(oeParameter);
+                oleDbCmd.Parameters.Add(oeParameter);
                 oeParameter = new System.Data.OleDb.OleDbParameter("param4", System.Data.OleDb.OleDbType.VarChar, 5);
                 oeParameter.Value = rsJSNO;
-                _with5.Add(oeParameter);
+                oleDbCmd.Parameters.Add(oeParameter);
                 oeParameter = new System.Data.OleDb.OleDbParameter("param5", System.Data.OleDb.OleDbType.VarChar, 5);
                 oeParameter.Value = rsGSCD;
-                _with5.Add(oeParameter);
+                oleDbCmd.Parameters.Add(oeParameter);
 
 
                 oleDbCmd.CommandText = oSql;
@@ -494,7 +485,7 @@ namespace OUTInterface
                 {
                     Connection();
                 }
-                if (!(oleDbCn.State == System.Data.ConnectionState.Open))
+                if (oleDbCn.State != System.Data.ConnectionState.Open)
                 {
                     Connection();
                 }
@@ -502,7 +493,6 @@ namespace OUTInterface
                 oleDbCmd.Connection = oleDbCn;
                 oleDbCmd.CommandType = System.Data.CommandType.Text;
                 string oSql = "";
-                oSql = "";
                 oSql = oSql + " UPDATE ITG_SML" + Environment.NewLine;
                 // Only GUBN changes here. EROR and DDTM keep the values written by UpdateStatus.
                 oSql = oSql + "    SET GUBN = 'R' " + Environment.NewLine;
@@ -513,23 +503,22 @@ namespace OUTInterface
                 oSql = oSql + "    AND FLAG = ?" + Environment.NewLine;
 
                 //Parameter 추가
-                var _with6 = oleDbCmd.Parameters;
-                _with6.Clear();
+                oleDbCmd.Parameters.Clear();
 
                 oeParameter = new System.Data.OleDb.OleDbParameter("param1", System.Data.OleDb.OleDbType.VarChar, 8);
                 oeParameter.Value = rsJSDT;
-                _with6.Add(oeParameter);
+                oleDbCmd.Parameters.Add(oeParameter);
                 oeParameter = new System.Data.OleDb.OleDbParameter("param2", System.Data.OleDb.OleDbType.VarChar, 5);
                 oeParameter.Value = rsJSNO;
-                _with6.Add(oeParameter);
+                oleDbCmd.Parameters.Add(oeParameter);
                 oeParameter = new System.Data.OleDb.OleDbParameter("param3", System.Data.OleDb.OleDbType.VarChar, 5);
                 oeParameter.Value = rsGSCD;
-                _with6.Add(oeParameter);
+                oleDbCmd.Parameters.Add(oeParameter);
                 if (rsFLG == "65") rsFLG = "B";
                 else if (rsFLG == "60") rsFLG = "C";
                 oeParameter = new System.Data.OleDb.OleDbParameter("param4", System.Data.OleDb.OleDbType.VarChar, 1);
                 oeParameter.Value = rsFLG;
-                _with6.Add(oeParameter);
+                oleDbCmd.Parameters.Add(oeParameter);
 
                 oleDbCmd.CommandText = oSql;
                 rtnVal = oleDbCmd.ExecuteNonQuery();
@@ -564,7 +553,7 @@ namespace OUTInterface
                 {
                     Connection();
                 }
-                if (!(oleDbCn.State == System.Data.ConnectionState.Open))
+                if (oleDbCn.State != System.Data.ConnectionState.Open)
                 {
                     Connection();
                 }
@@ -572,7 +561,6 @@ namespace OUTInterface
                 oleDbCmd.Connection = oleDbCn;
                 oleDbCmd.CommandType = System.Data.CommandType.Text;
                 string oSql = "";
-                oSql = "";
                 oSql = oSql + " UPDATE ITG_SML" + Environment.NewLine;
                 oSql = oSql + "    SET ptnm = ? " + Environment.NewLine;
                 oSql = oSql + "  WHERE 1=1 " + Environment.NewLine;
@@ -582,25 +570,24 @@ namespace OUTInterface
                 oSql = oSql + "    AND FLAG = ?" + Environment.NewLine;
 
                 //Parameter 추가
-                var _with6 = oleDbCmd.Parameters;
-                _with6.Clear();
+                oleDbCmd.Parameters.Clear();
                 // No size is given, unlike the other parameters. The value is sent as VarWChar,
                 // as OrderInsert writes PTNM.
                 oeParameter = new System.Data.OleDb.OleDbParameter("param0", System.Data.OleDb.OleDbType.VarWChar);
                 oeParameter.Value = rsPATNM;
-                _with6.Add(oeParameter);
+                oleDbCmd.Parameters.Add(oeParameter);
                 oeParameter = new System.Data.OleDb.OleDbParameter("param1", System.Data.OleDb.OleDbType.VarChar, 8);
                 oeParameter.Value = rsJSDT;
-                _with6.Add(oeParameter);
+                oleDbCmd.Parameters.Add(oeParameter);
                 oeParameter = new System.Data.OleDb.OleDbParameter("param2", System.Data.OleDb.OleDbType.VarChar, 5);
                 oeParameter.Value = rsJSNO;
-                _with6.Add(oeParameter);
+                oleDbCmd.Parameters.Add(oeParameter);
                 oeParameter = new System.Data.OleDb.OleDbParameter("param3", System.Data.OleDb.OleDbType.VarChar, 5);
                 oeParameter.Value = rsGSCD;
-                _with6.Add(oeParameter);
+                oleDbCmd.Parameters.Add(oeParameter);
                 oeParameter = new System.Data.OleDb.OleDbParameter("param4", System.Data.OleDb.OleDbType.VarChar, 1);
                 oeParameter.Value = rsFLG;
-                _with6.Add(oeParameter);
+                oleDbCmd.Parameters.Add(oeParameter);
 
                 oleDbCmd.CommandText = oSql;
                 rtnVal = oleDbCmd.ExecuteNonQuery();

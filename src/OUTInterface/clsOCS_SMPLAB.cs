@@ -73,7 +73,6 @@ namespace OUTInterface
         {
             int limReturn = -1;
             OleDbParameter param = null;
-            string lsKey = rsJSDT + "_" + rsJSNO + "_" + rsGSCD;
             try
             {
                 // The connection is reopened whenever it is missing or not open. The success path
@@ -85,7 +84,6 @@ namespace OUTInterface
                 oleDbCmd.CommandType = CommandType.Text;
 
                 string lsSql = "";
-                lsSql = "";
                 lsSql = lsSql + "select * " + Environment.NewLine;
                 lsSql = lsSql + "  from ITG_SML_SMPLAB" + Environment.NewLine;
                 lsSql = lsSql + " where 1=1 " + Environment.NewLine;
@@ -255,7 +253,6 @@ namespace OUTInterface
                 oleDbCmd.CommandType = CommandType.Text;
 
                 msSql = "";
-                msSql = "";
                 msSql = msSql + "SELECT jsdt   AS JSDT" + Environment.NewLine;
                 msSql = msSql + "     , jsno   AS JSNO" + Environment.NewLine;
                 msSql = msSql + "     , gscd   AS GSCD" + Environment.NewLine;
@@ -327,7 +324,6 @@ namespace OUTInterface
                 oleDbCmd.Connection = oleDbCn;
                 oleDbCmd.CommandType = CommandType.Text;
 
-                msSql = "";
                 msSql = "";
                 msSql = msSql + "SELECT jsdt   AS JSDT" + Environment.NewLine;
                 msSql = msSql + "     , jsno   AS JSNO" + Environment.NewLine;
@@ -415,7 +411,6 @@ namespace OUTInterface
                 oleDbCmd.CommandType = CommandType.Text;
 
                 string lsSql = "";
-                lsSql = "";
                 lsSql = lsSql + " UPDATE ITG_SML_SMPLAB" + Environment.NewLine;
                 lsSql = lsSql + "    SET GUBN = ? " + Environment.NewLine;
                 lsSql = lsSql + "     ,  EROR = ? " + Environment.NewLine;
@@ -488,7 +483,6 @@ namespace OUTInterface
                 oleDbCmd.CommandType = CommandType.Text;
 
                 string lsSql = "";
-                lsSql = "";
                 lsSql = lsSql + " UPDATE ITG_SML_SMPLAB" + Environment.NewLine;
                 // GUBN is reset, but EROR and DDTM are not cleared, so any earlier error text
                 // stays on the row.
@@ -552,7 +546,6 @@ namespace OUTInterface
                 oleDbCmd.CommandType = CommandType.Text;
 
                 string lsSql = "";
-                lsSql = "";
                 lsSql = lsSql + " UPDATE ITG_SML_SMPLAB" + Environment.NewLine;
                 lsSql = lsSql + "    SET ptnm = ? " + Environment.NewLine;
                 lsSql = lsSql + "  WHERE 1=1 " + Environment.NewLine;

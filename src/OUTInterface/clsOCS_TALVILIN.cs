@@ -108,7 +108,6 @@ namespace OUTInterface
                 oleDbCmd.CommandType = CommandType.Text;
                 string lsSql = "";
 
-                lsSql = "";
                 lsSql += "select * " + Environment.NewLine;
                 lsSql += "  from NGTDBA.DDHSUTAM" + Environment.NewLine;
                 lsSql += " where 1=1 " + Environment.NewLine;
@@ -261,10 +260,10 @@ namespace OUTInterface
 
                 return liRtn;
             }
-            catch (Exception aD)
+            catch (Exception ex)
             {
                 liRtn = -1;
-                msError = aD.Message;
+                msError = ex.Message;
                 // The failed connection is closed and cleared, so the next call reconnects.
                 if (oleDbCn != null) oleDbCn.Close();
                 oleDbCn = null;
@@ -282,8 +281,6 @@ namespace OUTInterface
         /// </summary>
         public static DataTable getResult()
         {
-            OracleParameter oParm = null;
-
             try
             {
                 msSql = "";
@@ -301,7 +298,6 @@ namespace OUTInterface
                 oleDbCmd.CommandType = CommandType.Text;
                 string lsSql = "";
 
-                lsSql = "";
 
                 lsSql += "SELECT SUTAJSDT   AS JSDT" + Environment.NewLine;
                 lsSql += "     , SUTAJSNO   AS JSNO" + Environment.NewLine;
@@ -385,7 +381,6 @@ namespace OUTInterface
                 oleDbCmd.CommandType = CommandType.Text;
                 string lsSql = "";
 
-                lsSql = "";
 
                 lsSql += "SELECT SUTAJSDT   AS JSDT" + Environment.NewLine;
                 lsSql += "     , SUTAJSNO   AS JSNO" + Environment.NewLine;
@@ -433,9 +428,9 @@ namespace OUTInterface
                 oleDbCn.Close();
                 return inTable;
             }
-            catch (Exception aD)
+            catch (Exception ex)
             {
-                throw (new Exception(aD.Message));
+                throw new Exception(ex.Message);
             }
             finally
             {
@@ -451,7 +446,7 @@ namespace OUTInterface
         public static int UpdateStatusBio(string rsJSDT, string rsJSNO, string rsGSCD, string rsFLG, string rsError)
         {
             int liRtn = -1;
-            string lsFLG = "D";                      //Flag
+            string lsStatus = "D";
             OracleParameter oParm = null;
 
             try
@@ -469,7 +464,6 @@ namespace OUTInterface
                 oleDbCmd.CommandType = CommandType.Text;
                 string lsSql = "";
 
-                lsSql = "";
                 lsSql += " UPDATE NGTDBA.DDHSUTAM" + Environment.NewLine;
                 lsSql += "    SET SUTAGUBN  = :param1 " + Environment.NewLine;
                 lsSql += "      , SUTAEROR  = utl_raw.cast_to_varchar2(:param2) " + Environment.NewLine;
@@ -499,10 +493,10 @@ namespace OUTInterface
                 // below.
                 if (rsError != "")
                 {
-                    lsFLG = "E";
+                    lsStatus = "E";
                 }
                 oParm = new OracleParameter("param1", OracleDbType.Varchar2, 1);
-                oParm.Value = lsFLG;
+                oParm.Value = lsStatus;
                 oleDbCmd.Parameters.Add(oParm);
 
                 oParm = new OracleParameter("param2", OracleDbType.Varchar2, 60);
@@ -587,7 +581,6 @@ namespace OUTInterface
 
                 string lsSql = "";
 
-                lsSql = "";
                 lsSql += " UPDATE NGTDBA.DDHSUTAM" + Environment.NewLine;
                 lsSql += "    SET SUTAGUBN  = 'R' " + Environment.NewLine;
                 lsSql += "  WHERE 1=1 " + Environment.NewLine;
@@ -670,7 +663,6 @@ namespace OUTInterface
 
                 string lsSql = "";
 
-                lsSql = "";
                 lsSql += " UPDATE NGTDBA.DDHSUTAM" + Environment.NewLine;
                 lsSql += "    SET SUTAPTNM  = utl_raw.cast_to_varchar2(:param0) " + Environment.NewLine;
                 lsSql += "  WHERE 1=1 " + Environment.NewLine;

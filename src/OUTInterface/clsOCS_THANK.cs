@@ -106,7 +106,7 @@ namespace OUTInterface
             // an error (see msError), and any other value is the affected-row count from the
             // INSERT.
             int result = -1;
-            MySqlParameter parameters = null;
+            MySqlParameter param = null;
 
             try
             {
@@ -130,12 +130,10 @@ namespace OUTInterface
 
 
                 //초기화
-                string sSql;
-                sSql = "";
+                string sSql = "";
 
 
                 // 기존 정보가 존재하면 INSERT 하지 않는다.
-                sSql = "";
                 // An order is identified by receipt date, receipt number and test code together.
                 // An order with the same three values is never inserted twice through this method.
                 sSql = sSql + "select COUNT(*)  " + Environment.NewLine;
@@ -149,15 +147,15 @@ namespace OUTInterface
                 // calls must match the order of ? in the SQL; the parameter names are not used for
                 // matching.
                 oleDbCmd.Parameters.Clear();
-                parameters = new MySqlParameter("param1", MySqlDbType.VarChar, 8);
-                parameters.Value = rsJSDT;
-                oleDbCmd.Parameters.Add(parameters);
-                parameters = new MySqlParameter("param2", MySqlDbType.VarChar, 5);
-                parameters.Value = rsJSNO;
-                oleDbCmd.Parameters.Add(parameters);
-                parameters = new MySqlParameter("param3", MySqlDbType.VarChar, 5);
-                parameters.Value = rsGSCD;
-                oleDbCmd.Parameters.Add(parameters);
+                param = new MySqlParameter("param1", MySqlDbType.VarChar, 8);
+                param.Value = rsJSDT;
+                oleDbCmd.Parameters.Add(param);
+                param = new MySqlParameter("param2", MySqlDbType.VarChar, 5);
+                param.Value = rsJSNO;
+                oleDbCmd.Parameters.Add(param);
+                param = new MySqlParameter("param3", MySqlDbType.VarChar, 5);
+                param.Value = rsGSCD;
+                oleDbCmd.Parameters.Add(param);
 
                 oleDbCmd.CommandText = sSql;
                 // A timeout of 0 means the command waits with no time limit.
@@ -194,69 +192,69 @@ namespace OUTInterface
                 // These 19 parameters must follow the same order as the 19 columns listed above.
                 // Inserting a column means inserting its parameter at the matching position.
                 oleDbCmd.Parameters.Clear();
-                parameters = new MySqlParameter("param1", MySqlDbType.VarChar, 8);
-                parameters.Value = rsJSDT;
-                oleDbCmd.Parameters.Add(parameters);
-                parameters = new MySqlParameter("param2", MySqlDbType.VarChar, 5);
-                parameters.Value = rsJSNO;
-                oleDbCmd.Parameters.Add(parameters);
-                parameters = new MySqlParameter("param3", MySqlDbType.VarChar, 5);
-                parameters.Value = rsGSCD;
-                oleDbCmd.Parameters.Add(parameters);
-                parameters = new MySqlParameter("param4", MySqlDbType.VarChar, 1);
-                parameters.Value = rsGBN;
-                oleDbCmd.Parameters.Add(parameters);
-                parameters = new MySqlParameter("param5", MySqlDbType.VarChar, 1);
+                param = new MySqlParameter("param1", MySqlDbType.VarChar, 8);
+                param.Value = rsJSDT;
+                oleDbCmd.Parameters.Add(param);
+                param = new MySqlParameter("param2", MySqlDbType.VarChar, 5);
+                param.Value = rsJSNO;
+                oleDbCmd.Parameters.Add(param);
+                param = new MySqlParameter("param3", MySqlDbType.VarChar, 5);
+                param.Value = rsGSCD;
+                oleDbCmd.Parameters.Add(param);
+                param = new MySqlParameter("param4", MySqlDbType.VarChar, 1);
+                param.Value = rsGBN;
+                oleDbCmd.Parameters.Add(param);
+                param = new MySqlParameter("param5", MySqlDbType.VarChar, 1);
                 // New orders start with GUBN 'W'. getResult only lists 'R' rows, so a new order is
                 // not returned until something sets it to 'R', such as UpdateInit.
-                parameters.Value = 'W';
-                oleDbCmd.Parameters.Add(parameters);
-                parameters = new MySqlParameter("param6", MySqlDbType.VarChar, 5);
-                parameters.Value = rsCUCD;
-                oleDbCmd.Parameters.Add(parameters);
-                parameters = new MySqlParameter("param7", MySqlDbType.VarChar, 40);
-                parameters.Value = rsCUNM;
-                oleDbCmd.Parameters.Add(parameters);
-                parameters = new MySqlParameter("param8", MySqlDbType.VarChar, 50);
-                parameters.Value = rsGSNM;
-                oleDbCmd.Parameters.Add(parameters);
-                parameters = new MySqlParameter("param9", MySqlDbType.VarChar, 50);
-                parameters.Value = rsPTNM;
-                oleDbCmd.Parameters.Add(parameters);
-                parameters = new MySqlParameter("param10", MySqlDbType.VarChar, 15);
-                parameters.Value = rsCHNO;
-                oleDbCmd.Parameters.Add(parameters);
-                parameters = new MySqlParameter("param11", MySqlDbType.VarChar, 7);
+                param.Value = 'W';
+                oleDbCmd.Parameters.Add(param);
+                param = new MySqlParameter("param6", MySqlDbType.VarChar, 5);
+                param.Value = rsCUCD;
+                oleDbCmd.Parameters.Add(param);
+                param = new MySqlParameter("param7", MySqlDbType.VarChar, 40);
+                param.Value = rsCUNM;
+                oleDbCmd.Parameters.Add(param);
+                param = new MySqlParameter("param8", MySqlDbType.VarChar, 50);
+                param.Value = rsGSNM;
+                oleDbCmd.Parameters.Add(param);
+                param = new MySqlParameter("param9", MySqlDbType.VarChar, 50);
+                param.Value = rsPTNM;
+                oleDbCmd.Parameters.Add(param);
+                param = new MySqlParameter("param10", MySqlDbType.VarChar, 15);
+                param.Value = rsCHNO;
+                oleDbCmd.Parameters.Add(param);
+                param = new MySqlParameter("param11", MySqlDbType.VarChar, 7);
                 // JNID is the two parts joined with no separator. For example, "123" and "4567"
                 // give "1234567", which fills the declared length of 7.
-                parameters.Value = rsJNO1 + rsJNO2;
-                oleDbCmd.Parameters.Add(parameters);
-                parameters = new MySqlParameter("param12", MySqlDbType.VarChar, 1);
-                parameters.Value = rsSEXX;
-                oleDbCmd.Parameters.Add(parameters);
-                parameters = new MySqlParameter("param13", MySqlDbType.VarChar, 3);
-                parameters.Value = rsAGEE;
-                oleDbCmd.Parameters.Add(parameters);
-                parameters = new MySqlParameter("param14", MySqlDbType.VarChar, 15);
-                parameters.Value = rsBOGI;
-                oleDbCmd.Parameters.Add(parameters);
-                parameters = new MySqlParameter("param15", MySqlDbType.VarChar, 50);
-                parameters.Value = rsJKNM;
-                oleDbCmd.Parameters.Add(parameters);
-                parameters = new MySqlParameter("param16", MySqlDbType.VarChar, 16);
-                parameters.Value = rsMENM;
-                oleDbCmd.Parameters.Add(parameters);
-                parameters = new MySqlParameter("param17", MySqlDbType.VarChar, 14);
+                param.Value = rsJNO1 + rsJNO2;
+                oleDbCmd.Parameters.Add(param);
+                param = new MySqlParameter("param12", MySqlDbType.VarChar, 1);
+                param.Value = rsSEXX;
+                oleDbCmd.Parameters.Add(param);
+                param = new MySqlParameter("param13", MySqlDbType.VarChar, 3);
+                param.Value = rsAGEE;
+                oleDbCmd.Parameters.Add(param);
+                param = new MySqlParameter("param14", MySqlDbType.VarChar, 15);
+                param.Value = rsBOGI;
+                oleDbCmd.Parameters.Add(param);
+                param = new MySqlParameter("param15", MySqlDbType.VarChar, 50);
+                param.Value = rsJKNM;
+                oleDbCmd.Parameters.Add(param);
+                param = new MySqlParameter("param16", MySqlDbType.VarChar, 16);
+                param.Value = rsMENM;
+                oleDbCmd.Parameters.Add(param);
+                param = new MySqlParameter("param17", MySqlDbType.VarChar, 14);
                 // IDTM uses a 14-character yyyyMMddHHmmss stamp taken from this machine's clock,
                 // not the database's.
-                parameters.Value = DateTime.Now.ToString("yyyyMMddHHmmss");
-                oleDbCmd.Parameters.Add(parameters);
-                parameters = new MySqlParameter("param18", MySqlDbType.VarChar, 10);
-                parameters.Value = rsBSCD;
-                oleDbCmd.Parameters.Add(parameters);
-                parameters = new MySqlParameter("param19", MySqlDbType.VarChar, 50);
-                parameters.Value = rsBSNM;
-                oleDbCmd.Parameters.Add(parameters);
+                param.Value = DateTime.Now.ToString("yyyyMMddHHmmss");
+                oleDbCmd.Parameters.Add(param);
+                param = new MySqlParameter("param18", MySqlDbType.VarChar, 10);
+                param.Value = rsBSCD;
+                oleDbCmd.Parameters.Add(param);
+                param = new MySqlParameter("param19", MySqlDbType.VarChar, 50);
+                param.Value = rsBSNM;
+                oleDbCmd.Parameters.Add(param);
 
                 oleDbCmd.CommandText = sSql;
                 result = oleDbCmd.ExecuteNonQuery();
@@ -308,7 +306,6 @@ namespace OUTInterface
                 oleDbCmd.CommandType = System.Data.CommandType.StoredProcedure;
 
                 string sSql = "";
-                sSql = "";
                 sSql = sSql + "SELECT jsdt   AS JSDT" + Environment.NewLine;
                 sSql = sSql + "     , jsno   AS JSNO" + Environment.NewLine;
                 sSql = sSql + "     , gscd   AS GSCD" + Environment.NewLine;
@@ -362,7 +359,7 @@ namespace OUTInterface
         public static DataTable getDataByKey(string rsJSDT, string rsJSNO)
         {
             // Returns every test row for the given date and receipt number, one row per test code.
-            MySqlParameter parameters = null;
+            MySqlParameter param = null;
 
             try
             {
@@ -381,7 +378,6 @@ namespace OUTInterface
                 oleDbCmd.CommandType = System.Data.CommandType.Text;
 
                 string sSql = "";
-                sSql = "";
                 sSql = sSql + "SELECT jsdt   AS JSDT" + Environment.NewLine;
                 sSql = sSql + "     , jsno   AS JSNO" + Environment.NewLine;
                 sSql = sSql + "     , gscd   AS GSCD" + Environment.NewLine;
@@ -405,12 +401,12 @@ namespace OUTInterface
                 sSql = sSql + "   AND jsno = ? " + Environment.NewLine;
 
                 oleDbCmd.Parameters.Clear();
-                parameters = new MySqlParameter("param1", MySqlDbType.VarChar, 8);
-                parameters.Value = rsJSDT;
-                oleDbCmd.Parameters.Add(parameters);
-                parameters = new MySqlParameter("param2", MySqlDbType.VarChar, 5);
-                parameters.Value = rsJSNO;
-                oleDbCmd.Parameters.Add(parameters);
+                param = new MySqlParameter("param1", MySqlDbType.VarChar, 8);
+                param.Value = rsJSDT;
+                oleDbCmd.Parameters.Add(param);
+                param = new MySqlParameter("param2", MySqlDbType.VarChar, 5);
+                param.Value = rsJSNO;
+                oleDbCmd.Parameters.Add(param);
 
                 // Keeps the last query text in msSql. getResult clears it.
                 msSql = sSql;
@@ -446,7 +442,7 @@ namespace OUTInterface
             // The status is 'D' only when rsError is exactly empty. Any other value, including
             // null, gives 'E'.
             string sFlag = "D";
-            MySqlParameter parameters = null;
+            MySqlParameter param = null;
 
             try
             {
@@ -465,7 +461,6 @@ namespace OUTInterface
                 oleDbCmd.CommandType = System.Data.CommandType.Text;
 
                 string sSql = "";
-                sSql = "";
                 sSql = sSql + " UPDATE tb_smlocs" + Environment.NewLine;
                 sSql = sSql + "    SET GUBN = ? " + Environment.NewLine;
                 sSql = sSql + "     ,  EROR = ? " + Environment.NewLine;
@@ -483,21 +478,21 @@ namespace OUTInterface
                 }
                 // The mixed names with and without @ do not matter, because binding is positional:
                 // status, error, date, number, code.
-                parameters = new MySqlParameter("@param1", MySqlDbType.VarChar, 1);
-                parameters.Value = sFlag;
-                oleDbCmd.Parameters.Add(parameters);
-                parameters = new MySqlParameter("param2", MySqlDbType.VarChar, 50);
-                parameters.Value = rsError;
-                oleDbCmd.Parameters.Add(parameters);
-                parameters = new MySqlParameter("param3", MySqlDbType.VarChar, 8);
-                parameters.Value = rsJSDT;
-                oleDbCmd.Parameters.Add(parameters);
-                parameters = new MySqlParameter("param4", MySqlDbType.VarChar, 5);
-                parameters.Value = rsJSNO;
-                oleDbCmd.Parameters.Add(parameters);
-                parameters = new MySqlParameter("@param5", MySqlDbType.VarChar, 5);
-                parameters.Value = rsGSCD;
-                oleDbCmd.Parameters.Add(parameters);
+                param = new MySqlParameter("@param1", MySqlDbType.VarChar, 1);
+                param.Value = sFlag;
+                oleDbCmd.Parameters.Add(param);
+                param = new MySqlParameter("param2", MySqlDbType.VarChar, 50);
+                param.Value = rsError;
+                oleDbCmd.Parameters.Add(param);
+                param = new MySqlParameter("param3", MySqlDbType.VarChar, 8);
+                param.Value = rsJSDT;
+                oleDbCmd.Parameters.Add(param);
+                param = new MySqlParameter("param4", MySqlDbType.VarChar, 5);
+                param.Value = rsJSNO;
+                oleDbCmd.Parameters.Add(param);
+                param = new MySqlParameter("@param5", MySqlDbType.VarChar, 5);
+                param.Value = rsGSCD;
+                oleDbCmd.Parameters.Add(param);
 
                 oleDbCmd.CommandText = sSql;
                 result = oleDbCmd.ExecuteNonQuery();
@@ -527,7 +522,7 @@ namespace OUTInterface
         public static int UpdateInit(string rsJSDT, string rsJSNO, string rsGSCD, string rsFLG)
         {
             int result = -1;
-            MySqlParameter parameters = null;
+            MySqlParameter param = null;
 
             try
             {
@@ -546,7 +541,6 @@ namespace OUTInterface
                 oleDbCmd.CommandType = System.Data.CommandType.Text;
 
                 string sSql = "";
-                sSql = "";
                 sSql = sSql + " UPDATE tb_smlocs" + Environment.NewLine;
                 // Resets the row to 'R' so that getResult lists it again. EROR and DDTM keep their
                 // previous values.
@@ -559,15 +553,15 @@ namespace OUTInterface
                 // Binding is positional, so these three parameters must match the order date,
                 // number, code in the WHERE clause.
                 oleDbCmd.Parameters.Clear();
-                parameters = new MySqlParameter("@param1", MySqlDbType.VarChar, 8);
-                parameters.Value = rsJSDT;
-                oleDbCmd.Parameters.Add(parameters);
-                parameters = new MySqlParameter("@param2", MySqlDbType.VarChar, 5);
-                parameters.Value = rsJSNO;
-                oleDbCmd.Parameters.Add(parameters);
-                parameters = new MySqlParameter("@param3", MySqlDbType.VarChar, 5);
-                parameters.Value = rsGSCD;
-                oleDbCmd.Parameters.Add(parameters);
+                param = new MySqlParameter("@param1", MySqlDbType.VarChar, 8);
+                param.Value = rsJSDT;
+                oleDbCmd.Parameters.Add(param);
+                param = new MySqlParameter("@param2", MySqlDbType.VarChar, 5);
+                param.Value = rsJSNO;
+                oleDbCmd.Parameters.Add(param);
+                param = new MySqlParameter("@param3", MySqlDbType.VarChar, 5);
+                param.Value = rsGSCD;
+                oleDbCmd.Parameters.Add(param);
 
                 oleDbCmd.CommandText = sSql;
                 result = oleDbCmd.ExecuteNonQuery();
@@ -598,7 +592,7 @@ namespace OUTInterface
         public static int UpdatePatNM(string rsJSDT, string rsJSNO, string rsGSCD, string rsFLG, string rsPATNM)
         {
             int result = -1;
-            MySqlParameter parameters = null;
+            MySqlParameter param = null;
 
             try
             {
@@ -617,7 +611,6 @@ namespace OUTInterface
                 oleDbCmd.CommandType = System.Data.CommandType.Text;
 
                 string sSql = "";
-                sSql = "";
                 sSql = sSql + " UPDATE tb_smlocs" + Environment.NewLine;
                 // Only the name of the single test row given by date, number and code is changed.
                 // Other tests under the same receipt keep the old name.
@@ -630,18 +623,18 @@ namespace OUTInterface
                 oleDbCmd.Parameters.Clear();
                 // The name parameter comes first because its ? comes first in the SQL, ahead of
                 // the WHERE keys.
-                parameters = new MySqlParameter("param0", MySqlDbType.VarChar, 50);
-                parameters.Value = rsPATNM;
-                oleDbCmd.Parameters.Add(parameters);
-                parameters = new MySqlParameter("param1", MySqlDbType.VarChar, 8);
-                parameters.Value = rsJSDT;
-                oleDbCmd.Parameters.Add(parameters);
-                parameters = new MySqlParameter("param2", MySqlDbType.VarChar, 5);
-                parameters.Value = rsJSNO;
-                oleDbCmd.Parameters.Add(parameters);
-                parameters = new MySqlParameter("param3", MySqlDbType.VarChar, 5);
-                parameters.Value = rsGSCD;
-                oleDbCmd.Parameters.Add(parameters);
+                param = new MySqlParameter("param0", MySqlDbType.VarChar, 50);
+                param.Value = rsPATNM;
+                oleDbCmd.Parameters.Add(param);
+                param = new MySqlParameter("param1", MySqlDbType.VarChar, 8);
+                param.Value = rsJSDT;
+                oleDbCmd.Parameters.Add(param);
+                param = new MySqlParameter("param2", MySqlDbType.VarChar, 5);
+                param.Value = rsJSNO;
+                oleDbCmd.Parameters.Add(param);
+                param = new MySqlParameter("param3", MySqlDbType.VarChar, 5);
+                param.Value = rsGSCD;
+                oleDbCmd.Parameters.Add(param);
 
                 oleDbCmd.CommandText = sSql;
                 result = oleDbCmd.ExecuteNonQuery();

@@ -127,7 +127,6 @@ namespace OUTInterface
                 string strSql = "";
 
                 //-Order
-                strSql = "";
                 strSql = strSql + "select * " + Environment.NewLine;
                 strSql = strSql + "  from FENBETO_ORDER " + Environment.NewLine;
                 strSql = strSql + " where 1=1 " + Environment.NewLine;
@@ -336,7 +335,6 @@ namespace OUTInterface
 
                 string strSql = "";
 
-                strSql = "";
                 strSql = strSql + "SELECT A.O_DATE AS JSDT" + Environment.NewLine; //접수일자
                 strSql = strSql + "     , A.O_NO   AS JSNO" + Environment.NewLine; //접수번호
                 strSql = strSql + "     , A.G_CODE AS GSCD" + Environment.NewLine; //의뢰서항목코드
@@ -427,7 +425,6 @@ namespace OUTInterface
 
                 string strSql = "";
 
-                strSql = "";
                 strSql = strSql + "SELECT A.O_DATE AS JSDT" + Environment.NewLine; //접수일자
                 strSql = strSql + "     , A.O_NO   AS JSNO" + Environment.NewLine; //접수번호
                 strSql = strSql + "     , A.G_CODE AS GSCD" + Environment.NewLine; //의뢰서항목코드
@@ -523,7 +520,7 @@ namespace OUTInterface
             int intResult = -1;
             // An empty error string is what marks success, so callers must pass "" and not null. A
             // null value does not equal "" and would set 'E'.
-            string ErP = "D";
+            string sStatus = "D";
             OleDbParameter oleDbParam = null;
 
             try
@@ -544,7 +541,6 @@ namespace OUTInterface
                 string strSql = "";
 
                 //-LIS Order
-                strSql = "";
                 strSql = strSql + " UPDATE FENBETO_ORDER" + Environment.NewLine;
                 strSql = strSql + "    SET FLAG1  = ? " + Environment.NewLine;
                 strSql = strSql + "      , ERROR  = ? " + Environment.NewLine;
@@ -574,11 +570,11 @@ namespace OUTInterface
                 if (rsError != "")
                 {
                     //-오류인 경우에만
-                    ErP = "E";
+                    sStatus = "E";
                 }
 
                 oleDbParam = new OleDbParameter("@param1", OleDbType.VarChar, 1);
-                oleDbParam.Value = ErP;
+                oleDbParam.Value = sStatus;
                 oleDbCmd.Parameters.Add(oleDbParam);
 
                 oleDbParam = new OleDbParameter("@param2", OleDbType.VarChar, 30);
@@ -662,7 +658,6 @@ namespace OUTInterface
                 string strSql = "";
 
                 //-LIS Order
-                strSql = "";
                 strSql = strSql + " UPDATE FENBETO_ORDER" + Environment.NewLine;
                 strSql = strSql + "    SET FLAG1 = 'Y' " + Environment.NewLine;
                 strSql = strSql + "  WHERE 1=1 " + Environment.NewLine;
@@ -749,7 +744,6 @@ namespace OUTInterface
                 string strSql = "";
 
                 //-LIS Order
-                strSql = "";
                 strSql = strSql + " UPDATE FENBETO_ORDER" + Environment.NewLine;
                 strSql = strSql + "    SET NAME   = ? " + Environment.NewLine;
                 strSql = strSql + "  WHERE 1=1 " + Environment.NewLine;

@@ -76,7 +76,7 @@ namespace OUTInterface
                                     , string rsMENM,string rsJKNM, string rsAGE)
         {
             int rowAffected = -1;            
-            MySqlParameter clsMcmd = null;
+            MySqlParameter param = null;
 
             try
             {
@@ -96,7 +96,6 @@ namespace OUTInterface
 
                 string SQL = "";
 
-                SQL = "";
                 SQL = SQL + "select * " + Environment.NewLine;
                 SQL = SQL + "  from UPLOADMST" + Environment.NewLine;
                 SQL = SQL + " where 1=1 " + Environment.NewLine;
@@ -107,12 +106,12 @@ namespace OUTInterface
                 oleDbCmd.Parameters.Clear();
                 // The parameter names never appear in the SQL. Each value is matched to a ? by the
                 // order it is added, so the Add order must follow the placeholder order.
-                clsMcmd = new MySqlParameter("param1", MySqlDbType.VarChar, 25);
-                clsMcmd.Value = rsKey;
-                oleDbCmd.Parameters.Add(clsMcmd);
-                clsMcmd = new MySqlParameter("param2", MySqlDbType.VarChar, 25);
-                clsMcmd.Value = rsGSCD;
-                oleDbCmd.Parameters.Add(clsMcmd);
+                param = new MySqlParameter("param1", MySqlDbType.VarChar, 25);
+                param.Value = rsKey;
+                oleDbCmd.Parameters.Add(param);
+                param = new MySqlParameter("param2", MySqlDbType.VarChar, 25);
+                param.Value = rsGSCD;
+                oleDbCmd.Parameters.Add(param);
                 oleDbCmd.CommandText = SQL;
                 oleDbCmd.CommandTimeout = 0;
 
@@ -154,49 +153,49 @@ namespace OUTInterface
                 oleDbCmd.Parameters.Clear();
                 // REQDTE is the upload day, not the order day, as yyyyMMdd. For example, an upload
                 // on 15 March 2024 gives "20240315".
-                clsMcmd = new MySqlParameter("param0", MySqlDbType.VarChar, 8);
-                clsMcmd.Value = DateTime.Now.ToString("yyyyMMdd");
-                oleDbCmd.Parameters.Add(clsMcmd);
+                param = new MySqlParameter("param0", MySqlDbType.VarChar, 8);
+                param.Value = DateTime.Now.ToString("yyyyMMdd");
+                oleDbCmd.Parameters.Add(param);
 
-                clsMcmd = new MySqlParameter("param1", MySqlDbType.VarChar, 5);
-                clsMcmd.Value = rsCUCD;
-                oleDbCmd.Parameters.Add(clsMcmd);
+                param = new MySqlParameter("param1", MySqlDbType.VarChar, 5);
+                param.Value = rsCUCD;
+                oleDbCmd.Parameters.Add(param);
 
-                clsMcmd = new MySqlParameter("param2", MySqlDbType.VarChar, 25);
-                clsMcmd.Value = rsKey;
-                oleDbCmd.Parameters.Add(clsMcmd);
+                param = new MySqlParameter("param2", MySqlDbType.VarChar, 25);
+                param.Value = rsKey;
+                oleDbCmd.Parameters.Add(param);
 
-                clsMcmd = new MySqlParameter("param3", MySqlDbType.VarChar, 25);
-                clsMcmd.Value = rsGSCD;
-                oleDbCmd.Parameters.Add(clsMcmd);
+                param = new MySqlParameter("param3", MySqlDbType.VarChar, 25);
+                param.Value = rsGSCD;
+                oleDbCmd.Parameters.Add(param);
 
-                clsMcmd = new MySqlParameter("param4", MySqlDbType.VarChar, 100);
-                clsMcmd.Value = rsGSNM;
-                oleDbCmd.Parameters.Add(clsMcmd);
+                param = new MySqlParameter("param4", MySqlDbType.VarChar, 100);
+                param.Value = rsGSNM;
+                oleDbCmd.Parameters.Add(param);
 
-                clsMcmd = new MySqlParameter("param5", MySqlDbType.VarChar, 15);
-                clsMcmd.Value = rsCHNO;
-                oleDbCmd.Parameters.Add(clsMcmd);
+                param = new MySqlParameter("param5", MySqlDbType.VarChar, 15);
+                param.Value = rsCHNO;
+                oleDbCmd.Parameters.Add(param);
 
-                clsMcmd = new MySqlParameter("param6", MySqlDbType.VarChar, 30);
-                clsMcmd.Value = rsPTNM;
-                oleDbCmd.Parameters.Add(clsMcmd);
+                param = new MySqlParameter("param6", MySqlDbType.VarChar, 30);
+                param.Value = rsPTNM;
+                oleDbCmd.Parameters.Add(param);
 
-                clsMcmd = new MySqlParameter("param7", MySqlDbType.VarChar, 30);
-                clsMcmd.Value = rsKCCD;
-                oleDbCmd.Parameters.Add(clsMcmd);
+                param = new MySqlParameter("param7", MySqlDbType.VarChar, 30);
+                param.Value = rsKCCD;
+                oleDbCmd.Parameters.Add(param);
 
-                clsMcmd = new MySqlParameter("param8", MySqlDbType.VarChar, 50);
-                clsMcmd.Value = rsKCNM;
-                oleDbCmd.Parameters.Add(clsMcmd);
+                param = new MySqlParameter("param8", MySqlDbType.VarChar, 50);
+                param.Value = rsKCNM;
+                oleDbCmd.Parameters.Add(param);
 
-                clsMcmd = new MySqlParameter("param9", MySqlDbType.VarChar, 13);
-                clsMcmd.Value = rsJNO;
-                oleDbCmd.Parameters.Add(clsMcmd);
+                param = new MySqlParameter("param9", MySqlDbType.VarChar, 13);
+                param.Value = rsJNO;
+                oleDbCmd.Parameters.Add(param);
 
-                clsMcmd = new MySqlParameter("param10", MySqlDbType.VarChar, 2);
-                clsMcmd.Value = rsSEXX;
-                oleDbCmd.Parameters.Add(clsMcmd);
+                param = new MySqlParameter("param10", MySqlDbType.VarChar, 2);
+                param.Value = rsSEXX;
+                oleDbCmd.Parameters.Add(param);
 
                 // The ward or location name is cut to 10 characters before it is bound. A null
                 // name throws here and ends in the -1 return.
@@ -205,25 +204,25 @@ namespace OUTInterface
                     rsCUNM = rsCUNM.Substring(0, 10);
                 }
 
-                clsMcmd = new MySqlParameter("param11", MySqlDbType.VarChar, 20);
-                clsMcmd.Value = rsCUNM;
-                oleDbCmd.Parameters.Add(clsMcmd);
+                param = new MySqlParameter("param11", MySqlDbType.VarChar, 20);
+                param.Value = rsCUNM;
+                oleDbCmd.Parameters.Add(param);
 
-                clsMcmd = new MySqlParameter("param12", MySqlDbType.VarChar, 50);
-                clsMcmd.Value = rsBSCD;
-                oleDbCmd.Parameters.Add(clsMcmd);
+                param = new MySqlParameter("param12", MySqlDbType.VarChar, 50);
+                param.Value = rsBSCD;
+                oleDbCmd.Parameters.Add(param);
 
-                clsMcmd = new MySqlParameter("param13", MySqlDbType.VarChar, 50);
-                clsMcmd.Value = rsMENM;
-                oleDbCmd.Parameters.Add(clsMcmd);
+                param = new MySqlParameter("param13", MySqlDbType.VarChar, 50);
+                param.Value = rsMENM;
+                oleDbCmd.Parameters.Add(param);
 
-                clsMcmd = new MySqlParameter("param14", MySqlDbType.VarChar, 50);
-                clsMcmd.Value = rsJKNM;
-                oleDbCmd.Parameters.Add(clsMcmd);
+                param = new MySqlParameter("param14", MySqlDbType.VarChar, 50);
+                param.Value = rsJKNM;
+                oleDbCmd.Parameters.Add(param);
 
-                clsMcmd = new MySqlParameter("param15", MySqlDbType.VarChar, 50);
-                clsMcmd.Value = rsAGE;
-                oleDbCmd.Parameters.Add(clsMcmd);
+                param = new MySqlParameter("param15", MySqlDbType.VarChar, 50);
+                param.Value = rsAGE;
+                oleDbCmd.Parameters.Add(param);
 
                 // Returns the number of rows inserted, normally 1. Any exception returns -1 with
                 // the message in msError.
@@ -254,7 +253,7 @@ namespace OUTInterface
         /// <returns></returns>
         public static DataTable getResult(string rsREDTS, string rsREDTE)
         {
-            MySqlParameter clsMcmd = null;
+            MySqlParameter param = null;
             DataTable rtnVal = new DataTable();
 
             string SQL = "";
@@ -320,23 +319,23 @@ namespace OUTInterface
                     SQL = SQL + "   AND bigo2  <> ' ' " + Environment.NewLine;     // 2024-04-29. 인터페이스 등록 오류          
 
                     oleDbCmd.Parameters.Clear();
-                    clsMcmd = new MySqlParameter("@date1", MySqlDbType.VarChar, 8);
-                    clsMcmd.Value = rsREDTS;
-                    oleDbCmd.Parameters.Add(clsMcmd);
+                    param = new MySqlParameter("@date1", MySqlDbType.VarChar, 8);
+                    param.Value = rsREDTS;
+                    oleDbCmd.Parameters.Add(param);
 
-                    clsMcmd = new MySqlParameter("@date2", MySqlDbType.VarChar, 8);
-                    clsMcmd.Value = rsREDTE;
-                    oleDbCmd.Parameters.Add(clsMcmd);
+                    param = new MySqlParameter("@date2", MySqlDbType.VarChar, 8);
+                    param.Value = rsREDTE;
+                    oleDbCmd.Parameters.Add(param);
 
-                    clsMcmd = new MySqlParameter("@date3", MySqlDbType.VarChar, 8);
+                    param = new MySqlParameter("@date3", MySqlDbType.VarChar, 8);
                     // AddMonths keeps the day but clamps it to the end of the shorter month. Run
                     // on 31 March 2024, the lower bound is "20240229".
-                    clsMcmd.Value = DateTime.Now.AddMonths(-1).ToString("yyyyMMdd"); //1달 이슈 체크
-                    oleDbCmd.Parameters.Add(clsMcmd);
+                    param.Value = DateTime.Now.AddMonths(-1).ToString("yyyyMMdd"); //1달 이슈 체크
+                    oleDbCmd.Parameters.Add(param);
 
-                    clsMcmd = new MySqlParameter("@date4", MySqlDbType.VarChar, 8);
-                    clsMcmd.Value = DateTime.Now.ToString("yyyyMMdd");
-                    oleDbCmd.Parameters.Add(clsMcmd);
+                    param = new MySqlParameter("@date4", MySqlDbType.VarChar, 8);
+                    param.Value = DateTime.Now.ToString("yyyyMMdd");
+                    oleDbCmd.Parameters.Add(param);
 
                     oleDbCmd.Connection = oleDbCn;
                     // The command type is set to Text here, just before the query runs.
@@ -371,7 +370,7 @@ namespace OUTInterface
         /// <returns></returns>
         public static DataTable getDataByKey(string rsKEY)
         {
-            MySqlParameter clsMcmd = null;
+            MySqlParameter param = null;
 
             try
             {
@@ -389,7 +388,6 @@ namespace OUTInterface
 
                 string SQL = "";
 
-                SQL = "";
                 SQL = SQL + "select SUBSTR(a.sampleNo, 1 , 8) AS JSDT" + Environment.NewLine;
                 SQL = SQL + "     , SUBSTR(a.sampleNo, 10, 5) AS JSNO" + Environment.NewLine;
                 SQL = SQL + "     , a.cstitemcd               AS GSCD" + Environment.NewLine;
@@ -416,9 +414,9 @@ namespace OUTInterface
                 SQL = SQL + "   AND a.sampleNo  = ? " + Environment.NewLine;
 
                 oleDbCmd.Parameters.Clear();
-                clsMcmd = new MySqlParameter("param1", MySqlDbType.VarChar, 25);
-                clsMcmd.Value = rsKEY;
-                oleDbCmd.Parameters.Add(clsMcmd);
+                param = new MySqlParameter("param1", MySqlDbType.VarChar, 25);
+                param.Value = rsKEY;
+                oleDbCmd.Parameters.Add(param);
 
                 msSql = SQL;
 
@@ -455,7 +453,7 @@ namespace OUTInterface
         {
             int rowAffected = -1;
             string sSTATUS = "T";
-            MySqlParameter clsMcmd = null;
+            MySqlParameter param = null;
 
             try
             {
@@ -473,7 +471,6 @@ namespace OUTInterface
 
                 string SQL = "";
 
-                SQL = "";
                 SQL = SQL + " UPDATE uploadmst" + Environment.NewLine;
                 SQL = SQL + "    SET result_down = ?  " + Environment.NewLine;
                 SQL = SQL + "  WHERE 1=1 " + Environment.NewLine;
@@ -489,17 +486,17 @@ namespace OUTInterface
                     sSTATUS = "E";
                 }
 
-                clsMcmd = new MySqlParameter("@param1", MySqlDbType.VarChar, 50);
-                clsMcmd.Value = sSTATUS;
-                oleDbCmd.Parameters.Add(clsMcmd);
+                param = new MySqlParameter("@param1", MySqlDbType.VarChar, 50);
+                param.Value = sSTATUS;
+                oleDbCmd.Parameters.Add(param);
 
-                clsMcmd = new MySqlParameter("@param2", MySqlDbType.VarChar, 25);
-                clsMcmd.Value = rsKey;
-                oleDbCmd.Parameters.Add(clsMcmd);
+                param = new MySqlParameter("@param2", MySqlDbType.VarChar, 25);
+                param.Value = rsKey;
+                oleDbCmd.Parameters.Add(param);
 
-                clsMcmd = new MySqlParameter("@param3", MySqlDbType.VarChar, 25);
-                clsMcmd.Value = rsGSCD;
-                oleDbCmd.Parameters.Add(clsMcmd);
+                param = new MySqlParameter("@param3", MySqlDbType.VarChar, 25);
+                param.Value = rsGSCD;
+                oleDbCmd.Parameters.Add(param);
 
                 oleDbCmd.CommandText = SQL;
                 rowAffected = oleDbCmd.ExecuteNonQuery();
@@ -529,8 +526,7 @@ namespace OUTInterface
         public static int UpdateInit(string rsKey, string rsGSCD)
         {
             int rowAffected = -1;
-            string sSTATUS = "T";
-            MySqlParameter clsMcmd = null;
+            MySqlParameter param = null;
 
             try
             {
@@ -548,7 +544,6 @@ namespace OUTInterface
 
                 string SQL = "";
 
-                SQL = "";
                 SQL = SQL + " UPDATE uploadmst" + Environment.NewLine;
                 SQL = SQL + "    SET result_down = 'F' " + Environment.NewLine;
                 SQL = SQL + "  WHERE 1=1 " + Environment.NewLine;
@@ -557,13 +552,13 @@ namespace OUTInterface
 
                 oleDbCmd.Parameters.Clear();
 
-                clsMcmd = new MySqlParameter("@param1", MySqlDbType.VarChar, 25);
-                clsMcmd.Value = rsKey;
-                oleDbCmd.Parameters.Add(clsMcmd);
+                param = new MySqlParameter("@param1", MySqlDbType.VarChar, 25);
+                param.Value = rsKey;
+                oleDbCmd.Parameters.Add(param);
 
-                clsMcmd = new MySqlParameter("@param2", MySqlDbType.VarChar, 25);
-                clsMcmd.Value = rsGSCD;
-                oleDbCmd.Parameters.Add(clsMcmd);
+                param = new MySqlParameter("@param2", MySqlDbType.VarChar, 25);
+                param.Value = rsGSCD;
+                oleDbCmd.Parameters.Add(param);
 
                 oleDbCmd.CommandText = SQL;
                 rowAffected = oleDbCmd.ExecuteNonQuery();

@@ -414,7 +414,7 @@ namespace OUTInterface
 
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 liRtn = -1;
                 return liRtn;

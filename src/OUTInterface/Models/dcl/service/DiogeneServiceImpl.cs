@@ -661,7 +661,6 @@ namespace OUTInterface.Models.dcl.service
 
             var distinctList = dclDto.AsEnumerable().GroupBy(d => new { d.Value.CenterCode, JSNO = d.Value.JSDT + d.Value.JSNO, d.Value.GSCD }).Select(g => g.First().Value).ToList();
             string msSql = "";
-            msSql = "";
             msSql += " INSERT INTO LabOutTest( " + Environment.NewLine;
             msSql += "                      CenterCode,     LabOutDate,   LabOutNo,   OrderCode,   TestCode, " + Environment.NewLine;
             msSql += "                      TestDisplayName,   SampleCode, SampleName" + Environment.NewLine;
