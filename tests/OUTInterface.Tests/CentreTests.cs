@@ -161,7 +161,7 @@ namespace OUTInterface.Tests
         }
 
         [Fact]
-        public void GSCDList_And_CheckMached_LogMissingSubTests()
+        public void GSCDList_And_CheckMatched_LogMissingSubTests()
         {
             TestDb.Pg(Sldb, "DELETE FROM sldblib.GA03MP WHERE A03GSCD = 'Z9001'; DELETE FROM sldblib.GA04MP WHERE A04GSCD = 'Z9001';"
                           + " DELETE FROM sldblib.GC01MP WHERE C01JSDT = '" + JSDT + "' AND C01JSNO IN ('90051', '90052');"
@@ -176,7 +176,7 @@ namespace OUTInterface.Tests
 
             // Two of the three sub-tests in the list: the receipt's three GC01MP rows differ, so GB26CP gets "S (2)".
             // Receipt 90052 lists one of its one GC01MP row: each receipt is compared with its own count, so it logs nothing.
-            svc.CheckMached(new List<DclDto> { Row("90052", "Z9001", "01"), Row("90051", "Z9001", "01"), Row("90051", "Z9001", "02") }, list.gscdList, ServerInfo);
+            svc.CheckMatched(new List<DclDto> { Row("90052", "Z9001", "01"), Row("90051", "Z9001", "01"), Row("90051", "Z9001", "02") }, list.gscdList, ServerInfo);
             Assert.Equal("S (2)", TestDb.PgScalar(Sldb, "SELECT B26SMSG FROM sldblib.GB26CP WHERE B26JSDT = '" + JSDT + "' AND B26JSNO = '90051' AND B26GSCD = 'Z9001' AND B26FIL3 = 'NEW'"));
             Assert.Equal(0L, Convert.ToInt64(TestDb.PgScalar(Sldb, "SELECT count(*) FROM sldblib.GB26CP WHERE B26JSDT = '" + JSDT + "' AND B26JSNO = '90052'")));
         }

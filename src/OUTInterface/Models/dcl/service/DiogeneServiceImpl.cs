@@ -53,17 +53,13 @@ namespace OUTInterface.Models.dcl.service
         /// </summary>
         public ResponseStatus OrderInsertDCL(DclDtoList dto, TextBox txtJobList)
         {
-            string msSql = "";
-            int iResult = -1;
-            bool semi = false;
-
             // The patient, order and test filters get copies of dto, so an existing parent row
             // only keeps that parent from being written again. The result filter removes entries
             // from dto itself, which the later steps and the caller see.
-            DclDtoList fstInsertList = dto;
-            DclDtoList scdInsertList = dto;
-            DclDtoList thdInsertList = dto;
-            DclDtoList frsInsertList = dto;
+            DclDtoList patientInsertList = dto;
+            DclDtoList orderInsertList = dto;
+            DclDtoList testInsertList = dto;
+            DclDtoList resultInsertList = dto;
             OleDbDataAdapter da = new OleDbDataAdapter(oleDbCmd);
             Guid g = Guid.NewGuid();
 
@@ -97,28 +93,28 @@ namespace OUTInterface.Models.dcl.service
                 // Result items that already exist on the centre are dropped first, so patients,
                 // orders and tests are only built from items that still need sending.
                 dto = SelectLabOutResult(dto, status, txtJobList);
-                fstInsertList = SelectLabOutPatient(new DclDtoList { dclDto = new Dictionary<int, DclDto>(dto.dclDto) }, status, g, da, txtJobList);
+                patientInsertList = SelectLabOutPatient(new DclDtoList { dclDto = new Dictionary<int, DclDto>(dto.dclDto) }, status, g, da, txtJobList);
 
                 // Patients go in first so the later order, test and result rows, which reuse the
                 // same CenterCode and LabOutNo, are written after their parent rows. A step whose
                 // rows all exist already is skipped; with nothing left in dto it fails as before.
-                status = fstInsertList.dclDto.Count == 0 && dto.dclDto.Count > 0 ? ResponseStatus.SUCCESS : InsertPatient(fstInsertList, transaction, txtJobList);
+                status = patientInsertList.dclDto.Count == 0 && dto.dclDto.Count > 0 ? ResponseStatus.SUCCESS : InsertPatient(patientInsertList, transaction, txtJobList);
                 if (!status.IsSuccess)
                 {
                     return status;
                 }
                 #endregion
                 #region LabOutOrder
-                scdInsertList = SelectLabOutOrder(new DclDtoList { dclDto = new Dictionary<int, DclDto>(dto.dclDto) }, status, txtJobList);
-                status = scdInsertList.dclDto.Count == 0 ? ResponseStatus.SUCCESS : InsertOrder(scdInsertList, transaction, txtJobList);
+                orderInsertList = SelectLabOutOrder(new DclDtoList { dclDto = new Dictionary<int, DclDto>(dto.dclDto) }, status, txtJobList);
+                status = orderInsertList.dclDto.Count == 0 ? ResponseStatus.SUCCESS : InsertOrder(orderInsertList, transaction, txtJobList);
                 if (!status.IsSuccess)
                 {
                     return status;
                 }
                 #endregion
                 #region LabOutTest
-                thdInsertList = SelectLabOutTest(new DclDtoList { dclDto = new Dictionary<int, DclDto>(dto.dclDto) }, status, txtJobList);
-                status = thdInsertList.dclDto.Count == 0 ? ResponseStatus.SUCCESS : InsertTest(thdInsertList, transaction, txtJobList);
+                testInsertList = SelectLabOutTest(new DclDtoList { dclDto = new Dictionary<int, DclDto>(dto.dclDto) }, status, txtJobList);
+                status = testInsertList.dclDto.Count == 0 ? ResponseStatus.SUCCESS : InsertTest(testInsertList, transaction, txtJobList);
                 if (!status.IsSuccess)
                 {
                     return status;
@@ -128,9 +124,9 @@ namespace OUTInterface.Models.dcl.service
                 #region LabOutResult
                 // This second result filter runs against dto, which only the first result filter
                 // has reduced.
-                frsInsertList = SelectLabOutResult(dto, status, txtJobList);
+                resultInsertList = SelectLabOutResult(dto, status, txtJobList);
 
-                status = InsertResult(frsInsertList, transaction, txtJobList);
+                status = InsertResult(resultInsertList, transaction, txtJobList);
                 if (!status.IsSuccess)
                 {
                     return status;
@@ -466,7 +462,6 @@ namespace OUTInterface.Models.dcl.service
             ResponseStatus status;
             bool semi = true;
             string msSql = "";
-            string sSysDate = "";
             oleDbCmd.Transaction = transaction;
 
             #region LabOutPatient
@@ -484,12 +479,11 @@ namespace OUTInterface.Models.dcl.service
             {
                 // Entries of one patient share the patient columns, so the first entry of each
                 // group supplies them.
-                var distnctList = dclDto.AsEnumerable().GroupBy(d => new { d.Value.CenterCode, JSNO = d.Value.JSDT + d.Value.JSNO }).Select(g => g.First().Value).ToList();
+                var distinctList = dclDto.AsEnumerable().GroupBy(d => new { d.Value.CenterCode, JSNO = d.Value.JSDT + d.Value.JSNO }).Select(g => g.First().Value).ToList();
 
-                for (int i = 0; i < distnctList.Count; i++)
+                for (int i = 0; i < distinctList.Count; i++)
                 {
-                    DclDto item = distnctList[i];
-                    string pkNo = item.CenterCode + "|" + item.JSDT + item.JSNO;
+                    DclDto item = distinctList[i];
 
                     // semi stays true until the first row is written. That keeps the comma off the
                     // first tuple and, after the loop, tells whether any row exists at all.
@@ -598,7 +592,6 @@ namespace OUTInterface.Models.dcl.service
                 for (int i = 0; i < distinctList.Count; i++)
                 {
                     DclDto item = distinctList[i];
-                    string pkNo = item.CenterCode + "|" + item.JSDT + item.JSNO + "|" + item.GSCD;
 
                     if (semi == false)
                     {
@@ -673,7 +666,6 @@ namespace OUTInterface.Models.dcl.service
                 for (int i = 0; i < distinctList.Count; i++)
                 {
                     DclDto item = distinctList[i];
-                    string pkNo = item.CenterCode + "|" + item.JSDT + item.JSNO + "|" + item.GSCD;
 
                     if (semi == false)
                     {
@@ -751,7 +743,6 @@ namespace OUTInterface.Models.dcl.service
                 for (int i = 0; i < distinctList.Count; i++)
                 {
                     DclDto item = distinctList[i];
-                    string pkNo = item.CenterCode + "|" + item.JSDT + item.JSNO + "|" + item.GSCD + item.ATCD;
 
                     if (semi == false)
                     {
@@ -967,7 +958,6 @@ namespace OUTInterface.Models.dcl.service
             List<OleDbParameter> parameters = new List<OleDbParameter>();
 
             ResponseStatus status;
-            Guid g;
 
             #region LabOutResult
             try
@@ -1046,7 +1036,7 @@ namespace OUTInterface.Models.dcl.service
         /// the required count in gscdList. For example, gscdList {"A": 3} and an order with two "A"
         /// entries gives (LabOutNo, "A", 3, 2).
         /// </summary>
-        public void CheckMached(List<DclDto> dtoList, Dictionary<string, int> gscdList, List<string> serverInfo)
+        public void CheckMatched(List<DclDto> dtoList, Dictionary<string, int> gscdList, List<string> serverInfo)
         {
             Dictionary<string, List<string>> groupDic = new Dictionary<string, List<string>>();
 
@@ -1069,7 +1059,7 @@ namespace OUTInterface.Models.dcl.service
             );
 
 
-            var GroupMA = new List<(string LabOutNo, string gscd, int expectedCount, int actualCount)>();
+            var mismatches = new List<(string LabOutNo, string gscd, int expectedCount, int actualCount)>();
 
             foreach (var kv in groupedDic)
             {
@@ -1087,15 +1077,15 @@ namespace OUTInterface.Models.dcl.service
                     {
                         if (actualCount != requiredCount)
                         {
-                            GroupMA.Add((labOutNo, gscd, requiredCount, actualCount));
+                            mismatches.Add((labOutNo, gscd, requiredCount, actualCount));
                         }
                     }
                 }
             }
             // The send log is written only when at least one mismatch exists. Its returned status
             // is not checked.
-            if (GroupMA.Any())
-                InsertSendLog(GroupMA, serverInfo);
+            if (mismatches.Any())
+                InsertSendLog(mismatches, serverInfo);
 
         }
 
@@ -1149,7 +1139,7 @@ namespace OUTInterface.Models.dcl.service
                 string C01GSCD = "";
                 if (dt.Rows.Count > 0)
                 {
-                    var filteredList = new List<(string Item1, string Item2, string Item3, int Item4)>();
+                    var filteredList = new List<(string JSDT, string JSNO, string GSCD, int Count)>();
 
                     foreach (DataRow row in dt.Rows)
                     {
@@ -1180,10 +1170,10 @@ namespace OUTInterface.Models.dcl.service
                             semi = false;
                             strQuery += " ( ?, ?, ?, ?, ?, ? ) " + Environment.NewLine;
 
-                            arrList.Add(new OdbcParameter("param" + (arrList.Count).ToString(), System.Data.Odbc.OdbcType.VarChar) { Value = filteredList[i].Item1.Trim() });
-                            arrList.Add(new OdbcParameter("param" + (arrList.Count + 1).ToString(), System.Data.Odbc.OdbcType.VarChar) { Value = filteredList[i].Item2.Trim() });
-                            arrList.Add(new OdbcParameter("param" + (arrList.Count + 2).ToString(), System.Data.Odbc.OdbcType.VarChar) { Value = filteredList[i].Item3.Trim() });
-                            arrList.Add(new OdbcParameter("param" + (arrList.Count + 3).ToString(), System.Data.Odbc.OdbcType.VarChar) { Value = "S (" + filteredList[i].Item4 + ")" });
+                            arrList.Add(new OdbcParameter("param" + (arrList.Count).ToString(), System.Data.Odbc.OdbcType.VarChar) { Value = filteredList[i].JSDT.Trim() });
+                            arrList.Add(new OdbcParameter("param" + (arrList.Count + 1).ToString(), System.Data.Odbc.OdbcType.VarChar) { Value = filteredList[i].JSNO.Trim() });
+                            arrList.Add(new OdbcParameter("param" + (arrList.Count + 2).ToString(), System.Data.Odbc.OdbcType.VarChar) { Value = filteredList[i].GSCD.Trim() });
+                            arrList.Add(new OdbcParameter("param" + (arrList.Count + 3).ToString(), System.Data.Odbc.OdbcType.VarChar) { Value = "S (" + filteredList[i].Count + ")" });
                             arrList.Add(new OdbcParameter("param" + (arrList.Count + 4).ToString(), System.Data.Odbc.OdbcType.VarChar) { Value =  ResponseStatus.DCL_NOT_MATCHED_ATCD_CNT.Message.Trim() });
                             arrList.Add(new OdbcParameter("param" + (arrList.Count + 4).ToString(), System.Data.Odbc.OdbcType.VarChar) { Value = "NEW" });
                         }

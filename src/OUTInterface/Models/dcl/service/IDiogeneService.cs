@@ -26,7 +26,7 @@ namespace OUTInterface.Models.dcl.service
         /// <summary>
         /// Returns nothing, so any result must come through the arguments passed in.
         /// </summary>
-        void CheckMached(List<DclDto> dto, Dictionary<string, int> gscdList, List<string> serverInfo);
+        void CheckMatched(List<DclDto> dto, Dictionary<string, int> gscdList, List<string> serverInfo);
         ResponseStatus CheckList(List<DclDto> checkedList, DclDtoList serverInfo);
     }
 }
